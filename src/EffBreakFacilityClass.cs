@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Plays its prefab only; no per-frame logic.
+/// </summary>
+public class EffBreakFacilityClass : EffectBaseClass
+{
+	protected override void _Proc()
+	{
+	}
+	
+}
