@@ -1,6 +1,3 @@
-using BaseParameter;
-using MapData;
-using MapInfo;
 using System.Collections.Generic;
 using UnityEngine;
 

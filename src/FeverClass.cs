@@ -1,9 +1,5 @@
-using BaseParameter;
-using MapData;
-using MapInfo;
 using System.Collections.Generic;
 using UnityEngine;
-using BaseParameter;
 
 /// <summary>
 /// フィーバークラス

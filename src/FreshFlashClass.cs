@@ -1,8 +1,4 @@
-using BaseParameter;
-using MapData;
-using MapInfo;
 using UnityEngine;
-using BaseParameter;
 
 /// <summary>
 /// フレッシュフラッシュ

@@ -1,4 +1,3 @@
-using MagicInfo;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MasterData;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public partial class MapEditorProc : MonoBehaviour
 {

@@ -1,6 +1,4 @@
-using BaseParameter;
 using UnityEngine;
-using BaseParameter;
 
 /// <summary>
 /// ローリングアタッククラス

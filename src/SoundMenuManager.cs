@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using community;
 
 public class SoundMenuManager : OptionMenuBase
 {

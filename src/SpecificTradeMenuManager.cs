@@ -1,4 +1,3 @@
-using community;
 using UnityEngine;
 
 public class SpecificTradeMenuManager : OptionMenuBase

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ConstMotion;
 
 /// <summary>
 /// Knight hero: melee attacker that also plays a slash effect facing the target.
