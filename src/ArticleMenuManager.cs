@@ -94,7 +94,7 @@ public class ArticleMenuManager : OptionMenuBase
 			string			sUrl = m_sUserAgreementURL_JP;
 			
 			// Only JP selects the Japanese page; every other language value gets the US one.
-			if( GlobalVariable.Instance.GetSystemData().GetLanguage() != SystemDataBase.LANGUAGE.JP )
+			if( GlobalVariable.Instance.GetSystemData().GetLanguage() != LanguageType.Japan )
 			{
 				sUrl = m_sUserAgreementURL_US;
 			}
@@ -111,7 +111,7 @@ public class ArticleMenuManager : OptionMenuBase
 			string			sUrl = m_sPrivacyPolicyURL_JP;
 			
 			// Same language rule as the user agreement button above.
-			if( GlobalVariable.Instance.GetSystemData().GetLanguage() != SystemDataBase.LANGUAGE.JP )
+			if( GlobalVariable.Instance.GetSystemData().GetLanguage() != LanguageType.Japan )
 			{
 				sUrl = m_sPrivacyPolicyURL_US;
 			}

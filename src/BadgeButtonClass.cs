@@ -30,4 +30,10 @@ public class BadgeButtonClass : MonoBehaviour {
 
 
     }
+
+    // A flag badge shows "!" (65535) when set.
+    public void Initialize(bool bFlag)
+    {
+        Initialize(bFlag ? 65535 : 0);
+    }
 }

@@ -325,6 +325,7 @@ public class BattleLogMenuManager : MonoBehaviour
 	}
 
     public int GetSelectIndex() { return m_iSelectIndex; }
+    public bool IsEnd() { return m_bClose; }
     public bool IsRecoveryFlag(){ return m_bRecoveryFlag;}
     public bool IsReplayFlag() { return m_bReplayFlag; }
     public bool IsInfoFlag() { return m_bInfoFlag; }
@@ -433,7 +434,7 @@ public class BattleLogMenuManager : MonoBehaviour
         // ダウンロード開始.
 		m_pConnectInfo = pNetwork.Connect( "battle_info",
 		                                   pGlobal.GetPlayerUID(),
-										   pGlobal.GetServerSID() );
+										   pGlobal.GetServerSID(), null );
 	}
 
 	/// <summary>

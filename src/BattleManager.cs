@@ -1985,7 +1985,7 @@ public class BattleManager : MonoBehaviour
 	private bool _FallCharacter(Vector3 vPos, CharaBtnIconBase pIcon) {
 		bool bRetFlag = false;
 
-		if (pIcon.GetCharacterType() != CharacterType.None) {
+		if (pIcon.GetCharacterType() != CharacterType.CHR_NONE) {
 			// ユニット.
 			m_pEmployUnitInfo = m_pUnitMng.GetEmployUnit(pIcon.GetIndex());
 			if (m_pEmployUnitInfo != null) {
@@ -2180,7 +2180,7 @@ public class BattleManager : MonoBehaviour
 			vWorldPos.x	= Mathf.Round(vWorldPos.x);
 			vWorldPos.y	= Mathf.Round(vWorldPos.y);
 
-			if (pIcon.GetCharacterType() != CharacterType.None) {
+			if (pIcon.GetCharacterType() != CharacterType.CHR_NONE) {
 				// ユニット.
 				pItem = m_pRecoveryItemMng.GetRecoveryItem(pIcon.GetIndex());
 				if (pItem != null && pItem.GetCapacityNum() > 0) {
@@ -2974,8 +2974,8 @@ public class BattleManager : MonoBehaviour
 				iMax = m_pCharaMng.GetCharaCount(CharacterType.All);
 				for(lop = 0; lop < iMax; lop++) {
 					pCharClass = m_pCharaMng.GetChara(CharacterType.All, lop);
-					// Only repair-mode characters count as active recovery units.
-					if(pCharClass.GetCharacterMode() != CharacterMode.Repair) {
+					// Only the player's characters count as active recovery units.
+					if(pCharClass.GetCharacterMode() != CharacterMode.Player) {
 						continue;
 					}
 					if(!pCharClass.IsDead()) {
@@ -3288,7 +3288,7 @@ public class BattleManager : MonoBehaviour
 		// A replay uses the original start time, so facilities grow the same way as in the
 		// recorded battle.
 		if(m_bReplayMode) {
-			PlayerSaveData replaySaveData = m_pGlobalValMng.GetReplayPlayerData();
+			ReplayPlayerData replaySaveData = m_pGlobalValMng.GetReplayPlayerData();
 			m_tBattleStartTime = replaySaveData.tStartDate;
 		}
 		int iNext = 0;

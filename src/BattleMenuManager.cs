@@ -462,7 +462,7 @@ public class BattleMenuManager : MonoBehaviour
 			// キャラの情報が有効なら
 			if( pCharaBtnIcon.GetCharacterType() != CharacterType.CHR_NONE ){
 				bEnableFlag	= true;
-			}else if( pCharaBtnIcon.GetMagicType() != MagicType.MAGIC_NONE ){
+			}else if( pCharaBtnIcon.GetMagicType() != MagicType.None ){
 				bEnableFlag	= true;
 			}
 
@@ -512,7 +512,7 @@ public class BattleMenuManager : MonoBehaviour
 				}
 
 				// 魔法アイコンなら
-			}else if( pCharaBtnIcon.GetMagicType() != MagicType.MAGIC_NONE ){
+			}else if( pCharaBtnIcon.GetMagicType() != MagicType.None ){
 				// ユニット情報を取得
 				MagicInfo pMagicInfo = m_pMagicMng.GetEmployMagic( pCharaBtnIcon.GetMagicType() );
 				if( pMagicInfo != null ){
@@ -551,7 +551,7 @@ public class BattleMenuManager : MonoBehaviour
 					}
 
 				// 魔法アイコンなら
-				}else if( pCharaBtnIcon.GetMagicType() != MagicType.MAGIC_NONE ){
+				}else if( pCharaBtnIcon.GetMagicType() != MagicType.None ){
 					// ユニット情報を取得
 					MagicInfo pMagicInfo = m_pMagicMng.GetEmployMagic( pCharaBtnIcon.GetMagicType() );
 					if( pMagicInfo != null ){

@@ -88,7 +88,7 @@ public class BattleRecoveryItemManager : MonoBehaviour
 			MagicType eMagicType = pRecoveryItemInfo.GetMagicType();
 
 			// キャラクタータイプがNoneで魔法もNoneならパス
-			if( eCharacterType == CharacterType.CHR_NONE && eMagicType == MagicType.MAGIC_NONE ){
+			if( eCharacterType == CharacterType.CHR_NONE && eMagicType == MagicType.None ){
 				continue;
 			}
 
@@ -120,7 +120,7 @@ public class BattleRecoveryItemManager : MonoBehaviour
 				pCharaBtnIconBase.SetLabelActive( false );
 
 			// 魔法のアイコンにする
-			}else if( eMagicType != MagicType.MAGIC_NONE ){
+			}else if( eMagicType != MagicType.None ){
 
 				// アイコン情報初期化
 				pCharaBtnIconBase.Initialize( iActiveCount, eMagicType, pRecoveryItemInfo.GetLevel() );
@@ -272,7 +272,7 @@ public class BattleRecoveryItemManager : MonoBehaviour
 			if( pCharaBtnIcon.GetCharacterType() != CharacterType.CHR_NONE ){
 				bSelect = true;
 			// 魔法なら
-			}else if( pCharaBtnIcon.GetMagicType() != MagicType.MAGIC_NONE ){
+			}else if( pCharaBtnIcon.GetMagicType() != MagicType.None ){
 				bSelect = true;
 			}
 

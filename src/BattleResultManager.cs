@@ -75,7 +75,7 @@ public class BattleResultManager : MonoBehaviour
 		m_pLoseAnimationObj = transform.FindChild("Lose").gameObject;
 		m_pRematchAnimationObj = transform.FindChild("Rematch").gameObject;
 		
-		if (MessageManager.Instance.GetLanguageType() != LanguageType.Japanese)
+		if (MessageManager.Instance.GetLanguageType() != LanguageType.Japan)
 		{
 			m_pLoseAnimationObj.transform.FindChild("lose1").GetComponent<UISprite>().spriteName = "DEFEAT4";
 			m_pLoseAnimationObj.transform.FindChild("lose2").GetComponent<UISprite>().spriteName = "DEFEAT5";
@@ -1152,7 +1152,7 @@ public class BattleResultManager : MonoBehaviour
 				
 				// Recovery items with a magic type get a magic icon. All others are wrapped in a
 				// temporary UnitInfo so the character icon path can be used.
-				if (hinfo.GetMagicType() != MagicType.MAGIC_NONE)
+				if (hinfo.GetMagicType() != MagicType.None)
 				{
 					bEmploy = false;
 				}

@@ -66,7 +66,7 @@ public class BtlLogInfomationItem : MonoBehaviour {
 		// Outside Japanese the Lose sprite is swapped for another. Its width is then forced to 150
 		// so both sprites take the same space, and the height follows the atlas sprite.
 		UISprite pWindow = this.transform.FindChild("Result/Sprite/Lose").GetComponent<UISprite>();
-		if (MessageManager.Instance.GetLanguageType() != LANGUAGE_TYPE.LANGUAGE_TYPE_JPN) {
+		if (MessageManager.Instance.GetLanguageType() != LanguageType.Japan) {
 			pWindow.spriteName = "btn_0240";
 		}
 		pWindow.SetDimensions(150,pWindow.GetAtlasSprite().height);

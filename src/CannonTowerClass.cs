@@ -163,9 +163,9 @@ public class CannonTowerClass : FacilityBaseClass
 			return;
 		}
 
-		// In Building and Viewer scenes the idle swing runs every frame before the battle check.
-		// In Building, no target is ever found and the interval is five times longer.
-		if( m_eSceneType == FactorySceneType.Building || m_eSceneType == FactorySceneType.Viewer)
+		// In Edit and Viewer scenes the idle swing runs every frame before the battle check.
+		// In Edit, no target is ever found and the interval is five times longer.
+		if( m_eSceneType == FactorySceneType.Edit || m_eSceneType == FactorySceneType.Viewer)
 		{
 			_UpdateWatching();
 		}
@@ -373,7 +373,7 @@ public class CannonTowerClass : FacilityBaseClass
 			m_iTimer = m_iWaitkIntervalTimer;
 			// Resets the turn counter so a target found later starts its turn from frame 0.
 			m_iTurnFrame = 0;
-			if (m_eSceneType == FactorySceneType.Building)
+			if (m_eSceneType == FactorySceneType.Edit)
 			{
 				m_iTimer = m_iWaitkIntervalTimer * 5;
 			}
@@ -442,8 +442,8 @@ public class CannonTowerClass : FacilityBaseClass
 		// ignored.
 		sdist = 50000.0f;
 
-		// Building scenes never acquire targets.
-		if (m_eSceneType == FactorySceneType.Building)
+		// Edit scenes never acquire targets.
+		if (m_eSceneType == FactorySceneType.Edit)
 		{
 			index = retIndex;
 			return false;

@@ -74,9 +74,9 @@ public class CharaAnimeInfo
 		int		i;
 		int		iMax;
 		CharacterType eType = CharacterType.CHR_NONE;
-		// Tries every value below CHR_MAX by its name; an enum name at or beyond CHR_MAX is never
+		// Tries every value below Max by its name; an enum name at or beyond Max is never
 		// matched.
-		for( iMax = (int)CharacterType.CHR_MAX, i = 0; i < iMax; i++ )
+		for( iMax = (int)CharacterType.Max, i = 0; i < iMax; i++ )
 		{
 			eType = (CharacterType)i;
 			if( eType.ToString() == data )

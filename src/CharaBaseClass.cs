@@ -15,7 +15,7 @@ public class CharaBaseClass : CollisionBaseClass {
     protected bool m_bBreakDownAllStop = false;  // 崩壊状態の動き停まる
 
     protected CharaSceneType m_eSceneType = CharaSceneType.None;
-    protected CharacterType m_eCharaType = CharacterType.NONE; // キャラ種別
+    protected CharacterType m_eCharaType = CharacterType.CHR_NONE; // キャラ種別
 
     protected CharaGaitType m_eSkyMode = CharaGaitType.Normal;
     [SerializeField]
@@ -262,7 +262,7 @@ public class CharaBaseClass : CollisionBaseClass {
 
         // Only the player's own heroes get the time bonus; enemy heroes are reduced later in
         // CheckActiveTime.
-        if (GetCharacterMode() == CharacterMode.Normal) {
+        if (GetCharacterMode() == CharacterMode.Player) {
           int iValue = SpecialDecoManager.Instance.GetSpDecoEffectValue(SpecialDecoType.HeroTimeUp);
           m_iHeroActiveTime += iValue;
         }
@@ -1542,7 +1542,7 @@ public class CharaBaseClass : CollisionBaseClass {
   #endregion
 
   #region 死亡
-    public override void AddDamage(int iVal, bool bDamageWait, ModelBase pAttackPlayer, bool bSettlement = false) {
+    public override void AddDamage(int iVal, bool bDamageWait, ModelBase pAttackPlayer = null, bool bSettlement = false) {
       // HP is clamped at zero after subtraction so the bar never shows negative values.
       if (!bSettlement) {
         // 冒険設定中はダメージを受けない。
@@ -1967,7 +1967,7 @@ public class CharaBaseClass : CollisionBaseClass {
       // re-planning; with none found they re-plan in place.
       if (IsStaircase() || 
           m_eThinkState == CharaThinkState.Fall || 
-          m_pMapMng.GetBlockPosToBlockType(GetBlockPos().x, GetBlockPos().y) == FacilityType.NONE // 足場が消えてる
+          m_pMapMng.GetBlockPosToBlockType(GetBlockPos().x, GetBlockPos().y) == FacilityType.None // 足場が消えてる
       ) {
         FacilityBlockPos pos;
         if (m_pMapMng.GetCharacterFallPos(GetPosition(), out pos, true, m_pCharaMng.IsFlyType(m_eCharaType))) {
@@ -1984,7 +1984,7 @@ public class CharaBaseClass : CollisionBaseClass {
     /// 戻らず落下へ移行する場合
     /// </summary>
     public void inuOnAiRenewalToFall() {
-      if (m_pMapMng.GetBlockPosToBlockType(GetBlockPos().x, GetBlockPos().y) == FacilityType.NONE) {
+      if (m_pMapMng.GetBlockPosToBlockType(GetBlockPos().x, GetBlockPos().y) == FacilityType.None) {
         m_pCharaThinkBase.DeleteAction(); // アクションタスク削除
 
         FacilityBlockPos pos;
@@ -2095,7 +2095,7 @@ public class CharaBaseClass : CollisionBaseClass {
       // 発生する権能の強さを求める
       int iMaxTime = m_pHeroItem.GetActiveTime();
 
-      if (GetCharacterMode() == CharacterMode.Normal) {
+      if (GetCharacterMode() == CharacterMode.Player) {
         iMaxTime += SpecialDecoManager.Instance.GetSpDecoEffectValue(SpecialDecoType.HeroTimeUp);
       }
 

@@ -294,14 +294,14 @@ public class CharaThinkBase : MonoBehaviour
 		}
 
 		// Up to five priority slots are checked in order, and the first slot with a reachable
-		// target wins. A slot is a facility when its F entry is not None_All_DelType; otherwise it
+		// target wins. A slot is a facility when its F entry is not None; otherwise it
 		// is a character when its C entry is not CHR_NONE. The index i becomes m_eAiPriority.
 		for( i = j; i < iTempCount; i++ )
 		{
 			iNum = 0;
 
 			// 検索対象を見つけ出す.
-			if( m_iAiParam_F[ i ] != (int)FacilityTypeForCheck.None_All_DelType )
+			if( m_iAiParam_F[ i ] != (int)FacilityTypeForCheck.None )
 			{
 				// 施設
 				iNum = m_pMapMng.GetFacilityNum( (FacilityTypeForCheck)m_iAiParam_F[ i ] );
@@ -326,7 +326,7 @@ public class CharaThinkBase : MonoBehaviour
 
 				for( int n = 0; n < iNum; n++ )
 				{
-					if( m_iAiParam_F[ i ] != (int)FacilityTypeForCheck.None_All_DelType )
+					if( m_iAiParam_F[ i ] != (int)FacilityTypeForCheck.None )
 					{
 						// 施設処理.
 						pFacilityBase = m_pMapMng.GetFacilityItem( (FacilityTypeForCheck)m_iAiParam_F[ i ], n );
@@ -430,7 +430,7 @@ public class CharaThinkBase : MonoBehaviour
 					sTempActionList.Clear();
 					sAiPos.x = 65535;
 					sAiPos.y = 65535;
-					if( m_iAiParam_F[ i ] != (int)FacilityTypeForCheck.None_All_DelType )
+					if( m_iAiParam_F[ i ] != (int)FacilityTypeForCheck.None )
 					{
 						// 施設経路探索.
 						pFacilityBase = (FacilityBaseClass)sTempList[ n ];
@@ -458,7 +458,7 @@ public class CharaThinkBase : MonoBehaviour
 							sKeepActionList = new List<_ACTION_VALUE_>( sTempActionList );
 
 							// 状態も格納しておく.
-							if( m_iAiParam_F[ i ] != (int)FacilityTypeForCheck.None_All_DelType )
+							if( m_iAiParam_F[ i ] != (int)FacilityTypeForCheck.None )
 							{
 								eFType = (FacilityTypeForCheck)m_iAiParam_F[ i ];
 								eMode = CharacterType.CHR_NONE;

@@ -205,7 +205,7 @@ public class CharacterManager : MonoBehaviour
 
 
 		// ヒーローレベル情報.
-		int iHeroMax = (int)CharacterType.Hero_Max - (int)CharacterType.Hero_MasterKnight;
+		int iHeroMax = (int)HeroRange.HeroEnd - (int)HeroRange.Hero;
 		for( i = 0 ; i < iHeroMax ; ++i)
 		{
 			HeroLevelDataInfo	info = new HeroLevelDataInfo();
@@ -264,9 +264,9 @@ public class CharacterManager : MonoBehaviour
 	public bool IsHeroType( CharacterType eType )
 	{
 		// Hero types are taken to be one contiguous enum range. A hero type added outside
-		// Hero_MasterKnight..Hero_Max would not count as a hero here, in icon naming, or in the
+		// HeroRange.Hero..HeroEnd would not count as a hero here, in icon naming, or in the
 		// hero table size.
-		if(  eType >= CharacterType.Hero_MasterKnight && eType < CharacterType.Hero_Max )
+		if(  eType >= (CharacterType)HeroRange.Hero && eType < (CharacterType)HeroRange.HeroEnd )
 		{
 			return true;
 		}
@@ -874,17 +874,17 @@ public class CharacterManager : MonoBehaviour
 			return 0;
 		}
 
-		// This counts only units in the Enemy list whose mode is Enemy, and skips dead units when
+		// This counts only units in the All list whose mode is Enemy, and skips dead units when
 		// bIsAlive is set.
-		for( int i = 0 ; i < m_pCharaList[(int)CharacterType.Enemy].Count ; ++i )
+		for( int i = 0 ; i < m_pCharaList[(int)CharacterType.All].Count ; ++i )
 		{
-			if( m_pCharaList[(int)CharacterType.Enemy][i].GetCharacterMode() != CharacterMode.Enemy )
+			if( m_pCharaList[(int)CharacterType.All][i].GetCharacterMode() != CharacterMode.Enemy )
 			{
 				continue;
 			}
 			if( bIsAlive )
 			{
-				if( m_pCharaList[(int)CharacterType.Enemy][i].IsDead() )
+				if( m_pCharaList[(int)CharacterType.All][i].IsDead() )
 				{
 					continue;
 				}

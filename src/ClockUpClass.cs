@@ -126,7 +126,7 @@ public class ClockUpClass : MagicBaseClass
         // Moves down from the block under the cast point until a non-empty block is found, so the
         // effect sits on the floor; this assumes one exists below.
         blockPos.y -= 1;
-        while (MapManager.Instance.GetBlockPosToBlockType(blockPos.x, blockPos.y) == MapBlockData.BlockType.NONE)
+        while (MapManager.Instance.GetBlockPosToBlockType(blockPos.x, blockPos.y) == FacilityType.None)
         {
             blockPos.y -= 1;
         }

@@ -334,6 +334,63 @@ public enum CharaAiParam
 	Max,
 };
 //---------------------------------------------------------------------------
+// @enum AI優先度 (CharaStaticParameterData.CHARA_GRADE の添字順)
+//---------------------------------------------------------------------------
+public enum AI_Priority
+{
+	S,
+	A,
+	B,
+	C,
+	D,
+
+	Max,
+};
+//---------------------------------------------------------------------------
+// @enum キャラ基本データの列 (data/CharaDataList の列の順)
+//---------------------------------------------------------------------------
+// The column order is the data file's (data/CharaDataList).
+public enum CharaBaseParam
+{
+	CharaType,			// キャラタイプ
+	Name,				// 名前
+	Desc,				// 説明
+	PersonalityType,	// 性格
+	SkyMode,			// 空中モード
+	WalkSpeed,			// 歩く速さ
+	RecastSize,			// リキャスト　サイズ
+	RecastTime,			// リキャスト　時間
+	AttackType,			// 攻撃対象(単体or複数)
+	AttackTarget,		// 攻撃対象(地上or空中or両方)
+	AiParamS,			// AIパラメータ
+	AiParamA,
+	AiParamB,
+	AiParamC,
+	AiParamD,
+	EnemyAiParamS,		// 敵AIパラメータ
+	EnemyAiParamA,
+	EnemyAiParamB,
+	EnemyAiParamC,
+	EnemyAiParamD,
+	StairsPriority,		// 坂道優先
+};
+//---------------------------------------------------------------------------
+// @enum グループマスク (ModelBase.SetGroupMask)
+// Same group (any common bit) never collides nor attacks. Every unit starts in the
+// attacking side's group; the base's facilities and its defending units are put in 2.
+//---------------------------------------------------------------------------
+public enum GroupMask
+{
+	Enemy		= 1,	// 攻め込むユニット
+};
+//---------------------------------------------------------------------------
+// @enum グループマスク種別
+//---------------------------------------------------------------------------
+public enum GroupMaskType
+{
+	Facility	= 2,	// 施設
+};
+//---------------------------------------------------------------------------
 // @struct 施設自動攻撃対象優先度
 //---------------------------------------------------------------------------
 public struct CharaAttackPriority
@@ -852,6 +909,13 @@ public enum BtnItemType
 	Resource,
 	Max,
 }
+//---------------------------------------------------------------------------
+// @enum バッジのグループ (BadgeButtonClass.Initialize: 65535 は「!」)
+//---------------------------------------------------------------------------
+public enum GetBadgeGroupID
+{
+	NONE	= 0xffff,	// グループなし
+}
 // @enum ダイアログ：ボタンタイプ
 public enum MinorDialogBtnType
 {
@@ -927,6 +991,13 @@ public enum HeroStatusType
 	REST,
 	SET,
 	LOCK,
+}
+//---------------------------------------------------------------------------
+// @enum ヒーローアイコン状態 (CreateIconFileName のレベル)
+//---------------------------------------------------------------------------
+public enum HeroState
+{
+	NORMAL,
 }
 //---------------------------------------------------------------------------
 // @enum ヒーロー基地：メニュー項目
@@ -1230,6 +1301,7 @@ public enum CharaSceneType
 	Infomation,
 
 	Max,
+	None,	// 未設定 (after Max, so no value above moves)
 };
 
 //---------------------------------------------------------------------------

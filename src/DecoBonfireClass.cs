@@ -90,7 +90,7 @@ public class DecoBonfireClass : FacilityBaseClass
 		m_bEffectTime = citem.IsTimeActive();
 
 		_initFacilityBase();
-		SetGroupMask(FacilityType.GroupFlag.DecialZone);
+		SetGroupMask((int)GroupMaskType.Facility);
 	}
 
 	protected override void _InitInfomationMode()
@@ -128,8 +128,8 @@ public class DecoBonfireClass : FacilityBaseClass
 			}
 		}
 
-		// The countdown only exists in the home scene, and only for decos with a timed effect.
-		if(m_eSceneType!=eSceneType.MyHouse) return;
+		// The countdown only exists in the Edit scene, and only for decos with a timed effect.
+		if(m_eSceneType!=FactorySceneType.Edit) return;
 		if(m_bEffectTime == false) return;//消失タイム持ちじゃないからパス.
 
 		if(IsDecoEffect()==true) {

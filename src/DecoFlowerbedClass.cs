@@ -83,13 +83,13 @@ public class DecoFlowerbedClass : FacilityBaseClass
 		m_bEffectTime = citem.IsTimeActive();
 		
 		_initFacilityBase();
-		SetGroupMask(FacilityType.GroupFlag.DecialZone);
+		SetGroupMask((int)GroupMaskType.Facility);
 	}
 	
 	protected override void _Process()
 	{
-		// The countdown only exists in the home scene, and only for decos with a timed effect.
-		if(m_eSceneType!=eSceneType.MyHouse) return;
+		// The countdown only exists in the Edit scene, and only for decos with a timed effect.
+		if(m_eSceneType!=FactorySceneType.Edit) return;
 		if(m_bEffectTime == false) return;//消失タイム持ちじゃないからパス.
 		
 		if(IsDecoEffect()==true) {

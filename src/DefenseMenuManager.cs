@@ -156,7 +156,7 @@ public class DefenseMenuManager : MonoBehaviour
                     bool bRankEngDisp = false;
 
                     // Every language other than Japanese gets the English rank image.
-                    if (m_pGlobal.GetSystemData().GetLanguage() != SystemData.Language.JAPAN)
+                    if (m_pGlobal.GetSystemData().GetLanguage() != LanguageType.Japan)
                     {
                         bRankDisp = false;
                         bRankEngDisp = true;
@@ -305,7 +305,7 @@ public class DefenseMenuManager : MonoBehaviour
 
             // Only Minutes and Seconds are shown, so any whole hours in the remaining time are
             // left out.
-            m_pEndTimeLabel.text = m_pMsgMng.GetText(Msg.DLG_DEFENSE_END_TIME, spanEnd.Minutes.ToString(), spanEnd.Seconds.ToString());
+            m_pEndTimeLabel.text = m_pMsgMng.GetText(Msg.DLG_DEFENSE_TIME, spanEnd.Minutes.ToString(), spanEnd.Seconds.ToString());
 
             if (m_tEndTime < m_pGlobal.GetNowTime())
             {

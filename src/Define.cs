@@ -24,6 +24,7 @@ public enum Tutorial
 	Sp1_begin	,		// スペシャルステージ１始め
 	Sp1_end		,		// スペシャルステージ１終わり
 	Max			,
+	First		,		// 一巡目終了 (after Max, so it names no tutorial to run)
 }
 
 public enum NpcTable
@@ -203,6 +204,14 @@ public enum NpcReleaseStatus
 };
 
 /// <summary>
+/// NPCマップの種類 (NPCテーブルの添字)
+/// </summary>
+public enum NpcMapType
+{
+	TYPE_VILLAGE	= 0,			/// 村 (最初に開放されるステージ)
+};
+
+/// <summary>
 /// WebViewダイアログスタイル
 /// </summary>
 public enum WebViewStyle
@@ -213,4 +222,12 @@ public enum WebViewStyle
 	Startup = 0,		//起動
 	Capture	,			
 	Max		,
+}
+
+/// <summary>
+/// 定義値
+/// </summary>
+public enum Define
+{
+	MAIN_ORIENTATION	= (int)NoahUnity.Noah.Orientation.LANDSCAPE,	/// 画面の向き (横)
 }

@@ -94,7 +94,7 @@ public class DetailWindowManager : MonoBehaviour
                         HeroBaseClass pHeroBaseData = (HeroBaseClass)pFacilityData;
                         // break ends the whole facility scan, so a hero base with no hero, or with
                         // an unknown hero, stops any later hero base from being checked.
-                        if (pHeroBaseData.GetHeroType() == HeroType.None) break;
+                        if (pHeroBaseData.GetHeroType() == CharacterType.CHR_NONE) break;
                         if (!pChara.IsHeroType(pHeroBaseData.GetHeroType())) break;
 
                         // 現在レベルの基本情報

@@ -43,7 +43,7 @@ public class EffAttackThunder : EffectBaseClass
 			CharaBaseClass pBaseChara;
 			// Only a player-mode attacker damages facilities and walls, and only those on exactly
 			// the strike block.
-			if( m_pParentChara.GetCharacterMode() == CharacterMode.PLAYER )
+			if( m_pParentChara.GetCharacterMode() == CharacterMode.Player )
 			{
 				charaNum = mapMgr.GetFacilityNum(FacilityTypeForCheck.All);
 				for(int i = 0; i < charaNum;i++)

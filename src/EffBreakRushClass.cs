@@ -8,7 +8,7 @@ public class EffBreakRushClass : EffectBaseClass
 		string sLoadPath= string.Empty;
 		m_iEndTimer = 60;
 		// Picks the banner texture by language and type; other types keep the prefab's texture.
-		if(GlobalVariable.Instance.GetSystemData().GetLanguage() == SystemData.Language.Japanese)
+		if(GlobalVariable.Instance.GetSystemData().GetLanguage() == LanguageType.Japan)
 		{
 			if(m_eType == EffectType.BreakRush01)
 			{

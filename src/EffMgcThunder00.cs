@@ -141,7 +141,7 @@ public class EffMgcThunder00 : EffectBaseClass
                 int iNum;
 
                 // 伯爵
-                if (GameDefine.CHARACTER_MODE.PLAYER == m_pParentChara.GetCharacterMode())
+                if (CharacterMode.Player == m_pParentChara.GetCharacterMode())
                 {
                     // Only a player-mode parent damages facilities. Facility damage also passes
                     // the damage amount to GetResource.

@@ -91,7 +91,7 @@ public class EffStormClass : EffectBaseClass
             }
 
             // 伯爵
-            if (GameDefine.CHARACTER_MODE.PLAYER == m_pParentChara.GetCharacterMode())
+            if (CharacterMode.Player == m_pParentChara.GetCharacterMode())
             {
                 iNum = pMapManager.GetFacilityNum(FacilityTypeForCheck.Full);
                 

@@ -51,7 +51,7 @@ public class EffectManager : MonoBehaviour
 	/// x/y is returned as-is instead of spawning a new one, so the new pos, bAutoDestroy and
 	/// sAddPath are ignored in that case.
 	/// </summary>
-	public EffectBaseClass CreateEffect(EffectType eType , Vector3 pos , bool bAutoDestroy , bool bNoMonitor = false, string sAddPath = "")
+	public EffectBaseClass CreateEffect(EffectType eType , Vector3 pos , bool bAutoDestroy = true , bool bNoMonitor = false, string sAddPath = "")
 	{
 		GameObject pEffPrefab;
 		EffectBaseClass pEffBaseClass;

@@ -334,6 +334,17 @@ public enum SkillType
 }
 
 /// <summary>
+/// 英雄能力スキルタイプ
+/// </summary>
+public enum AbilitySkillType
+{
+	None	= 0,
+	Conquest_1	,		/// 支配力UP
+	Conquest_2	,		/// 支配力UP
+	Conquest_3	,		/// 支配力UP
+}
+
+/// <summary>
 /// リプレイ再生タイプ
 /// </summary>
 public enum ReplayType

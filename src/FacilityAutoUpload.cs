@@ -280,7 +280,7 @@ public class FacilityAutoUpload : MonoBehaviour
         // サーバーに接続できないなら終了
 		if (m_pGlobalMng.IsServerNotConnect()) {
 			// ゲームプレイ中ならローカルにセーブ情報を送信しておく
-			if (m_eSceneMode == SceneMode.GamePlay) {
+			if (m_eSceneMode == SceneMode.MapEditor) {
 				// ローカルにセーブ情報を作成
 				PlayerSaveData pPlayerData = new PlayerSaveData(GlobalVariable.Instance.GetPlayerInfo());
 				// With no server connection the game-play state is saved locally, and the queued

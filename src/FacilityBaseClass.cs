@@ -1098,7 +1098,7 @@ public class FacilityBaseClass : CollisionBaseClass
 
 	}
 
-	public override void AddDamage(int iVal, bool bDamageWait, ModelBase pAttackPlayer, bool bSettlement = false)
+	public override void AddDamage(int iVal, bool bDamageWait, ModelBase pAttackPlayer = null, bool bSettlement = false)
 	{
 		if (m_pMapMng.IsFacilityObstacleType(GetFacilityType()))
 		{

@@ -1396,7 +1396,7 @@ public class FacilityMenuManager : MonoBehaviour
 									// Only the Japanese language setting asks for the age bracket
 									// before the crystal list. Other languages open the list with
 									// no spending limit.
-									if(GlobalVariable.Instance.GetSystemData().GetLanguage() == GameLanguage.Japanese)
+									if(GlobalVariable.Instance.GetSystemData().GetLanguage() == LanguageType.Japan)
 									{
 										m_eState = State.MinorDlgInit;
 									}
@@ -2136,7 +2136,7 @@ public class FacilityMenuManager : MonoBehaviour
 					//--------------------------------------------------
 					// 商品ボタンのプレート押されたかどうか
 					//--------------------------------------------------
-					if( DispType.Prod == pItemBtn.GetDispType() )
+					if( DispType.Surface == pItemBtn.GetDispType() )
 					{
 						if( pItemBtn.IsPush() )
 						{

@@ -292,7 +292,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 		int iMenuTypeNum = 2;
 		int level = 0;
 		float height = 0;
-		// hp and rhp are only assigned and read in Normal mode.
+		// hp and rhp are only assigned and read in Infomation mode.
 		int hp;
 		int rhp;
 		UILabel infoText;
@@ -491,7 +491,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 				m_pUpgradeBtn[i].SetActive(false);
 			}
 			m_pMessageLabel.text = string.Empty;
-		}else if(eMenuMode == FactoryInfoMenuType.Normal){
+		}else if(eMenuMode == FactoryInfoMenuType.Infomation){
 			// The HP bonus counts each column the facility covers. For each column it adds the HP
 			// of every block in the same row whose span covers that column, plus a height bonus.
 			int blockSize = pBaseClass.GetBlockSize();
@@ -585,7 +585,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 					nextValue = m_pFacilityLevelItem.GetPramB();
 				}
 				m_pHomeInfo[0].m_pGuage.InitNumber(nextValue,m_pFacilityLevelItem.GetPramB(),true);
-				if(m_eMenuType == FactoryInfoMenuType.Normal){
+				if(m_eMenuType == FactoryInfoMenuType.Infomation){
 					m_pHomeInfo[0].m_pGuage.UpdateSliderText(
 						GlobalVariable.Instance.NumberSpacing(GlobalVariable.Instance.GetResourceInfoValue().GetValue(),true) + 
 						" / " + 
@@ -601,9 +601,9 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 						(i,m_pFacilityLevelItem.GetPramB(),m_pFacilityLevelInfo.GetItem(m_iLevel + 1).GetPramB()),true);
 				}
 				
-				// Normal mode has no next-level column, so it clears the "+" label instead of
+				// Infomation mode has no next-level column, so it clears the "+" label instead of
 				// showing the second group.
-				if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+				if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 					m_pHomeInfo[0].m_pUpgradeNum.text = string.Empty;
 				}else{
 					m_pHomeInfo[i].m_pObject.SetActive(true);
@@ -619,9 +619,9 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 				UnityEngine.Color color = new UnityEngine.Color(1.0f,0.5254902f,0.2901961f);
 				NumberInfo numInfo = new NumberInfo();
 				FacilityType type = pBaseClass.GetFacilityType();
-				// This check runs first, so in Normal mode the second pass only clears the "+"
+				// This check runs first, so in Infomation mode the second pass only clears the "+"
 				// label.
-				if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+				if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 					m_pResourceInfo[0].m_pUpgradeNum.text = string.Empty;
 					continue;
 				}
@@ -629,7 +629,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 					ManaPompClass manaPomp = (ManaPompClass)pBaseClass;
 					numInfo = manaPomp.GetManaValue();
 					m_pResourceInfo[i].m_pProductivity.SetActive(true);
-					if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+					if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 						m_pResourceInfo[i].m_pProductivity.SetActive(false);
 					}
 					
@@ -669,7 +669,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 				m_pResourceInfo[i].m_pProductivity.SetValue(i,this._GetSubValue(i,m_pFacilityLevelInfo.GetItem( m_iLevel ).GetPramA() * param,m_pFacilityLevelInfo.GetItem( m_iLevel + 1 ).GetPramA()  * param));
 				m_pResourceInfo[i].m_pProductivity.SetColor(color);
 				m_pResourceInfo[0].m_pGuage.InitNumber(numInfo.GetValue(),numInfo.GetMaxValue(),true);
-				if(m_eMenuType == FactoryInfoMenuType.Normal){
+				if(m_eMenuType == FactoryInfoMenuType.Infomation){
 					m_pResourceInfo[0].m_pGuage.UpdateSliderText(GlobalVariable.Instance.NumberSpacing(numInfo.GetValue(),true) + " / " + GlobalVariable.Instance.NumberSpacing(numInfo.GetMaxValue(),true));
 				}
 				if(i == 1){
@@ -691,7 +691,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 				UnityEngine.Color color = new UnityEngine.Color(1.0f,0.5254902f,0.2901961f);
 				NumberInfo numInfo = new NumberInfo();
 				FacilityType type = pBaseClass.GetFacilityType();
-				if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+				if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 					m_pGoldInfo[0].m_pUpgradeNum.text = string.Empty;
 					continue;
 				}
@@ -699,7 +699,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 					GoldPompClass manaPomp = (GoldPompClass)pBaseClass;
 					numInfo = manaPomp.GetGoldValue();
 					m_pGoldInfo[i].m_pProductivity.SetActive(true);
-					if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+					if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 						m_pGoldInfo[i].m_pProductivity.SetActive(false);
 					}
 					if(manaPomp.IsBoost()){//特典付き
@@ -735,7 +735,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 				m_pGoldInfo[i].m_pProductivity.SetValue(i,this._GetSubValue(i,m_pFacilityLevelInfo.GetItem( m_iLevel ).GetPramA() * param,m_pFacilityLevelInfo.GetItem( m_iLevel + 1 ).GetPramA()  * param));
 				m_pGoldInfo[i].m_pProductivity.SetColor(color);
 				m_pGoldInfo[0].m_pGuage.InitNumber(numInfo.GetValue(),numInfo.GetMaxValue(),true);
-				if(m_eMenuType == FactoryInfoMenuType.Normal){
+				if(m_eMenuType == FactoryInfoMenuType.Infomation){
 					m_pGoldInfo[0].m_pGuage.UpdateSliderText(GlobalVariable.Instance.NumberSpacing(numInfo.GetValue(),true) + " / " + GlobalVariable.Instance.NumberSpacing(numInfo.GetMaxValue(),true));	
 				}
 				if(i == 1){
@@ -752,7 +752,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 		case FacilityAssetKind.Attack://攻撃能力施設
 			for(i = 0 ; i < iMenuTypeNum ; i++){
 				bool attackFlag = true;
-				if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+				if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 					continue;
 				}
 				MessageManager mm = MessageManager.Instance;
@@ -781,7 +781,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 			break;
 		case FacilityAssetKind.Trap://トラップ施設
 			for(i = 0 ; i < iMenuTypeNum ; i++){
-				if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+				if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 					continue;
 				}
 				MessageManager mm = MessageManager.Instance;
@@ -799,7 +799,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 			break;
 		case FacilityAssetKind.Facility://兵器など
 			for(i = 0 ; i < iMenuTypeNum ; i++){
-				if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+				if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 					continue;
 				}
 				MessageManager mm = MessageManager.Instance;
@@ -822,7 +822,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 				// In Upgrade and Upgrading modes the current column's info object is hidden when
 				// the second column is built. After the loop both info objects are hidden anyway.
 				if(i == 1){
-					if(m_eMenuType == FactoryInfoMenuType.Normal){
+					if(m_eMenuType == FactoryInfoMenuType.Infomation){
 						continue;
 					}else{
 						m_pProdactInfo[0].m_pInfoObj.SetActive(false);
@@ -849,7 +849,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 				MonumentClass monumentClass = (MonumentClass)m_pBaseClass;
 				MonumentInfo monumentInfo = MonumentManager.Instance.GetMonumentInfo(monumentClass.GetMonumentType());
 				for(i = 0 ; i < iMenuTypeNum ; i++){
-					if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+					if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 						continue;
 					}
 					m_pDecoInfo[i].m_pObject.SetActive(true);
@@ -868,7 +868,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 			}else if(m_pBaseClass.IsSpDecoObject()){
 				SpecialDecoInfo spDecoInfo = SpecialDecoManager.Instance.GetSpDecoInfo(m_pBaseClass.GetFacilityType());
 				for(i = 0 ; i < iMenuTypeNum ; i++){
-					if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+					if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 						continue;
 					}
 					m_pDecoInfo[i].m_pObject.SetActive(true);
@@ -888,7 +888,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 				DecoEffectItem decoEffectItem = decoEffectInfo.GetLevelItem(m_pBaseClass.GetLevel());
 				string effectStr = string.Empty;
 				for(i = 0 ; i < iMenuTypeNum ; i++){
-					if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+					if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 						continue;
 					}
 					m_pDecoInfo[i].m_pObject.SetActive(true);
@@ -938,7 +938,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 					m_pFacilityInfo[i].m_pObject.SetActive(false);//ブロック系は↓で
 					continue;
 				}
-				if(m_eMenuType == FactoryInfoMenuType.Normal && i == 1){
+				if(m_eMenuType == FactoryInfoMenuType.Infomation && i == 1){
 					continue;
 				}
 				m_pFacilityInfo[i].m_pObject.SetActive(true);

@@ -32,7 +32,7 @@ public class FortressClass : FacilityBaseClass {
 		if(MapManager.Instance.GetSceneMode() != SceneMode.Battle){
 			//	パラメータ情報
 			GlobalVariable global = GlobalVariable.Instance;
-			ResourceValueInfo info = global.GetResourceInfoValue();
+			NumberInfo info = global.GetResourceInfoValue();
 			info.SetMaxValue( levelItem.GetPramB() );
 		}
 		

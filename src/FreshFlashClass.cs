@@ -101,7 +101,7 @@ public class FreshFlashClass : MagicBaseClass
         MapManager.Instance.GetWorldPos2BlockPoint(GetPosition(), false, new Vector3(0, 0, 0), out blockPos);
         // Drops to the first solid block below the cast point so the aura sits on the floor row.
         blockPos.y -= 1;
-        while (MapManager.Instance.GetBlockPosToBlockType(blockPos.x, blockPos.y) == MapBlockData.BlockType.NONE)
+        while (MapManager.Instance.GetBlockPosToBlockType(blockPos.x, blockPos.y) == FacilityType.None)
         {
             blockPos.y -= 1;
         }

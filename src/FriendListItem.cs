@@ -53,8 +53,8 @@ public class FriendListItem : MonoBehaviour
 		m_pHeroRank.text = "99";
 		m_pHeroLevel	= transform.FindChild( "PlayerData/HeroLevel/Level" ).GetComponent<UILabel>();
 
-		m_pButtonList[(int)FriendListItemButtonItem.BTN_INFO]	= transform.FindChild( "PlayerData/PlayerPlate" ).gameObject;
-		m_pButtonList[(int)FriendListItemButtonItem.BTN_INFO1]	= transform.FindChild( "PlayerData/InfoButton" ).gameObject;
+		m_pButtonList[(int)FriendListItemButtonItem.BTN_NAMEPLATE]	= transform.FindChild( "PlayerData/PlayerPlate" ).gameObject;
+		m_pButtonList[(int)FriendListItemButtonItem.BTN_INFO]	= transform.FindChild( "PlayerData/InfoButton" ).gameObject;
 
 		m_pLastPlay		= transform.FindChild( "LastPlayTime/Time" ).GetComponent<UILabel>();
 		transform.FindChild( "LastPlayTime/Label" ).GetComponent<UILabel>().text = MsgMgr.GetText( Msg.FRD_LAST_PLAY );
@@ -168,10 +168,10 @@ public class FriendListItem : MonoBehaviour
 			m_eSelectType = FriendListItemButtonItem.BTN_ERASE;
 		}
 		else if( obj == m_pButtonList[(int)FriendListItemButtonItem.BTN_INFO]
-			  || obj == m_pButtonList[(int)FriendListItemButtonItem.BTN_INFO1]
+			  || obj == m_pButtonList[(int)FriendListItemButtonItem.BTN_NAMEPLATE]
 			)
 		{
-			// The plate and the info button both map to BTN_INFO, so callers never see BTN_INFO1.
+			// The plate and the info button both map to BTN_INFO, so callers never see BTN_NAMEPLATE.
 			m_eSelectType = FriendListItemButtonItem.BTN_INFO;
 		}
 		else if( obj == m_pButtonList[(int)FriendListItemButtonItem.BTN_REGIST] )
@@ -202,7 +202,7 @@ public class FriendListItem : MonoBehaviour
 	// InfoButtonを返す
 	public GameObject GetInfoBtn()
 	{
-		return( m_pButtonList[(int)FriendListItemButtonItem.BTN_INFO1] );
+		return( m_pButtonList[(int)FriendListItemButtonItem.BTN_INFO] );
 	}
 
 

@@ -253,7 +253,7 @@ public class FriendMenuManager : MonoBehaviour
 			// Scans every row for a pressed button. Several branches change the state but do not
 			// stop the loop, so if more than one row has a pressed button the last one wins.
 			for( int i=0; i<m_pFriendList.Count; i++ ){
-				if( m_pFriendList[i].GetSelectButton() != FriendListItemButtonItem.BTN_INIT ){
+				if( m_pFriendList[i].GetSelectButton() != FriendListItemButtonItem.None ){
 					if( m_pFriendList[i].GetSelectButton() == FriendListItemButtonItem.BTN_INFO ){
 						// フレンド情報show
 						m_pFriendList[i].ResetButton();
@@ -356,17 +356,17 @@ public class FriendMenuManager : MonoBehaviour
 
 					// 実績解除
 					if( GlobalVariable.Instance.GetPlayerInfo().GetAchievementProgress(
-						(int)(AchievementNumber.ACHIEVE_20_A_FRIEND)) < ( m_iFriendCount ) )
+						(int)(Achieve.ACH_FRIEND_NUM_1)) < ( m_iFriendCount ) )
 					{
 						// フレンド1人
 						GlobalVariable.Instance.GetPlayerInfo().SetAchievementProgress(
-							(int)(AchievementNumber.ACHIEVE_20_A_FRIEND), m_iFriendCount );
+							(int)(Achieve.ACH_FRIEND_NUM_1), m_iFriendCount );
 						// フレンド5人
 						GlobalVariable.Instance.GetPlayerInfo().SetAchievementProgress(
-							(int)(AchievementNumber.ACHIEVE_21_FIVE_FRIEND), m_iFriendCount );
+							(int)(Achieve.ACH_FRIEND_NUM_2), m_iFriendCount );
 						// フレンド10人
 						GlobalVariable.Instance.GetPlayerInfo().SetAchievementProgress(
-							(int)(AchievementNumber.ACHIEVE_22_TEN_FRIEND), m_iFriendCount );
+							(int)(Achieve.ACH_FRIEND_NUM_3), m_iFriendCount );
 					}
 				}
 				else if( m_pSelectFriendItem.GetSelectButton() == FriendListItemButtonItem.BTN_ERASE ){
@@ -580,17 +580,17 @@ public class FriendMenuManager : MonoBehaviour
 			m_iFriendCount	= m_iAllFriendNum;
 
 			if( GlobalVariable.Instance.GetPlayerInfo().GetAchievementProgress(
-				(int)(AchievementNumber.ACHIEVE_20_A_FRIEND)) < ( m_iFriendCount ) )
+				(int)(Achieve.ACH_FRIEND_NUM_1)) < ( m_iFriendCount ) )
 			{
 				// フレンド1人
 				GlobalVariable.Instance.GetPlayerInfo().SetAchievementProgress(
-					(int)(AchievementNumber.ACHIEVE_20_A_FRIEND), m_iFriendCount );
+					(int)(Achieve.ACH_FRIEND_NUM_1), m_iFriendCount );
 				// フレンド5人
 				GlobalVariable.Instance.GetPlayerInfo().SetAchievementProgress(
-					(int)(AchievementNumber.ACHIEVE_21_FIVE_FRIEND), m_iFriendCount );
+					(int)(Achieve.ACH_FRIEND_NUM_2), m_iFriendCount );
 				// フレンド10人
 				GlobalVariable.Instance.GetPlayerInfo().SetAchievementProgress(
-					(int)(AchievementNumber.ACHIEVE_22_TEN_FRIEND), m_iFriendCount );
+					(int)(Achieve.ACH_FRIEND_NUM_3), m_iFriendCount );
 			}
 
 		}

@@ -70,8 +70,8 @@ public class FullEditStorageMenuManager : MonoBehaviour
 		{
 			FacilityBaseClass pFacility = m_pFacilityStorageList[i];
 
-			// Entries of type INVALID get no row and are never counted in m_iItemNum.
-			if( pFacility.GetFacilityType() == FacilityType.INVALID )
+			// Entries of type None get no row and are never counted in m_iItemNum.
+			if( pFacility.GetFacilityType() == FacilityType.None )
 			{
 				continue;
 			}

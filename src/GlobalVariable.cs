@@ -36,8 +36,8 @@ public class GlobalVariable : MonoBehaviour {
 	private GameObject  m_pZocObject;
 	private GameObject m_pTypeIconObj;
 
-	private BattlePlayType m_eBattlePlayType = BattlePlayType.Standard;
-	private ReplayType m_eReplayType = ReplayType.ResultReplay;
+	private BattlePlayType m_eBattlePlayType = BattlePlayType.None;
+	private ReplayType m_eReplayType = ReplayType.None;
 	public	string			m_strReplaySeqID;
 	private BattleLevel m_eBattleLevel = BattleLevel.Easy;
 	private int m_iMatchingCost;
@@ -414,8 +414,8 @@ public class GlobalVariable : MonoBehaviour {
 
 		m_pPlayerSaveData.iTutorialStep = 0;
 	// ユニットレベル情報の設定
-		m_pPlayerSaveData.pUnitLevel = new UnitLevelInfo[(int)CharacterType.MAX];
-		for(int i = 0; i < (int)CharacterType.MAX; ++i)
+		m_pPlayerSaveData.pUnitLevel = new UnitLevelInfo[(int)CharacterType.Max];
+		for(int i = 0; i < (int)CharacterType.Max; ++i)
 		{
 			m_pPlayerSaveData.pUnitLevel[i] = new UnitLevelInfo();
 			m_pPlayerSaveData.pUnitLevel[i].Initialize((CharacterType)i, 0);
@@ -502,8 +502,8 @@ public class GlobalVariable : MonoBehaviour {
 		heroInfo.Initialize(9, CharacterType.HERO_NIGUGURATOFU_2);
 		m_pPlayerSaveData.pHero.Add(heroInfo);
 
-		m_pPlayerSaveData.pMagicLevel = new MagicLevelInfo[(int)MagicType.MAX];
-		for(int i = 0; i < (int)MagicType.MAX; ++i)
+		m_pPlayerSaveData.pMagicLevel = new MagicLevelInfo[(int)MagicType.Max];
+		for(int i = 0; i < (int)MagicType.Max; ++i)
 		{
 			m_pPlayerSaveData.pMagicLevel[i] = new MagicLevelInfo();
 			m_pPlayerSaveData.pMagicLevel[i].Initialize((MagicType)i, 0);
@@ -751,11 +751,11 @@ public class GlobalVariable : MonoBehaviour {
 		MagicType eMagicDate;
 		// Every magic type except Nothing is given an entry, so saves made before a new type
 		// existed gain it with level 0.
-		for (int i = 0; i < (int)MagicType.MAX; ++i)
+		for (int i = 0; i < (int)MagicType.Max; ++i)
 		{
 			// ナッシングは処理しない
 			eMagicDate = (MagicType)i;
-			if ((int)eMagicDate == (int)MagicType.Nothing) { continue; }	// continue
+			if ((int)eMagicDate == (int)MagicType.None) { continue; }	// continue
 
 			bCheck = true;
 			for (int k = 0; k < m_pPlayerSaveData.pMagic.Count; k++)
@@ -806,7 +806,7 @@ public class GlobalVariable : MonoBehaviour {
 		}
 
 		bool bCheck;
-		for (int i = 0; i < (int)MonumentType.MAX; ++i)
+		for (int i = 0; i < (int)MonumentType.Max; ++i)
 		{
 			eType = (MonumentType)i;
 			bCheck = true;
@@ -849,7 +849,7 @@ public class GlobalVariable : MonoBehaviour {
 		SpDecoSaveInfo saveInfo;
 		FacilityType eType;
 		bool bCheck;
-		for (int i = 0; i < (int)FacilityType.BUILDING_MAX; ++i)
+		for (int i = 0; i < (int)FacilityType.Max; ++i)
 		{
 			bCheck = true;
 			eType = (FacilityType)i;
@@ -1268,7 +1268,7 @@ public class GlobalVariable : MonoBehaviour {
 	public void InitSpDecoNumList()
 	{
 		m_pPlayerSaveData.pSpDecoPutData = new List<SpDecoSaveInfo>();
-		for (int i = 0; i < (int)FacilityType.BUILDING_MAX; ++i)
+		for (int i = 0; i < (int)FacilityType.Max; ++i)
 		{
 			FacilityType eType = (FacilityType)i;
 			if (false == MapManager.Instance.IsSpDeco(eType)) { continue; }
@@ -2264,7 +2264,7 @@ public class GlobalVariable : MonoBehaviour {
 
 				// The external event is sent only for non-Japanese languages, and again on every
 				// later level change at 5 or above.
-				if(Instance.GetSystemData().GetLanguage() != LanguageType.Japanese)
+				if(Instance.GetSystemData().GetLanguage() != LanguageType.Japan)
 				{
 					FacebookManager.Instance.LogEvent("ReachLv5");
 					MatManager.Instance.Send("ReachLv5");
@@ -2477,12 +2477,12 @@ public class GlobalVariable : MonoBehaviour {
 			RecoveryItemInfo pRecoveryItem;
 
 			// それでもアイテムなしならひっこむ
-			if(charaType == CharacterType.ID_NONE && magicType == MagicType.Nothing)
+			if(charaType == CharacterType.CHR_NONE && magicType == MagicType.None)
 			{
 				continue;
 			}
 
-			if(charaType != CharacterType.ID_NONE)
+			if(charaType != CharacterType.CHR_NONE)
 			{
 				// Each hero item becomes one entry per unit held. Magic stays as one entry that
 				// carries its count.
@@ -2586,7 +2586,7 @@ public class GlobalVariable : MonoBehaviour {
 
 	public	UnitInfo	GetUnitData(CharacterType eType)
 	{
-		if(eType == CharacterType.ID_NONE) { return null; }
+		if(eType == CharacterType.CHR_NONE) { return null; }
 
 		for(int i = 0; i < m_pPlayerSaveData.pUnit.Count; i++)
 		{
@@ -2624,7 +2624,7 @@ public class GlobalVariable : MonoBehaviour {
 	//! 雇用兵のデータを取得
 	public	UnitInfo	GetEmployUnitData(CharacterType eCharaType, bool bRental = false)
 	{
-		if(eCharaType == CharacterType.ID_NONE) { return null; }
+		if(eCharaType == CharacterType.CHR_NONE) { return null; }
 
 		for(int i = 0; i < m_pPlayerSaveData.pUnit.Count; i++)
 		{
@@ -2805,7 +2805,7 @@ public class GlobalVariable : MonoBehaviour {
 
 	public	MagicInfo	GetMagicData(MagicType eMagicType)
 	{
-		if(eMagicType == MagicType.Nothing) { return null; }
+		if(eMagicType == MagicType.None) { return null; }
 
 		for(int i = 0; i < m_pPlayerSaveData.pMagic.Count; i++)
 		{

@@ -233,7 +233,7 @@ public class GuardCampClass : FacilityBaseClass
 
 
 		UnitInfo	pInfo;
-		if (m_eSceneType == SceneType.Game)
+		if (m_eSceneType == FactorySceneType.Edit)
 		{
 			int		i, j, iMax;
 

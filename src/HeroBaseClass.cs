@@ -103,9 +103,9 @@ public class HeroBaseClass : FacilityBaseClass
                 m_tBoostEndTime = DateTime.FromBinary(long.Parse(pSaveObject.m_sBoostEndTime));
             }
             m_bBoost = pSaveObject.m_bBoost;
-            // Effects and the global registration are only set up in the Normal scene. Battle
+            // Effects and the global registration are only set up in the Edit scene. Battle
             // loads restore data only.
-            if (m_eSceneType == FactorySceneType.Normal)
+            if (m_eSceneType == FactorySceneType.Edit)
             {
                 // 加速エフェクト
                 if (m_bBoost)
@@ -287,7 +287,7 @@ public class HeroBaseClass : FacilityBaseClass
             SetEnemyHero();
         }
 
-        if (m_eSceneType != FactorySceneType.Normal)
+        if (m_eSceneType != FactorySceneType.Edit)
         {
             return;
         }

@@ -178,7 +178,7 @@ public class HeroBaseInfoMenuManager : MonoBehaviour
         // hero icon.
         bool bEn = false;
 
-        if (m_eModeType == HeroInfoMenuType.INFO)
+        if (m_eModeType == HeroInfoMenuType.INFOMATION)
         {
             int iLevel2 = 0;
             int iRentalCnt = 0;

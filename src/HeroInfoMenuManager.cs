@@ -97,11 +97,11 @@ public class HeroInfoMenuManager : MonoBehaviour
         //ボタン
         m_pButton = transform.FindChild("Button").gameObject;
 
-        // Button slots are indexed by HeroBaseMenuType; the array size of 3 assumes RECAST, SET
+        // Button slots are indexed by HeroBaseMenuType; the array size of 3 assumes WAIT, SET
         // and REST all fall below 3.
         m_pButtonType = new GameObject[3];
 
-        m_pButtonType[(int)HeroBaseMenuType.RECAST] = m_pButton.transform.FindChild("Recast").gameObject;
+        m_pButtonType[(int)HeroBaseMenuType.WAIT] = m_pButton.transform.FindChild("Recast").gameObject;
         m_pButtonType[(int)HeroBaseMenuType.SET] = m_pButton.transform.FindChild("SetNow").gameObject;
         m_pButtonType[(int)HeroBaseMenuType.REST] = m_pButton.transform.FindChild("Wait").gameObject;
 
@@ -115,7 +115,7 @@ public class HeroInfoMenuManager : MonoBehaviour
 
         UILabel pTitleLabel =
             transform.FindChild("Button/Recast/Title").GetComponent<UILabel>();
-        pTitleLabel.text = m_pMessageManager.GetText(TextDB.Msg.IFO_GUIDE_HERO_TITLE);
+        pTitleLabel.text = m_pMessageManager.GetText(Msg.IFO_GUIDE_HERO_TITLE);
     }
 
     /*!
@@ -146,7 +146,7 @@ public class HeroInfoMenuManager : MonoBehaviour
 
 
         //タイトル
-        m_pTitle.text = m_pMessageManager.GetText(TextDB.Msg.ADV_NO_TITLE);
+        m_pTitle.text = m_pMessageManager.GetText(Msg.ADV_NO_TITLE);
 
         // パラメータの初期化
         InitParamText();
@@ -158,7 +158,7 @@ public class HeroInfoMenuManager : MonoBehaviour
         }
 
         // INFO has no action button; every other type shows the single button whose slot matches
-        // its enum value, which relies on RECAST, SET and REST indexing this three-element array.
+        // its enum value, which relies on WAIT, SET and REST indexing this three-element array.
         if (m_eType != HeroBaseMenuType.INFO)
         {
             m_pButtonType[(int)m_eType].SetActive(true);
@@ -186,7 +186,7 @@ public class HeroInfoMenuManager : MonoBehaviour
 
         // With no character, the panel stays on the blank values from InitParamText and none of
         // the per-hero lookups run.
-        if (m_eCharacterType == CharacterType.NONE)
+        if (m_eCharacterType == CharacterType.CHR_NONE)
         {
             return;
         }
@@ -217,7 +217,7 @@ public class HeroInfoMenuManager : MonoBehaviour
 
             //ヒーロー名
             m_pTitle.text = m_pCharaInfo.GetName() + " (" +
-                m_pMessageManager.GetText(TextDB.Msg.ADV_RANK) + (m_iHeroLevel + 1) + ")";
+                m_pMessageManager.GetText(Msg.ADV_RANK) + (m_iHeroLevel + 1) + ")";
 
             // The result of AddPossessHeroData is used as the owned hero's data; when it is null
             // the EXP labels and bar are left untouched.
@@ -255,52 +255,52 @@ public class HeroInfoMenuManager : MonoBehaviour
             pObj = transform.FindChild("PramInfo").gameObject;
 
             HeroInfoMenuItem pItem = pObj.transform.FindChild("0_Cost").GetComponent<HeroInfoMenuItem>();
-            pItem.SetTitle(m_pMessageManager.GetText(TextDB.Msg.ADV_HP));
+            pItem.SetTitle(m_pMessageManager.GetText(Msg.ADV_HP));
             pItem.SetLabelValue(pCharaLevelItem.GetHP());
 
             pItem = pObj.transform.FindChild("1_AttackPoint").GetComponent<HeroInfoMenuItem>();
-            pItem.SetTitle(m_pMessageManager.GetText(TextDB.Msg.ADV_ATTACK));
+            pItem.SetTitle(m_pMessageManager.GetText(Msg.ADV_ATTACK));
             pItem.SetLabelValue(pCharaLevelItem.GetAttackPoint());
 
             pItem = pObj.transform.FindChild("2_AttackSpeed").GetComponent<HeroInfoMenuItem>();
-            pItem.SetTitle(m_pMessageManager.GetText(TextDB.Msg.ADV_ATTACK_SPEED));
+            pItem.SetTitle(m_pMessageManager.GetText(Msg.ADV_ATTACK_SPEED));
             pItem.SetLabelValue(pCharaLevelItem.GetAttackInterval().ToString());
 
             pItem = pObj.transform.FindChild("3_Speed").GetComponent<HeroInfoMenuItem>();
-            pItem.SetTitle(m_pMessageManager.GetText(TextDB.Msg.ADV_MOVE_SPEED));
+            pItem.SetTitle(m_pMessageManager.GetText(Msg.ADV_MOVE_SPEED));
             pItem.SetLabelValue(m_pCharaInfo.GetWalkSpeedText());
 
             pItem = pObj.transform.FindChild("4_Special").GetComponent<HeroInfoMenuItem>();
-            pItem.SetTitle(m_pMessageManager.GetText(TextDB.Msg.ADV_SPECIAL));
+            pItem.SetTitle(m_pMessageManager.GetText(Msg.ADV_SPECIAL));
             pItem.SetLabelValue(m_pCharaInfo.GetDesc());
 
             pItem = pObj.transform.FindChild("5_AttackType").GetComponent<HeroInfoMenuItem>();
-            pItem.SetTitle(m_pMessageManager.GetText(TextDB.Msg.ADV_ATTACK_TYPE));
+            pItem.SetTitle(m_pMessageManager.GetText(Msg.ADV_ATTACK_TYPE));
             pItem.SetLabelValue(m_pCharaInfo.GetAttackType());
 
             pItem = pObj.transform.FindChild("6_AttackTarget").GetComponent<HeroInfoMenuItem>();
-            pItem.SetTitle(m_pMessageManager.GetText(TextDB.Msg.ADV_ATTACK_TARGET));
+            pItem.SetTitle(m_pMessageManager.GetText(Msg.ADV_ATTACK_TARGET));
             pItem.SetLabelValue(m_pCharaInfo.GetAttackTarget());
 
             pItem = pObj.transform.FindChild("7_Time").GetComponent<HeroInfoMenuItem>();
-            pItem.SetTitle(m_pMessageManager.GetText(TextDB.Msg.ADV_TIME));
+            pItem.SetTitle(m_pMessageManager.GetText(Msg.ADV_TIME));
             pItem.SetLabelValue(pHeroLevelDataItem.GetActiveTimeToString());
 
             pItem = pObj.transform.FindChild("8_WaitTime").GetComponent<HeroInfoMenuItem>();
-            pItem.SetTitle(m_pMessageManager.GetText(TextDB.Msg.ADV_WAIT_TIME));
+            pItem.SetTitle(m_pMessageManager.GetText(Msg.ADV_WAIT_TIME));
             pItem.SetLabelValue(GetWaitTime(m_iHeroLevel));
 
 
             //スキル
             pItem = transform.FindChild("SkillInfo").GetComponent<HeroInfoMenuItem>();
-            pItem.SetTitle(m_pMessageManager.GetText(TextDB.Msg.ADV_SKILL));
+            pItem.SetTitle(m_pMessageManager.GetText(Msg.ADV_SKILL));
             pItem.SetLabelValue(pSkillInfo.GetSkillName());
             pItem.SetTextValue(pSkillInfo.GetSkillText());
 
 
             //スキル効果
             pItem = transform.FindChild("EffectInfo").GetComponent<HeroInfoMenuItem>();
-            pItem.SetTitle(m_pMessageManager.GetText(TextDB.Msg.ADV_EFFECT));
+            pItem.SetTitle(m_pMessageManager.GetText(Msg.ADV_EFFECT));
             pItem.SetLabelValue("---");
             pItem.SetTextValue(string.Empty);
         }
@@ -308,7 +308,7 @@ public class HeroInfoMenuManager : MonoBehaviour
         if (m_eType == HeroBaseMenuType.SET)
         {
             UILabel pLabel = m_pButtonType[(int)m_eType].transform.FindChild("Title").GetComponent<UILabel>();
-            pLabel.text = m_pMessageManager.GetText(TextDB.Msg.ADV_SET_NOW);
+            pLabel.text = m_pMessageManager.GetText(Msg.ADV_SET_NOW);
         }
         else if (m_eType == HeroBaseMenuType.REST)
         {
@@ -321,7 +321,7 @@ public class HeroInfoMenuManager : MonoBehaviour
             m_pCrystalManager.SetParam(5, 1);
             //休憩時間
             UILabel pLabel = m_pButtonType[(int)m_eType].transform.FindChild("Title").GetComponent<UILabel>();
-            pLabel.text = m_pMessageManager.GetText(TextDB.Msg.ADV_SLEEP_TIME);
+            pLabel.text = m_pMessageManager.GetText(Msg.ADV_SLEEP_TIME);
 
             pLabel = m_pButtonType[(int)HeroBaseMenuType.REST].transform.FindChild("Time/Time").GetComponent<UILabel>();
             pLabel.text = m_pGlobalVal.GetTimeStr(pTime);
@@ -469,8 +469,8 @@ public class HeroInfoMenuManager : MonoBehaviour
                                 {
                                     // コストが足りなかった。
                                     dbox.Initialize(BtnType.ShopBtn,
-                                        m_pMessageManager.GetText(TextDB.Msg.DLG_HERO_SHOTEN_ERROR_TITLE),
-                                        m_pMessageManager.GetText(TextDB.Msg.DLG_HERO_SHOTEN_ERROR_MSG),
+                                        m_pMessageManager.GetText(Msg.DLG_HERO_SHOTEN_ERROR_TITLE),
+                                        m_pMessageManager.GetText(Msg.DLG_HERO_SHOTEN_ERROR_MSG),
                                         false, 0, BtnItemType.Crystal);
                                     m_eDialogMode = DialogMode.Error;
                                 }
@@ -557,7 +557,7 @@ public class HeroInfoMenuManager : MonoBehaviour
 
                     if (m_pGlobalVal.ChangeHeroData(m_eCharacterType) == false)
                     {
-                        m_pGlobalVal.AddEmployUnit(m_eCharacterType);
+                        m_pGlobalVal.AddEmployUnit(m_eCharacterType, 1);
                     }
                     m_pHeroBaseClass.SetHeroType(m_eCharacterType);
 
@@ -591,13 +591,13 @@ public class HeroInfoMenuManager : MonoBehaviour
                             if (m_eCharacterType == m_pHeroBaseClass.GetHeroType())
                             {
                                     pLabel = m_pButtonType[(int)m_eType].transform.FindChild("Title").GetComponent<UILabel>();
-                                    pLabel.text = m_pMessageManager.GetText(TextDB.Msg.ADV_SET_NOW);
+                                    pLabel.text = m_pMessageManager.GetText(Msg.ADV_SET_NOW);
                                     m_pButtonType[(int)HeroBaseMenuType.SET].SetActive(true);
                             }
                             else
                             {
                                 //再召還が使用できる
-                                m_pButtonType[(int)HeroBaseMenuType.RECAST].SetActive(true);
+                                m_pButtonType[(int)HeroBaseMenuType.WAIT].SetActive(true);
                             }
                         }
                     }
@@ -643,12 +643,12 @@ public class HeroInfoMenuManager : MonoBehaviour
         {
             iCoolTime = 50 + (iLevel - 10) * 10;
         }
-        return MessageManager.Instance.GetText(TextDB.Msg.IFO_TIME_STRING_02, iCoolTime.ToString());
+        return MessageManager.Instance.GetText(Msg.IFO_TIME_STRING_02, iCoolTime.ToString());
     }
 
     public bool GetEXPActiveMode()
     {
-        if (m_eType == HeroBaseMenuType.RECAST)
+        if (m_eType == HeroBaseMenuType.WAIT)
         {
             return true;
         }
@@ -798,8 +798,8 @@ public class HeroInfoMenuManager : MonoBehaviour
             m_iCrystalNum = m_pCrystalManager.GetCrystal(pTime);
             GlobalVariable.Instance.ShowDialog(
                 BtnType.SelectBtn,
-                m_pMessageManager.GetText(TextDB.Msg.DLG_HERO_WAITTIME_SHOTEN_TITLE),
-                m_pMessageManager.GetText(TextDB.Msg.DLG_HERO_WAITTIME_SHOTEN_MSG, m_iCrystalNum.ToString()), false);
+                m_pMessageManager.GetText(Msg.DLG_HERO_WAITTIME_SHOTEN_TITLE),
+                m_pMessageManager.GetText(Msg.DLG_HERO_WAITTIME_SHOTEN_MSG, m_iCrystalNum.ToString()), false);
 
 
             // The price quoted in the dialog is kept in m_iCrystalNum, and Update charges exactly

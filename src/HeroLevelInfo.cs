@@ -46,7 +46,7 @@ public class HeroLevelDataInfo
 		int		i;
 		int		iMax;
 		CharacterType eType = CharacterType.CHR_NONE;
-		for( iMax = (int)CharacterType.CHR_MAX, i = 0; i < iMax; i++ )
+		for( iMax = (int)CharacterType.Max, i = 0; i < iMax; i++ )
 		{
 			eType = (CharacterType)i;
 			if( eType.ToString() == data )
@@ -61,7 +61,7 @@ public class HeroLevelDataInfo
     private SkillType _SetSkillType( string data )
     {
         SkillType eType = SkillType.None;
-        for (int i = 0; i < (int)SkillType.MAX; i++)
+        for (int i = 0; i < (int)SkillType.Max; i++)
         {
             eType = (SkillType)i;
             if (eType.ToString() == data)

@@ -114,7 +114,7 @@ public class HpBarClass : MonoBehaviour
         if (m_iHP.GetValue() != m_iOldHp)
         {
             // 水や入り口に関しては、表示はしない
-            if (m_pMapMng != null && m_pParentFacilityType != FacilityType.Non)
+            if (m_pMapMng != null && m_pParentFacilityType != FacilityType.None)
             {
                 if (m_pMapMng.IsBlockType(m_pParentFacilityType)
                     || m_pParentFacilityType == FacilityType.FacilityStart

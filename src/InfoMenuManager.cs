@@ -29,7 +29,7 @@ public class InfoMenuManager : OptionMenuBase
 		string		sUrl = m_sURL_JP;
 		
 		// Non-JP languages go to the English inquiry page rather than the FAQ.
-		if( GlobalVariable.Instance.GetSystemData().GetLanguage() != SystemDataBase.LANGUAGE.JP )
+		if( GlobalVariable.Instance.GetSystemData().GetLanguage() != LanguageType.Japan )
 		{
 			sUrl = m_sURL_US;
 		}

@@ -36,7 +36,7 @@ public class InfoWebViewManager : MonoBehaviour
   {
     m_bClose = false;
 
-    if (eStyle == WebViewStyle.ViewMode)
+    if (eStyle == WebViewStyle.Startup)
     {
       _UpdateShowInfomationBtn();
     }

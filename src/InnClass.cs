@@ -78,9 +78,9 @@ public class InnClass : FacilityBaseClass
 		}
 		m_bBoost				= jSaveData.m_bBoost;
 
-		// The boost effect is only built in the play scene, matching _Process, which does nothing
+		// The boost effect is only built in the Edit scene, matching _Process, which does nothing
 		// in other scenes.
-		if( m_bBoost && m_eSceneType == SCENE_TYPE.SCENE_PLAY ){
+		if( m_bBoost && m_eSceneType == FactorySceneType.Edit ){
 			EffectBaseClass effectBaseClass = m_pEffMng.CreateEffect(EffectType.FacilityBoost, GetPosition(), false, true);
 			m_pBoostEffectObj = effectBaseClass.transform.gameObject;
 			m_pBoostEffectObj.transform.parent = transform;
@@ -201,7 +201,7 @@ public class InnClass : FacilityBaseClass
 		{
 			return;
 		}
-		if( m_eSceneType != SCENE_TYPE.SCENE_PLAY )
+		if( m_eSceneType != FactorySceneType.Edit )
 		{
 			return;
 		}

@@ -426,15 +426,15 @@ public class PlayerSystemData
 		{
 			if( langID == 22 )
 			{
-				Language = (int)LanguageType.jp;
+				Language = (int)LanguageType.Japan;
 			}
 			else if( langID == 6 )
 			{
-				Language = (int)LanguageType.ch;
+				Language = (int)LanguageType.TraditionalChinese;
 			}
 			else if( langID == 10 )
 			{
-				Language = (int)LanguageType.en;
+				Language = (int)LanguageType.English;
 			}
 		}
 		return (LanguageType)Language;

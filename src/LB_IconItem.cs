@@ -122,7 +122,7 @@ public class LB_IconItem : ButtonBaseClass
 		m_pNumLabel			= transform.FindChild( "Label" ).GetComponent<UILabel>();
 		m_pNumLabel.text	= string.Empty;
 
-		CharaLevelItem pCharaLevelItem = null;
+		CharaLevelItem pCharaLevelItem;
 
 		// キャラクターの次レベル情報
 		pCharaLevelItem = CharacterManager.Instance.GetCharaLevelInfo( m_eCharaType ).GetItem( m_iLevel + 1 );
@@ -130,7 +130,7 @@ public class LB_IconItem : ButtonBaseClass
 
 		// コストアイコンの表示
 
-		AssetCostKind eAssetCostKind = AssetCostKind.NONE;
+		AssetCostKind eAssetCostKind = AssetCostKind.None;
 
 		// Walks every cost kind from 0 to 4 and shows only the child icon named after the kind the
 		// next level costs; the children under "Icon" must be named exactly like the enum values,
@@ -140,7 +140,7 @@ public class LB_IconItem : ButtonBaseClass
 			eAssetCostKind = (AssetCostKind)i;
 
 			// NONE has no icon child, so it is skipped.
-			if( eAssetCostKind == AssetCostKind.NONE )
+			if( eAssetCostKind == AssetCostKind.None )
 			{
 				continue;
 			}
@@ -253,13 +253,13 @@ public class LB_IconItem : ButtonBaseClass
 
 			// コストアイコンの表示
 
-			AssetCostKind eAssetCostKind = AssetCostKind.NONE;
+			AssetCostKind eAssetCostKind = AssetCostKind.None;
 
 			for( int i = 0; i < 5; i++ )
 			{
 				eAssetCostKind = (AssetCostKind)i;
 
-				if( eAssetCostKind == AssetCostKind.NONE )
+				if( eAssetCostKind == AssetCostKind.None )
 				{
 					continue;
 				}
@@ -381,7 +381,7 @@ public class LB_IconItem : ButtonBaseClass
 
 		if( !m_bLevelMax )
 		{
-			transform.FindChild( "Text" ).GetComponent<UILabel>().text = MessageManager.Instance.GetText( Message.Msg.LAB_LABO_RANK, iRank.ToString() );
+			transform.FindChild( "Text" ).GetComponent<UILabel>().text = MessageManager.Instance.GetText( Msg.LAB_LABO_RANK, iRank.ToString() );
 		}
 		else
 		{

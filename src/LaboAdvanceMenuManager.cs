@@ -868,6 +868,12 @@ public class LaboAdvanceMenuManager : MonoBehaviour {
 		
 	}
 
+	//閉じるボタン該当判定
+	public bool IsEnd()
+	{
+		return m_bClose;
+	}
+
 	//戻るボタン該当判定
 	public bool IsBack()
 	{

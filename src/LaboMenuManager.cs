@@ -518,6 +518,12 @@ public class LaboMenuManager : MonoBehaviour
 	}
 
 	// getter/setter
+	public bool IsEnd()
+	{
+		return m_bClose;
+	}
+
+	// getter/setter
 	public bool IsSelect()
 	{
 		return m_bSelected;

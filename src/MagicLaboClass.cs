@@ -81,7 +81,7 @@ public class MagicLaboClass : FacilityBaseClass
             // The production effect is rebuilt on load only outside battle and only while orders
             // remain queued.
             if ((0 < m_pMagicProductionData.GetMagicProductionCount()) &&
-                (m_eSceneType == FactorySceneType.OutGame))
+                (m_eSceneType == FactorySceneType.Edit))
             {                // 꿯Džo^obNł΁C\
                 SetEffect();
             }
@@ -180,7 +180,7 @@ public class MagicLaboClass : FacilityBaseClass
             return;
         }
 
-        if (m_eSceneType == FactorySceneType.OutGame)
+        if (m_eSceneType == FactorySceneType.Edit)
         {
             int iLength;
             MagicProductionInfo pMagicProductionInfo;

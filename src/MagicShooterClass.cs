@@ -350,7 +350,7 @@ public class MagicShooterClass : FacilityBaseClass
                         }
                     } else if (iBlockHeight < GetBlockPos().y)
                     {
-                        if (charaBaseClass.GetSkyMode() == CharaGaitType.Ground)
+                        if (charaBaseClass.GetSkyMode() == CharaGaitType.Normal)
                         {
                             continue;
                         }

@@ -97,9 +97,9 @@ public class ManaPompClass : FacilityBaseClass
 				m_tBoostEndTime = System.DateTime.FromBinary(long.Parse(saveData.m_sBoostEndTime));
 			}
 			m_bBoost = saveData.m_bBoost;
-			// The boost effect is only rebuilt in the main scene; other scenes load the boost flag
+			// The boost effect is only rebuilt in the Edit scene; other scenes load the boost flag
 			// without any effect object.
-			if(m_bBoost && m_eSceneType == FactorySceneType.Main)
+			if(m_bBoost && m_eSceneType == FactorySceneType.Edit)
 			{
 				EffectBaseClass eff = m_pEffMng.CreateEffect(EffectType.FacilityBoost, GetPosition(), false, true, String.Empty);
 				m_pBoostEffectObj = eff.transform.gameObject;
@@ -111,7 +111,7 @@ public class ManaPompClass : FacilityBaseClass
 			// The cap comes from level data for the loaded level, so this must run after SetLevel;
 			// the saved NumberInfo's own maximum is replaced.
 			FacilityItem	fitem = FacilityItemManager.Instance.GetItem(FacilityType.ManaPomp);
-			int iFacLevelID = fitem.GetItemID();
+			string iFacLevelID = fitem.GetItemID();
 			FacilityLevelInfo	fInfo = FacilityItemManager.Instance.GetLevelInfo(iFacLevelID);
 			FacilityLevelItem	item = fInfo.GetItem(GetLevel());
 			m_iManaValue.SetMaxValue(item.GetPramB());		// パラメータB＝最大マナ量
@@ -146,7 +146,7 @@ public class ManaPompClass : FacilityBaseClass
 	protected override void _Initialize()
 	{
 		FacilityItem	fitem = FacilityItemManager.Instance.GetItem(FacilityType.ManaPomp);
-		int iFacLevelID = fitem.GetItemID();	//レベルアップアイテムの初期化必要。
+		string iFacLevelID = fitem.GetItemID();	//レベルアップアイテムの初期化必要。
 		FacilityLevelInfo	fInfo = FacilityItemManager.Instance.GetLevelInfo(iFacLevelID);
 		FacilityLevelItem	item = fInfo.GetItem(m_iLevel);
 
@@ -210,7 +210,7 @@ public class ManaPompClass : FacilityBaseClass
 		// Boost availability is read from the GoldPomp level table at this pump's level, not from
 		// the ManaPomp table.
 		FacilityItem fitem = FacilityItemManager.Instance.GetItem(FacilityType.GoldPomp);
-		int iFacLevelID = fitem.GetItemID();
+		string iFacLevelID = fitem.GetItemID();
 		FacilityLevelInfo fInfo = FacilityItemManager.Instance.GetLevelInfo(iFacLevelID);
 		FacilityLevelItem item = fInfo.GetItem(m_iLevel);
 
@@ -507,7 +507,7 @@ public class ManaPompClass : FacilityBaseClass
 		m_lastUpdateDate = GlobalVariable.Instance.GetNowTime();
 
 		// データを更新する。
-		if (m_eSceneType == FactorySceneType.Main)
+		if (m_eSceneType == FactorySceneType.Edit)
 		{
 			MapEditorProc map = GameObject.Find("MapEditorProcObj").GetComponent<MapEditorProc>();
 			map.UpdateFacility(this, true, false);

@@ -67,7 +67,7 @@ public class ManaTankClass : FacilityBaseClass
 	protected override void _Initialize()
 	{
 		FacilityItem	fitem = FacilityItemManager.Instance.GetItem(FacilityType.ManaTank);
-		int iFacLevelID = fitem.GetItemID();	//レベルアップアイテムの初期化必要。
+		string iFacLevelID = fitem.GetItemID();	//レベルアップアイテムの初期化必要。
 		FacilityLevelInfo	fInfo = FacilityItemManager.Instance.GetLevelInfo(iFacLevelID);
 
 		m_pRootObj = transform.FindChild("offset").gameObject;

@@ -213,15 +213,15 @@ public partial class MapEditorProc : MonoBehaviour {
 		yield return true;
 
 		// マルチプレイボタン解放
-		m_pButtonList[(int)EditManuType.MultiBattle].GetComponent<UISprite>().spriteName = "icon_0048";
-		m_pButtonList[(int)EditManuType.MultiBattle].GetComponent<Collider>().enabled = true;
-		m_pButtonList[(int)EditManuType.MultiBattle].GetComponent<UIButtonScale>().enabled = true;
+		m_pButtonList[(int)TouchObject.MultiPlayBtn].GetComponent<UISprite>().spriteName = "icon_0048";
+		m_pButtonList[(int)TouchObject.MultiPlayBtn].GetComponent<Collider>().enabled = true;
+		m_pButtonList[(int)TouchObject.MultiPlayBtn].GetComponent<UIButtonScale>().enabled = true;
 		// While the tutorial index is 1 to 5, the multiplayer button that was just enabled is
 		// locked again and the gold cost is hidden.
 		if( 1 <= m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() && m_pGlobalVal.GetPlayerInfo().GetTutorialIndex() <= 5 ){
-			m_pButtonList[(int)EditManuType.MultiBattle].GetComponent<UISprite>().spriteName = "tutorial_06";
-			m_pButtonList[(int)EditManuType.MultiBattle].GetComponent<Collider>().enabled = false;
-			m_pButtonList[(int)EditManuType.MultiBattle].GetComponent<UIButtonScale>().enabled = false;
+			m_pButtonList[(int)TouchObject.MultiPlayBtn].GetComponent<UISprite>().spriteName = "tutorial_06";
+			m_pButtonList[(int)TouchObject.MultiPlayBtn].GetComponent<Collider>().enabled = false;
+			m_pButtonList[(int)TouchObject.MultiPlayBtn].GetComponent<UIButtonScale>().enabled = false;
 			m_pMultiGoldWindow.SetActive(false);
 			m_pMultiGoldLabel.text = string.Empty;
 		}
@@ -820,23 +820,23 @@ public partial class MapEditorProc : MonoBehaviour {
 	// バトル選択中のメニュー表示を切り替え
 	private void _SetBattleMenuUI( bool bVal ) {
 		if( bVal ) {
-			m_pButtonList[ (int)EditManuType.CarrySetting ].SetActive( true );
-			m_pButtonList[ (int)EditManuType.MultiBattle  ].SetActive( true );
+			m_pButtonList[ (int)TouchObject.SinglePlayBtn ].SetActive( true );
+			m_pButtonList[ (int)TouchObject.MultiPlayBtn  ].SetActive( true );
 			m_pMultiGoldWindow.SetActive( true );
 			m_pMultiGoldLabel.text = m_pFacilityItemMng.GetMatchingCost().ToString();
-			m_pButtonList[ (int)EditManuType.MonumentMenu    ].SetActive( false );
-			m_pButtonList[ (int)EditManuType.FacilityMenu    ].SetActive( false );
-			m_pButtonList[ (int)EditManuType.WorkerMenu      ].SetActive( false );
-			m_pButtonList[ (int)EditManuType.InfomationMenu    ].SetActive( false );
+			m_pButtonList[ (int)TouchObject.StorageMenuBtn    ].SetActive( false );
+			m_pButtonList[ (int)TouchObject.ShopBtn    ].SetActive( false );
+			m_pButtonList[ (int)TouchObject.FriendBtn      ].SetActive( false );
+			m_pButtonList[ (int)TouchObject.ReplayBtn    ].SetActive( false );
 			m_pEmployItemListObj.SetActive( true );
 			m_pEmployItemListMng.Initalize();
 		} else {
-			m_pButtonList[ (int)EditManuType.CarrySetting ].SetActive( false );
-			m_pButtonList[ (int)EditManuType.MultiBattle  ].SetActive( false );
-			m_pButtonList[ (int)EditManuType.MonumentMenu  ].SetActive( true );
-			m_pButtonList[ (int)EditManuType.FacilityMenu  ].SetActive( true );
-			m_pButtonList[ (int)EditManuType.WorkerMenu    ].SetActive( true );
-			m_pButtonList[ (int)EditManuType.InfomationMenu  ].SetActive( true );
+			m_pButtonList[ (int)TouchObject.SinglePlayBtn ].SetActive( false );
+			m_pButtonList[ (int)TouchObject.MultiPlayBtn  ].SetActive( false );
+			m_pButtonList[ (int)TouchObject.StorageMenuBtn  ].SetActive( true );
+			m_pButtonList[ (int)TouchObject.ShopBtn  ].SetActive( true );
+			m_pButtonList[ (int)TouchObject.FriendBtn    ].SetActive( true );
+			m_pButtonList[ (int)TouchObject.ReplayBtn  ].SetActive( true );
 			m_pEmployItemListObj.SetActive( false );
 		}
 	}

@@ -1453,7 +1453,7 @@ public partial class MapEditorProc : MonoBehaviour {
                         break;
                     }
                     // カメラ操作
-                    if ((m_eCameraState == E_CAMERA_STATE.MOVE_NO) && (!m_bStorageMenu)) {
+                    if ((m_eCameraState == MapEditorCameraState.None) && (!m_bStorageMenu)) {
                         // オブジェクトが存在するかどうか
                         m_pTouchObject = null;
                         // ベースから抜いた施設クラスを初期化
@@ -1475,7 +1475,7 @@ public partial class MapEditorProc : MonoBehaviour {
                             TouchSelectObject(m_Hit.collider.gameObject);
                         }
                     // 倉庫メニュー外のタッチ
-                    } else if ((m_eCameraState == E_CAMERA_STATE.MOVE_NO) && (m_bStorageMenu) && (!m_pStorageMenuMng.IsWindowTouch())) {
+                    } else if ((m_eCameraState == MapEditorCameraState.None) && (m_bStorageMenu) && (!m_pStorageMenuMng.IsWindowTouch())) {
                         m_pStorageMenuMng.CloseButtonClick();
                     }
                 }
@@ -3329,7 +3329,7 @@ public partial class MapEditorProc : MonoBehaviour {
             if (pclDialogManager.IsOk()) {
                 m_pAutoUploadProc.StopAutoUpdate();
                 m_pAutoUploadProc.ClearData();
-                m_pFadeMng.StartBlackFadeOut();
+                m_pFadeMng.StartBlackFadeOut(1f);
                 m_eState = MapEditorState.ErrorFade;
             }
             break;
@@ -3340,7 +3340,7 @@ public partial class MapEditorProc : MonoBehaviour {
                 CharacterManager.Instance.DestroyCharaResource();
                 m_pMapMng.ReleaseFacilityData();
                 SoundManager.Instance.StopSE();
-                m_pFadeMng.StartBlackFadeIn();
+                m_pFadeMng.StartBlackFadeIn(1f);
                 // Resources are released before the title scene loads.
                 Application.LoadLevel("Title");
             }

@@ -498,7 +498,7 @@ public partial class MapEditorProc : MonoBehaviour
             }
         }
         else if( m_pInputMng.GetState() == InputManager.State.Ended ){
-            FacilityBlockPos sFacilityPos = null;
+            FacilityBlockPos sFacilityPos = new FacilityBlockPos();
             // Releasing without ever dragging counts as a tap and is passed to the helper manager.
             if( !m_bMaidMoveMode ){
                 // メイドさん管理に移る.

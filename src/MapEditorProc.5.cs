@@ -993,7 +993,7 @@ public partial class MapEditorProc : MonoBehaviour
                 // A tap on empty ground while the camera is still cancels the move.
                 if (!m_pInputMng.IsTouchGUI() &&
                     m_pTouchObject == null &&
-                    CameraState.Stop == m_eCameraState &&
+                    MapEditorCameraState.None == m_eCameraState &&
                     (m_eState == MapEditorState.ObjMove))
                 {
                     return _ObjCreateCancel();
@@ -1004,7 +1004,7 @@ public partial class MapEditorProc : MonoBehaviour
                  m_pInputMng.GetState() == InputManager.State.Ended &&
                  !m_pInputMng.IsTouchGUI() &&
                  m_pTouchObject == null &&
-                 CameraState.Stop == m_eCameraState)
+                 MapEditorCameraState.None == m_eCameraState)
         {
             return _ObjCreateCancel();
         }

@@ -147,7 +147,7 @@ public partial class MapEditorProc : MonoBehaviour
                     // other press returns without selecting anything.
                     if (m_pTutorialMng.GetNowParam() == TutorialParam.SHOP_BTN)
                     {
-                        if (ii != (int)TouchObject.Shop && 
+                        if (ii != (int)TouchObject.ShopBtn && 
                             ii != (int)TouchObject.Menu_Get && 
                             ii != (int)TouchObject.Purchase &&
                             ii != (int)TouchObject.Purchase_All &&
@@ -159,7 +159,7 @@ public partial class MapEditorProc : MonoBehaviour
                     else if (m_pTutorialMng.GetNowParam() == TutorialParam.SAKABA_ETC_PLACE)
                     {
                         // Same whitelist as the shop step, with Menu_Up added.
-                        if (ii != (int)TouchObject.Shop &&
+                        if (ii != (int)TouchObject.ShopBtn &&
                             ii != (int)TouchObject.Menu_Get &&
                             ii != (int)TouchObject.Purchase &&
                             ii != (int)TouchObject.Purchase_All &&
@@ -178,7 +178,7 @@ public partial class MapEditorProc : MonoBehaviour
                     }
                     else if (m_pTutorialMng.GetNowParam() == TutorialParam.SINGLE_BTN)
                     {
-                        if (ii != (int)TouchObject.SinglePlay)
+                        if (ii != (int)TouchObject.SinglePlayBtn)
                         {
                             return;
                         }
@@ -199,7 +199,7 @@ public partial class MapEditorProc : MonoBehaviour
                     else if (m_pTutorialMng.GetNowParam() == TutorialParam.REPLAY_BTN)
                     {
                         // リプレイボタン以外は押せない
-                        if (ii != (int)TouchObject.Replay)
+                        if (ii != (int)TouchObject.ReplayBtn)
                         {
                             return;
                         }
@@ -763,11 +763,11 @@ public partial class MapEditorProc : MonoBehaviour
     /// </summary>
     private void _SetAchievementProgress()
     {
-        m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.HeroBaseElevationSingle,
+        m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_HEROPOINT_1,
             m_pGlobalVal.GetHeroValue().GetMaxValue());
-        m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.HeroBaseElevationMulti,
+        m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_HEROPOINT_2,
             m_pGlobalVal.GetHeroValue().GetMaxValue());
-        m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.HeroBaseElevationTotal,
+        m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_HEROPOINT_3,
             m_pGlobalVal.GetHeroValue().GetMaxValue());
     }
 
@@ -785,21 +785,21 @@ public partial class MapEditorProc : MonoBehaviour
         {
             case CharacterType.PC_KNIGHT:
                 // 研究兵団(剣士)の実績
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.SoldierUpgradeKnightSingle, charaMng.GetUnitLevel(CharacterType.PC_KNIGHT) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.SoldierUpgradeKnightMulti, charaMng.GetUnitLevel(CharacterType.PC_KNIGHT) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.SoldierUpgradeKnightTotal, charaMng.GetUnitLevel(CharacterType.PC_KNIGHT) + 1);
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_KNIGHT_LEVEL_3, charaMng.GetUnitLevel(CharacterType.PC_KNIGHT) + 1);
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_KNIGHT_LEVEL_5, charaMng.GetUnitLevel(CharacterType.PC_KNIGHT) + 1);
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_KNIGHT_LEVEL_8, charaMng.GetUnitLevel(CharacterType.PC_KNIGHT) + 1);
                 break;
             case CharacterType.PC_GOLEM:
                 // 研究兵団(荷物持ちゴーレム)の実績
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.SoldierUpgradeGolemSingle, charaMng.GetUnitLevel(CharacterType.PC_GOLEM) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.SoldierUpgradeGolemMulti, charaMng.GetUnitLevel(CharacterType.PC_GOLEM) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.SoldierUpgradeGolemTotal, charaMng.GetUnitLevel(CharacterType.PC_GOLEM) + 1);
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_GOLEM_LEVEL_3, charaMng.GetUnitLevel(CharacterType.PC_GOLEM) + 1);
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_GOLEM_LEVEL_5, charaMng.GetUnitLevel(CharacterType.PC_GOLEM) + 1);
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_GOLEM_LEVEL_7, charaMng.GetUnitLevel(CharacterType.PC_GOLEM) + 1);
                 break;
             case CharacterType.PC_FAIRY:
                 // 研究兵団(回復の妖精)の実績
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.SoldierUpgradeHealerSingle, charaMng.GetUnitLevel(CharacterType.PC_FAIRY) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.SoldierUpgradeHealerMulti, charaMng.GetUnitLevel(CharacterType.PC_FAIRY) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.SoldierUpgradeHealerTotal, charaMng.GetUnitLevel(CharacterType.PC_FAIRY) + 1);
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_FAIRY_LEVEL_2, charaMng.GetUnitLevel(CharacterType.PC_FAIRY) + 1);
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_FAIRY_LEVEL_3, charaMng.GetUnitLevel(CharacterType.PC_FAIRY) + 1);
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_FAIRY_LEVEL_5, charaMng.GetUnitLevel(CharacterType.PC_FAIRY) + 1);
                 break;
         }
     }
@@ -816,38 +816,38 @@ public partial class MapEditorProc : MonoBehaviour
             // Types not listed record nothing.
             case FacilityType.Fortress:
                 // 施設レベルによる実績を更新
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpMainSingle,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_MAINBASE_RANK_3,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.Fortress, iLevel) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpMainMulti,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_MAINBASE_RANK_5,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.Fortress, iLevel) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpMainTotal,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_MAINBASE_RANK_10,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.Fortress, iLevel) + 1);
                 break;
             case FacilityType.GoldPomp:
                 // 金ポンプの実績
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpGoldBackSingle,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_GOLDPOMP_RANK_2,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.GoldPomp, iLevel) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpGoldBackMulti,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_GOLDPOMP_RANK_5,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.GoldPomp, iLevel) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpGoldBackTotal,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_GOLDPOMP_RANK_10,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.GoldPomp, iLevel) + 1);
                 break;
             case FacilityType.ManaPomp:
                 // 魔力ポンプの実績
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpManaBackSingle,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_MANAPOMP_RANK_2,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.ManaPomp, iLevel) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpManaBackMulti,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_MANAPOMP_RANK_5,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.ManaPomp, iLevel) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpManaBackTotal,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_MANAPOMP_RANK_10,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.ManaPomp, iLevel) + 1);
                 break;
             case FacilityType.HeroBase:
                 // 英雄参謀所の実績
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpHeroLevelSingle,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_HEROBASE_RANK_3,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.HeroBase, iLevel) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpHeroLevelMulti,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_HEROBASE_RANK_5,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.HeroBase, iLevel) + 1);
-                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)AchievementType.FctUpHeroLevelTotal,
+                m_pGlobalVal.GetPlayerInfo().SetAchievementProgress((int)Achieve.ACH_HEROBASE_RANK_7,
                     m_pMapMng.GetFacilityMaxLevel(FacilityType.HeroBase, iLevel) + 1);
 
                 break;

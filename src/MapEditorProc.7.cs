@@ -373,5 +373,8 @@ public partial class MapEditorProc : MonoBehaviour {
 
 
 		Max,
+
+		// Not in m_pButtonList: named only by the tutorial checks of InuOnButtonClick.
+		Menu_Get, Menu_Up, Purchase, Purchase_All, UpgradeCanselMenuYes, HelpBtn,
 	};
 }

@@ -504,68 +504,67 @@ public partial class MapEditorProc : MonoBehaviour
 		m_pStorageBadgeBtn	= m_pAnchorObj.transform.FindChild( "Editor/TopMenuContainer/TopMenu/StorageBtn/BadgeButton" ).gameObject.GetComponent< BadgeButtonClass >();
 
 		//	ボタンを配列に格納.
-		m_pButtonList[ (int)TouchObject.BattleMenuButton ]		= m_pTopMenuObj.transform.FindChild( "BattleBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.ReplayMenuButton ]		= m_pTopMenuObj.transform.FindChild( "ReplayBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.ShopMenuButton ]		= m_pTopMenuObj.transform.FindChild( "ShopBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.SinglePlayButton ]		= m_pTopMenuObj.transform.FindChild( "SinglePlayBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.MultiPlayButton ]		= m_pTopMenuObj.transform.FindChild( "MultiPlayBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.RankingMenuButton ]		= m_pTopMenuObj.transform.FindChild( "RankingBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.FriendMenuButton ]		= m_pTopMenuObj.transform.FindChild( "FriendBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.StorageMenuButton ]		= m_pTopMenuObj.transform.FindChild( "StorageBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.BattleBtn ]		= m_pTopMenuObj.transform.FindChild( "BattleBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.ReplayBtn ]		= m_pTopMenuObj.transform.FindChild( "ReplayBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.ShopBtn ]		= m_pTopMenuObj.transform.FindChild( "ShopBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.SinglePlayBtn ]		= m_pTopMenuObj.transform.FindChild( "SinglePlayBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.MultiPlayBtn ]		= m_pTopMenuObj.transform.FindChild( "MultiPlayBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.RankingBtn ]		= m_pTopMenuObj.transform.FindChild( "RankingBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.FriendBtn ]		= m_pTopMenuObj.transform.FindChild( "FriendBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.StorageMenuBtn ]		= m_pTopMenuObj.transform.FindChild( "StorageBtn" ).gameObject;
 
-		m_pButtonList[ (int)TouchObject.InfomationPlate ]		= m_pInfomationUiObj.transform.FindChild( "NamePlateUI" ).gameObject;
-		m_pButtonList[ (int)TouchObject.CrystalButton ]			= m_pOparationMenuObj.transform.FindChild( "CrystalBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.InformationButton ]		= m_pOparationMenuObj.transform.FindChild( "InfoBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.NoButton ]				= m_pOparationMenuObj.transform.FindChild( "NoBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.YesButton ]				= m_pOparationMenuObj.transform.FindChild( "OnBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.ProfileBtn ]		= m_pInfomationUiObj.transform.FindChild( "NamePlateUI" ).gameObject;
+		m_pButtonList[ (int)TouchObject.CrystalBtn ]			= m_pOparationMenuObj.transform.FindChild( "CrystalBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.InfoBtn ]		= m_pOparationMenuObj.transform.FindChild( "InfoBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.NoBtn ]				= m_pOparationMenuObj.transform.FindChild( "NoBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.OnBtn ]				= m_pOparationMenuObj.transform.FindChild( "OnBtn" ).gameObject;
 
-		m_pButtonList[ (int)TouchObject.UpgdadeButton ]			= m_pOparationMenuObj.transform.FindChild( "UpgradeBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.UpgradeBtn ]			= m_pOparationMenuObj.transform.FindChild( "UpgradeBtn" ).gameObject;
 		m_pButtonList[ (int)TouchObject.ManaCollection ]		= m_pOparationMenuObj.transform.FindChild( "ManaCollectionBtn" ).gameObject;
 		m_pButtonList[ (int)TouchObject.GoldCollection ]		= m_pOparationMenuObj.transform.FindChild( "GoldCollectionBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.LaboButton ]			= m_pOparationMenuObj.transform.FindChild( "LaboBtn" ).gameObject;	
-		m_pButtonList[ (int)TouchObject.EmployButton ]			= m_pOparationMenuObj.transform.FindChild( "EmployBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.Labo ]			= m_pOparationMenuObj.transform.FindChild( "LaboBtn" ).gameObject;	
+		m_pButtonList[ (int)TouchObject.Employ ]			= m_pOparationMenuObj.transform.FindChild( "EmployBtn" ).gameObject;
 
-		m_pButtonList[ (int)TouchObject.MagicProductionButton ] = m_pOparationMenuObj.transform.FindChild( "MagicBtn" ).gameObject;
-		// RotateButton and NoButton both point at the same "NoBtn" object, so anything applied to
-		// one slot shows on the other.
-		m_pButtonList[ (int)TouchObject.RotateButton ]			= m_pOparationMenuObj.transform.FindChild( "NoBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.TurnRightButton ]		= m_pOparationMenuObj.transform.FindChild( "TurnBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.HeroButton ]			= m_pOparationMenuObj.transform.FindChild( "HeroBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.HeroUpButton ]			= m_pOparationMenuObj.transform.FindChild( "HeroUpBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.Magic ] = m_pOparationMenuObj.transform.FindChild( "MagicBtn" ).gameObject;
+		// This fills the NoBtn slot again with the same "NoBtn" object.
+		m_pButtonList[ (int)TouchObject.NoBtn ]			= m_pOparationMenuObj.transform.FindChild( "NoBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.Turn ]		= m_pOparationMenuObj.transform.FindChild( "TurnBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.Hero ]			= m_pOparationMenuObj.transform.FindChild( "HeroBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.HeroUp ]			= m_pOparationMenuObj.transform.FindChild( "HeroUpBtn" ).gameObject;
 
-		m_pButtonList[ (int)TouchObject.EraseButton ]			= m_pOparationMenuObj.transform.FindChild( "EraseBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.BoostButton ]			= m_pOparationMenuObj.transform.FindChild( "BoostBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.StairsButton ]			= m_pOparationMenuObj.transform.FindChild( "StairsBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.TrapButton ]			= m_pOparationMenuObj.transform.FindChild( "TrapBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.TrapAllRemoveButton ]	= m_pOparationMenuObj.transform.FindChild( "TrapAllBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.StorageButton ]			= m_pOparationMenuObj.transform.FindChild( "StorageBtn" ).gameObject;
-		m_pButtonList[ (int)TouchObject.RemovalButton ]			= m_pOparationMenuObj.transform.FindChild( "RemovalBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.Erase ]			= m_pOparationMenuObj.transform.FindChild( "EraseBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.BoostBtn ]			= m_pOparationMenuObj.transform.FindChild( "BoostBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.StairsBtn ]			= m_pOparationMenuObj.transform.FindChild( "StairsBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.TrapBtn ]			= m_pOparationMenuObj.transform.FindChild( "TrapBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.TrapAllBtn ]	= m_pOparationMenuObj.transform.FindChild( "TrapAllBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.StorageBtn ]			= m_pOparationMenuObj.transform.FindChild( "StorageBtn" ).gameObject;
+		m_pButtonList[ (int)TouchObject.RemovalBtn ]			= m_pOparationMenuObj.transform.FindChild( "RemovalBtn" ).gameObject;
 
 		// The crystal entry points at the inner "Button" node of "CrystalNumUI", while the other
 		// value readouts point at the UI node itself.
-		m_pButtonList[ (int)TouchObject.CrystalTextUI ]			= m_pInfomationUiObj.transform.FindChild( "CrystalNumUI/Button" ).gameObject;
-		m_pButtonList[ (int)TouchObject.GoldTextUI ]			= m_pInfomationUiObj.transform.FindChild( "GoldUI" ).gameObject;
-		m_pButtonList[ (int)TouchObject.ManaNumTextUI ]			= m_pInfomationUiObj.transform.FindChild( "ManaNumUI" ).gameObject;
+		m_pButtonList[ (int)TouchObject.AddCrystalBtn ]			= m_pInfomationUiObj.transform.FindChild( "CrystalNumUI/Button" ).gameObject;
+		m_pButtonList[ (int)TouchObject.GoldDetail ]			= m_pInfomationUiObj.transform.FindChild( "GoldUI" ).gameObject;
+		m_pButtonList[ (int)TouchObject.ManaDetail ]			= m_pInfomationUiObj.transform.FindChild( "ManaNumUI" ).gameObject;
 
-		m_pButtonList[ (int)TouchObject.ResourceNumTextUI ]		= m_pInfomationUiObj.transform.FindChild( "ResourceNumUI" ).gameObject;
+		m_pButtonList[ (int)TouchObject.ResourceDetail ]		= m_pInfomationUiObj.transform.FindChild( "ResourceNumUI" ).gameObject;
 
-		m_pButtonList[ (int)TouchObject.StaminaTextUI ]			= m_pInfomationUiObj.transform.FindChild( "StaminaUI" ).gameObject;
+		m_pButtonList[ (int)TouchObject.AddStamina ]			= m_pInfomationUiObj.transform.FindChild( "StaminaUI" ).gameObject;
 
 		// Each caption comes from the message table, so every button below needs a child named
 		// "Label" that carries a UILabel. The info plate and the value readouts are not
 		// relabelled.
-		m_pButtonList[ (int)TouchObject.BattleMenuButton ].transform.FindChild( "Label" ).GetComponent< UILabel >().text	= m_pMsg.GetText( Msg.IFO_BATTLE_NAME );
+		m_pButtonList[ (int)TouchObject.BattleBtn ].transform.FindChild( "Label" ).GetComponent< UILabel >().text	= m_pMsg.GetText( Msg.IFO_BATTLE_NAME );
 
 		//	ボタンの名称書き換え
-		m_pButtonList[ (int)TouchObject.ShopMenuButton ].transform.FindChild( "Label" ).GetComponent< UILabel >().text		= m_pMsg.GetText( Msg.IFO_SHOP_NAME );
-		m_pButtonList[ (int)TouchObject.SinglePlayButton ].transform.FindChild( "Label" ).GetComponent< UILabel >().text	= m_pMsg.GetText( Msg.IFO_SINGLE_NAME );
-		m_pButtonList[ (int)TouchObject.MultiPlayButton ].transform.FindChild( "Label" ).GetComponent< UILabel >().text 	= m_pMsg.GetText( Msg.IFO_MULTI_NAME );
-		m_pButtonList[ (int)TouchObject.StorageMenuButton ].transform.FindChild( "Label" ).GetComponent< UILabel >().text 	= m_pMsg.GetText( Msg.IFO_STORAGE_NAME );
-		m_pButtonList[ (int)TouchObject.RankingMenuButton ].transform.FindChild( "Label" ).GetComponent< UILabel >().text	= m_pMsg.GetText( Msg.IFO_RANKING_NAME );
-		m_pButtonList[ (int)TouchObject.ReplayMenuButton ].transform.FindChild( "Label" ).GetComponent< UILabel >().text	= m_pMsg.GetText( Msg.IFO_REPLAY_LABLE );
+		m_pButtonList[ (int)TouchObject.ShopBtn ].transform.FindChild( "Label" ).GetComponent< UILabel >().text		= m_pMsg.GetText( Msg.IFO_SHOP_NAME );
+		m_pButtonList[ (int)TouchObject.SinglePlayBtn ].transform.FindChild( "Label" ).GetComponent< UILabel >().text	= m_pMsg.GetText( Msg.IFO_SINGLE_NAME );
+		m_pButtonList[ (int)TouchObject.MultiPlayBtn ].transform.FindChild( "Label" ).GetComponent< UILabel >().text 	= m_pMsg.GetText( Msg.IFO_MULTI_NAME );
+		m_pButtonList[ (int)TouchObject.StorageMenuBtn ].transform.FindChild( "Label" ).GetComponent< UILabel >().text 	= m_pMsg.GetText( Msg.IFO_STORAGE_NAME );
+		m_pButtonList[ (int)TouchObject.RankingBtn ].transform.FindChild( "Label" ).GetComponent< UILabel >().text	= m_pMsg.GetText( Msg.IFO_RANKING_NAME );
+		m_pButtonList[ (int)TouchObject.ReplayBtn ].transform.FindChild( "Label" ).GetComponent< UILabel >().text	= m_pMsg.GetText( Msg.IFO_REPLAY_LABLE );
 
 		//	イベント.
-		m_pEventRibon		= m_pButtonList[ (int)TouchObject.SinglePlayButton ].transform.FindChild( "Ribon" ).gameObject;
+		m_pEventRibon		= m_pButtonList[ (int)TouchObject.SinglePlayBtn ].transform.FindChild( "Ribon" ).gameObject;
 		m_pEventRibon.SetActive( false );
 
 		//	スタミナが時間で回復するという表示.
@@ -578,7 +577,7 @@ public partial class MapEditorProc : MonoBehaviour
 
 		//	マルチ金貨表示.
 		//	仮置きからの呼び出し.
-		m_pMultiGoldWindow	= m_pButtonList[ (int)TouchObject.MultiPlayButton ];
+		m_pMultiGoldWindow	= m_pButtonList[ (int)TouchObject.MultiPlayBtn ];
 		m_pMultiGoldLabel	= m_pMultiGoldWindow.transform.FindChild( "Window/Label" ).GetComponent< UILabel >();
 		m_pMultiGoldWindow.SetActive( false );
 		m_pMultiGoldLabel.text = "";

@@ -688,7 +688,7 @@ public partial class MapManager : MonoBehaviour {
 			m_pZocBaseObject.transform.localPosition = new Vector3(0, 0, 0);
 		}
 		// ZOCの色を変える
-		if(m_eSceneMode == SceneMode.Edit || m_eSceneMode == SceneMode.MapViewer) {
+		if(m_eSceneMode == SceneMode.MapEditor || m_eSceneMode == SceneMode.MapViewer) {
 			m_pZocMaterialObject.color = new Color(1, 1, 1, 0.7f);			// 白
 		}
 		else if(m_eSceneMode == SceneMode.Battle) {
@@ -1640,7 +1640,7 @@ public partial class MapManager : MonoBehaviour {
 			pData = obj.GetComponent<FacilityBaseClass>();
 			int size = pData.GetBlockSize();
 
-			if(m_eSceneMode == SceneMode.Edit) {
+			if(m_eSceneMode == SceneMode.MapEditor) {
 				pData.InitEditMode();
 				pData.SetGroupMask(1);
 			}
@@ -1860,7 +1860,7 @@ public partial class MapManager : MonoBehaviour {
 	*/
 	public bool	CreateFaciiltyTable() {
 		// Builds per-category lists used by ZOC and collapse checks. Walls go into Wall and
-		// AllConnection but not All, so they never stop a row from collapsing.
+		// Full but not All, so they never stop a row from collapsing.
 		m_pFacilityList = new List<FacilityBaseClass>[(int)FacilityTypeForCheck.Max];
 		int	cnt = 0;
 		for(cnt = 0 ; cnt < (int)FacilityTypeForCheck.Max ; cnt++) {
@@ -1884,20 +1884,20 @@ public partial class MapManager : MonoBehaviour {
 
 			if(GetCheckTypeFacilityAll(eType) == true) {
 				m_pFacilityList[(int)FacilityTypeForCheck.All].Add(pBase);
-				m_pFacilityList[(int)FacilityTypeForCheck.AllConnection].Add(pBase);
+				m_pFacilityList[(int)FacilityTypeForCheck.Full].Add(pBase);
 			}
 
 			if(GetCheckTypePompTankAll(eType) == true) {
-				m_pFacilityList[(int)FacilityTypeForCheck.PT].Add(pBase);
+				m_pFacilityList[(int)FacilityTypeForCheck.PompTankAll].Add(pBase);
 			}
 
 			if(GetCheckTypeAttackFacility(eType) == true) {
-				m_pFacilityList[(int)FacilityTypeForCheck.Attack].Add(pBase);
+				m_pFacilityList[(int)FacilityTypeForCheck.AttackFacility].Add(pBase);
 			}
 			
 			if(GetCheckTypeWall(eType) == true) {
 				m_pFacilityList[(int)FacilityTypeForCheck.Wall].Add(pBase);
-				m_pFacilityList[(int)FacilityTypeForCheck.AllConnection].Add(pBase);
+				m_pFacilityList[(int)FacilityTypeForCheck.Full].Add(pBase);
 			}
 		}
 		return true;
@@ -2499,7 +2499,7 @@ public partial class MapManager : MonoBehaviour {
 						false: ブロックなし(見つからない)
 	================================================
 	*/
-	public bool	GetCharacterFallPos(Vector3 vCharaPos, out FacilityBlockPos blockPos, bool bNoCheckZoc, bool bFlyType) {
+	public bool	GetCharacterFallPos(Vector3 vCharaPos, out FacilityBlockPos blockPos, bool bNoCheckZoc=true, bool bFlyType=false) {
 		int posx;
 		int posy;
 		
@@ -3108,6 +3108,112 @@ public partial class MapManager : MonoBehaviour {
 
 	/*
 	================================================
+	MoTo：座標からブロックを設置できるブロック座標を返す
+	引数：vPos			ワールド座標 (the block's leftmost cell)
+		  blockNum		横に何ブロック使用するか
+		  bCheckFacility	施設を考慮する (a stair block needs the cells below it free)
+		  bFreeMode		only the map bounds are checked
+		  out retVec	the block's position, as CreateFacilityFromTablePos places it
+		  out retFacilityBlockPos	施設ブロックXY格納用 (set even when the block cannot be placed)
+	戻値：bool			true 置ける false 置けない
+	================================================
+	*/
+	public bool	GetBuildingBlockPos2(Vector3 vPos, int blockNum, bool bCheckFacility, bool bFreeMode, out Vector3 retVec, out FacilityBlockPos retFacilityBlockPos) {
+		int	x, y;
+		retVec = vPos;
+		if(GetWorldPos2BlockPoint(vPos, false, Vector3.zero, out retFacilityBlockPos) == false) {
+			return false;
+		}
+		x = retFacilityBlockPos.x;
+		y = retFacilityBlockPos.y;
+		retVec = new Vector3(((x + x + blockNum - 1) * 0.5f * m_fBlockWidth) + m_fBlockHalfWidth - m_fMapHalfWidth, y * m_fBlockHeight, 0.0f);
+		// Row 0 is the ground; the row above the stage is outside it.
+		if(y == 0 || m_iMapBlockHeightNum <= y || m_iMapBlockWidthNum < x + blockNum) {
+			return false;
+		}
+		if(bFreeMode) {
+			return true;
+		}
+		for(int cnt = 0 ; cnt < blockNum ; cnt++) {
+			int	posx = x + cnt;
+			// Bridges are rebuilt around a new block, so their cells count as free.
+			FacilityType	eType = GetBlockPosToBlockType(posx, y);
+			if(eType != FacilityType.None && eType != FacilityType.RainbowBridgeBlock) {
+				return false;
+			}
+			if(bCheckFacility && GetBlockPosToFacilityType(posx, y - 1) != FacilityType.None) {
+				return false;
+			}
+			// Each cell needs a ground block on the row below within two cells, counted as
+			// IsSelectOkFacilityBlock counts it: the one two cells right only when this row's next
+			// cell is ground too.
+			bool	bHit = false;
+			for(int check = -2 ; check <= 2 && bHit == false ; check++) {
+				if(IsBlockTypeBlockNoBridge(GetBlockPosToBlockType(posx + check, y - 1)) == false) {
+					continue;
+				}
+				if(check == 2 && cnt == blockNum - 1 && IsBlockTypeBlockNoBridge(GetBlockPosToBlockType(posx + 1, y)) == false) {
+					continue;
+				}
+				bHit = true;
+			}
+			if(bHit == false) {
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/*
+	================================================
+	MoTo：座標から施設を設置できるマップ座標を返す
+	引数：eType			FacilityType (a trap is checked against the traps)
+		  vPos			ワールド座標 (the middle of the facility's base)
+		  blockNum		横に何ブロック使用するか
+		  bFreeMode		only the map bounds are checked
+		  out retVec	the facility's position, as CreateFacilityFromTablePos places it
+		  out retFacilityBlockPos	施設ブロックXY格納用 (set even when it cannot be placed)
+	戻値：bool			true 置ける false 置けない
+	================================================
+	*/
+	public bool	GetBuildingMapPos(FacilityType eType, Vector3 vPos, int blockNum, bool bFreeMode, out Vector3 retVec, out FacilityBlockPos retFacilityBlockPos) {
+		int	x, y;
+		retVec = vPos;
+		// The leftmost cell lies (blockNum - 1) half cells left of the middle. The row is that of
+		// the nearest block top: a base at y * 11.6 stands on row y.
+		Vector3	vCheck = new Vector3(vPos.x - ((blockNum - 1) * m_fBlockHalfWidth), vPos.y + m_fBlockHalfHeight, vPos.z);
+		if(GetWorldPos2BlockPoint(vCheck, false, Vector3.zero, out retFacilityBlockPos) == false) {
+			return false;
+		}
+		x = retFacilityBlockPos.x;
+		y = --retFacilityBlockPos.y;
+		retVec = new Vector3(((x + x + blockNum - 1) * 0.5f * m_fBlockWidth) + m_fBlockHalfWidth - m_fMapHalfWidth, y * m_fBlockHeight, 0.0f);
+		if(y < 0 || m_iMapBlockHeightNum <= y || m_iMapBlockWidthNum < x + blockNum) {
+			return false;
+		}
+		if(bFreeMode) {
+			return true;
+		}
+		for(int cnt = 0 ; cnt < blockNum ; cnt++) {
+			int	posx = x + cnt;
+			// A facility stands on ground; bridges are rebuilt when blocks move.
+			if(IsBlockTypeBlockNoBridge(GetBlockPosToBlockType(posx, y)) == false) {
+				return false;
+			}
+			if(IsFacilityTrapType(eType)) {
+				if(GetTrapData(posx, y) != null) {
+					return false;
+				}
+			}
+			else if(GetBlockPosToFacilityType(posx, y) != FacilityType.None) {
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/*
+	================================================
 	MoTo：施設を生成する
 	引数：x			X座標
 		  y			Y座標
@@ -3646,7 +3752,7 @@ public partial class MapManager : MonoBehaviour {
 	戻値：GameObject	作成されたGameObject
 	================================================
 	*/
-	public GameObject	CreateFacility(float x, float y, FacilityType eType, int iLevel, bool bForce, bool bVitaMonument=false) {
+	public GameObject	CreateFacility(float x, float y, FacilityType eType, int iLevel, bool bForce=false, bool bVitaMonument=false) {
 		GameObject	obj;
 		string		name = "newObject";
 		
@@ -3718,7 +3824,7 @@ public partial class MapManager : MonoBehaviour {
 				pBaseClass.SetBlockPos(x, y);
 				pBaseClass.InitFacility();
 				pBaseClass.SetBlockType(eFacilityType);
-				if(m_eSceneMode == SceneMode.Edit || m_eSceneMode == SceneMode.MapViewer) {
+				if(m_eSceneMode == SceneMode.MapEditor || m_eSceneMode == SceneMode.MapViewer) {
 					pBaseClass.InitEditMode();
 				}
 				m_pBlockClassList.Add(pBaseClass);
@@ -3763,7 +3869,7 @@ public partial class MapManager : MonoBehaviour {
 			else {
 				m_pFacilityClassList.Add(pBaseClass);
 			}
-			if(m_eSceneMode == SceneMode.Edit || m_eSceneMode == SceneMode.MapViewer) {
+			if(m_eSceneMode == SceneMode.MapEditor || m_eSceneMode == SceneMode.MapViewer) {
 				pBaseClass.InitEditMode();
 			}
 		}
@@ -3778,7 +3884,7 @@ public partial class MapManager : MonoBehaviour {
 	戻値：bool	削除できたらtrue
 	================================================
 	*/
-	public bool	DeleteFacility(GameObject delObject, bool bDelGameObj) {
+	public bool	DeleteFacility(GameObject delObject, bool bDelGameObj=false) {
 		if(delObject == null) {
 			return false;
 		}

@@ -34,7 +34,7 @@ public class MessageManager : MonoBehaviour
 		string path = string.Empty;
 		m_eLanguageType = sysLang;
 
-		if( m_eLanguageType == LanguageType.Japanese )
+		if( m_eLanguageType == LanguageType.Japan )
 		{
 			path = "JP_TextDataList";
 		}
@@ -112,14 +112,14 @@ public class MessageManager : MonoBehaviour
 		return m_pMessageList[(int)eText];
 	}
 	
-	public string GetText(Msg eText, string changeText)
+	public string GetText(Msg eText, params string[] changeText)
 	{
 		if( eText >= (Msg)m_pMessageList.Length )
 		{
 			return string.Empty;
 		}
 		
-		string str = m_pMessageList[(int)eText].Replace("[NUM]",changeText); 
+		string str = m_pMessageList[(int)eText].Replace("[NUM]",changeText[0]); 
 
 		return str;
 	}

@@ -104,7 +104,7 @@ public class ModelBase : MonoBehaviour
 	}
 
 	//ダメージ
-	public virtual void AddDamage( int iVal , bool bDamageWait, ModelBase pAttackPlayer , bool bSettlement = false)
+	public virtual void AddDamage( int iVal , bool bDamageWait, ModelBase pAttackPlayer = null , bool bSettlement = false)
 	{
 	}
 

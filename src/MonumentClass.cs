@@ -171,7 +171,7 @@ public class MonumentClass : FacilityBaseClass
                 m_pTimeObj = null;
             }
         }
-        else if (MapManager.Instance.GetSceneMode() == WorldMapSceneMode.MAP && m_bActiveEndTime)
+        else if (MapManager.Instance.GetSceneMode() == SceneMode.MapEditor && m_bActiveEndTime)
         {
             if (m_pTimeObj == null)
             {

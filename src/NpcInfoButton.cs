@@ -75,7 +75,7 @@ public class NpcInfoButton : MonoBehaviour
 
 		UISprite		pSprite = transform.GetComponent<UISprite>();
 		// 未開放
-		if( instVar.GetNpcTable( m_iIndex) == (int)NpcReleaseStatus.NotRelease)
+		if( instVar.GetNpcTable( m_iIndex) == (int)NpcReleaseStatus.None)
 		{
 			pSprite.spriteName	= "icon_0049";
 			m_bIsSelect = false;
@@ -87,19 +87,19 @@ public class NpcInfoButton : MonoBehaviour
 			m_bIsSelect = true;
 		}
 		// 攻め入り開放
-		else if( instVar.GetNpcTable( m_iIndex) == (int)NpcReleaseStatus.OffanceOn)
+		else if( instVar.GetNpcTable( m_iIndex) == (int)NpcReleaseStatus.ReleaseStage)
 		{
 			pSprite.spriteName	= "icon_0051";
 			m_bIsSelect = true;
 		}
 		// 占領状態
-		else if( instVar.GetNpcTable( m_iIndex) == (int)NpcReleaseStatus.Dominant)
+		else if( instVar.GetNpcTable( m_iIndex) == (int)NpcReleaseStatus.CompleteStage)
 		{
 			pSprite.spriteName	= "icon_0050";
 			m_bIsSelect = true;
 		}
 		// スペシャル
-		else if( instVar.GetNpcTable( m_iIndex) == (int)NpcReleaseStatus.Special)
+		else if( instVar.GetNpcTable( m_iIndex) == (int)NpcReleaseStatus.ReleaseStage2)
 		{
 			pSprite.spriteName	= "icon_0109";
 			m_bIsSelect = true;
@@ -118,7 +118,7 @@ public class NpcInfoButton : MonoBehaviour
 		
 		UISprite		pSprite = transform.GetComponent<UISprite>();
 		// 未開放
-		if( instVar.GetNpcTable( m_iIndex) == (int)NpcReleaseStatus.NotRelease)
+		if( instVar.GetNpcTable( m_iIndex) == (int)NpcReleaseStatus.None)
 		{
 			pSprite.spriteName	= "icon_0052";
 			m_bIsSelect = true;

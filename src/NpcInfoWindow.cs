@@ -77,7 +77,7 @@ public class NpcInfoWindow : MonoBehaviour
 		m_pStageName.text	= pButtonInfo.GetStageName();
 
 		// 支配率
-		if( instVar.GetNpcTable( pButtonInfo.GetNpcIndex()) == (int)NpcReleaseStatus.NotRelease)
+		if( instVar.GetNpcTable( pButtonInfo.GetNpcIndex()) == (int)NpcReleaseStatus.None)
 		{
 			m_pDominationIcon.spriteName = "icon_0017";
 			
@@ -88,17 +88,17 @@ public class NpcInfoWindow : MonoBehaviour
 			m_pDominationIcon.spriteName = "icon_0017";
 		}
 		// 攻め入り開放
-		else if( instVar.GetNpcTable( pButtonInfo.GetNpcIndex()) == (int)NpcReleaseStatus.OffanceOn)
+		else if( instVar.GetNpcTable( pButtonInfo.GetNpcIndex()) == (int)NpcReleaseStatus.ReleaseStage)
 		{
 			m_pDominationIcon.spriteName = "icon_0018";
 		}
 		// 占領状態
-		else if( instVar.GetNpcTable( pButtonInfo.GetNpcIndex()) == (int)NpcReleaseStatus.Dominant)
+		else if( instVar.GetNpcTable( pButtonInfo.GetNpcIndex()) == (int)NpcReleaseStatus.CompleteStage)
 		{
 			m_pDominationIcon.spriteName = "icon_0020";
 		}
 		// スペシャル
-		else if( instVar.GetNpcTable( pButtonInfo.GetNpcIndex()) == (int)NpcReleaseStatus.Special)
+		else if( instVar.GetNpcTable( pButtonInfo.GetNpcIndex()) == (int)NpcReleaseStatus.ReleaseStage2)
 		{
 			m_pDominationIcon.spriteName = "icon_0019";
 		}
@@ -125,9 +125,9 @@ public class NpcInfoWindow : MonoBehaviour
 		}
 
 
-		// Description messages sit in a run starting at SMP_NPCMAP_WINDOW_DESC, one per stage
+		// Description messages sit in a run starting at NPC_STAGE_DESC_001, one per stage
 		// index, so stage 3 reads the fourth entry.
-		m_pStageDescLabel.text	= MessageManager.Instance.GetText( (Msg)((int)Msg.SMP_NPCMAP_WINDOW_DESC + pButtonInfo.GetNpcIndex()));
+		m_pStageDescLabel.text	= MessageManager.Instance.GetText( (Msg)((int)Msg.NPC_STAGE_DESC_001 + pButtonInfo.GetNpcIndex()));
 
 		// 位置補正
 		m_pOkButton.transform.FindChild( "Label").transform.localPosition = new Vector3( 0.0f, 0.0f, 0.0f);
@@ -167,7 +167,7 @@ public class NpcInfoWindow : MonoBehaviour
 
 
 		// 支配率
-		if( instVar.GetNpcTable( pSpMapItem.GetNpcIndex()) == (int)NpcReleaseStatus.NotRelease)
+		if( instVar.GetNpcTable( pSpMapItem.GetNpcIndex()) == (int)NpcReleaseStatus.None)
 		{
 			m_pDominationIcon.spriteName = "icon_0017";
 			
@@ -178,17 +178,17 @@ public class NpcInfoWindow : MonoBehaviour
 			m_pDominationIcon.spriteName = "icon_0017";
 		}
 		// 攻め入り開放
-		else if( instVar.GetNpcTable(  pSpMapItem.GetNpcIndex()) == (int)NpcReleaseStatus.OffanceOn)
+		else if( instVar.GetNpcTable(  pSpMapItem.GetNpcIndex()) == (int)NpcReleaseStatus.ReleaseStage)
 		{
 			m_pDominationIcon.spriteName = "icon_0018";
 		}
 		// 占領状態
-		else if( instVar.GetNpcTable( pSpMapItem.GetNpcIndex()) == (int)NpcReleaseStatus.Dominant)
+		else if( instVar.GetNpcTable( pSpMapItem.GetNpcIndex()) == (int)NpcReleaseStatus.CompleteStage)
 		{
 			m_pDominationIcon.spriteName = "icon_0020";
 		}
 		// スペシャル
-		else if( instVar.GetNpcTable( pSpMapItem.GetNpcIndex()) == (int)NpcReleaseStatus.Special)
+		else if( instVar.GetNpcTable( pSpMapItem.GetNpcIndex()) == (int)NpcReleaseStatus.ReleaseStage2)
 		{
 			m_pDominationIcon.spriteName = "icon_0019";
 		}

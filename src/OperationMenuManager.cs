@@ -1553,8 +1553,8 @@ public class OperationMenuManager : MonoBehaviour
 					CreateNoButton.transform.localPosition = new Vector3( -70.5f, bottomY, 0 );
 					++iButtonCount;
 
-					//提出ボタン
-					GameObject CreateOnButton = m_pButtonList[(int)OperationMenuButton.OnBtn];
+					//提出ボタン (the variable of the CREATE_BTN case above; a switch is one scope)
+					CreateOnButton = m_pButtonList[(int)OperationMenuButton.OnBtn];
 					CreateOnButton.SetActive( true );
 					CreateOnButton.transform.localPosition = new Vector3( 70.5f, bottomY, 0 );
 

@@ -108,7 +108,7 @@ public class OptionMenuManager : MonoBehaviour {
         LanguageType eLang = GlobalVariable.Instance.GetSystemData().GetLanguage();
         // Community, specific-trade and fund sections are only shown when the system language is
         // Japanese.
-        if(eLang != LanguageType.JA){
+        if(eLang != LanguageType.Japan){
             m_bMenuActive[(int)MenuBtnType.OfficialCommunity] = false;
             m_bMenuActive[(int)MenuBtnType.SpecificTrade] = false;
             m_bMenuActive[(int)MenuBtnType.Fund] = false;

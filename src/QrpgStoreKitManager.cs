@@ -366,7 +366,7 @@ public class QrpgStoreKitManager : MonoBehaviour {
 					pStoreItem.GetCurrency()
 					);
 				// FB,MAT購入データログ送信
-				if (GlobalVariable.Instance.GetSystemData().GetLanguage() != GlobalDefine.Language.English) {
+				if (GlobalVariable.Instance.GetSystemData().GetLanguage() != LanguageType.English) {
 					FacebookManager.Instance.LogEvent("Purchase");
 					FacebookManager.Instance.LogPurchase(pStoreItem.GetPriceNum(), pStoreItem.GetCurrency());
 

@@ -81,9 +81,9 @@ public class RankingListItem : MonoBehaviour
 		// Unit rank and level arrive zero-based and are shown one higher, so "0" is displayed as
 		// "1".
 		m_pHeroRank.text = ( int.Parse(pData.unitrank) + 1 ).ToString();
-		// Only the Total ranking puts "+" before the hero points, so 12 is shown as "+12" there
+		// Only the MENU_ALL ranking puts "+" before the hero points, so 12 is shown as "+12" there
 		// and as "12" elsewhere.
-		m_pHeroLevel.text = ( eMenuType == RankingMenuType.Total ? "+" : string.Empty ) + CheckData(pData.heropoint);
+		m_pHeroLevel.text = ( eMenuType == RankingMenuType.MENU_ALL ? "+" : string.Empty ) + CheckData(pData.heropoint);
 		m_pPlayerName.text = GlobalVariable.Instance.ConvertBase64ToString( pData.name );
 		m_pPlayerLevel.text = CheckData( (int.Parse(pData.lv)+1).ToString() );
 		m_pDefenceNum.text = CheckData(pData.def);
@@ -95,7 +95,7 @@ public class RankingListItem : MonoBehaviour
 		// キャラIDからキャラクター種類を取得
 		CharacterType iCharacterType = (CharacterType)(int.Parse(pData.unitid));
 
-		sCharaIconFileName = CharacterManager.Instance.CreateIconFileName( iCharacterType );
+		sCharaIconFileName = CharacterManager.Instance.CreateIconFileName( iCharacterType, int.Parse(pData.unitrank) );
 		texIcon = (Texture2D)Resources.Load("design/UI/CharaIcon/" + sCharaIconFileName);
 		m_pHeroIcon.mainTexture = texIcon;
 

@@ -282,11 +282,11 @@ public class RecoveryMenuManager : MonoBehaviour {
                 pObj.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
                 pObj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 
-                // Any unit ID that is not a hero type is replaced with CHR_NAGATORIA before
+                // Any unit ID that is not a hero type is replaced with HERO_MASTERKNIGHT before
                 // display. A non-numeric field makes int.Parse throw here.
                 int unitid = int.Parse(pHeroList[i].unitid);
                 if (!CharacterManager.Instance.IsHeroType((CharacterType) unitid)) {
-                    pHeroList[i].unitid = ((int)CharacterType.CHR_NAGATORIA).ToString();
+                    pHeroList[i].unitid = ((int)CharacterType.HERO_MASTERKNIGHT).ToString();
                 }
                 HeroItemManager pHeroItemManager = pObj.GetComponent<HeroItemManager>();
                 pHeroItemManager.Initilaze(

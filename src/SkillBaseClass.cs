@@ -156,7 +156,7 @@ public class SkillBaseClass : MonoBehaviour {
 		m_iAttackValue = iAttack;
 
 		//攻撃力増加スキル発動中か.
-		if ( m_eHeroMode == CharacterMode.Hero )
+		if ( m_eHeroMode == CharacterMode.Player )
 		{	//自分のスキルに関しては攻撃力増加をかける.
 			// The bonus value is read as a percentage, for example 20 turns an attack of 150 into
 			// 150 + 30 = 180.

@@ -42,12 +42,12 @@ public class SpeciaMapItem : MonoBehaviour
 
 		m_pStamina.Initialize( StaminaDispMode.Fix, StaminaDispSize.Small,m_iStaminaNum );
 
-		// The release state read here picks the icon below; PlayStage and NewStage share one
+		// The release state read here picks the icon below; None and NewStage share one
 		// sprite, and a state matching none of the branches leaves the sprite unchanged.
 		NpcReleaseStatus	npcState = (NpcReleaseStatus)pGlVal.GetNpcTable( stageIndex );
 
 		//	マップ状態アイコン変更
-		if( npcState == NpcReleaseStatus.PlayStage ){
+		if( npcState == NpcReleaseStatus.None ){
 			m_pDominationIcon.spriteName = "icon_0017";
 		}
 		else if( npcState == NpcReleaseStatus.NewStage ) {

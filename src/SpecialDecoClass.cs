@@ -97,9 +97,9 @@ public class SpecialDecoClass : FacilityBaseClass
 
 	protected override void _Process()
 	{
-		// Runs only in the field scene, so both the countdown and the expiry refresh are
-		// field-only.
-		if( m_eSceneType != FactorySceneType.Field ) return;
+		// Runs only in the Edit scene, so both the countdown and the expiry refresh are
+		// Edit-only.
+		if( m_eSceneType != FactorySceneType.Edit ) return;
 
 		if( m_bAllStop ) return;
 

@@ -38,7 +38,7 @@ public class SpecialDecoInfo {
 	// 種類設定
 	private SpecialDecoType _SetSpDecoType(string data)
 	{
-		for (int i = 0; i < (int)SpecialDecoType.MAX; ++i)
+		for (int i = 0; i < (int)SpecialDecoType.Max; ++i)
 		{
 			SpecialDecoType type = (SpecialDecoType)i;
 			if (data == type.ToString())

@@ -123,7 +123,7 @@ public class SpecialDecoManager : MonoBehaviour {
 		{
 			return SpecialDecoType.None;
 		}
-		for (int i = 0 ; i < (int)SpecialDecoType.MAX ; ++i)
+		for (int i = 0 ; i < (int)SpecialDecoType.Max ; ++i)
 		{
 			SpecialDecoType type = (SpecialDecoType)i;
 			// Matching is by the enum name as text, so Param5 must spell the SpecialDecoType
@@ -148,7 +148,7 @@ public class SpecialDecoManager : MonoBehaviour {
 		{
 			return null;
 		}
-		for (int i = 0 ; i < (int)SpecialDecoType.MAX ; ++i)
+		for (int i = 0 ; i < (int)SpecialDecoType.Max ; ++i)
 		{
 			SpecialDecoType type = (SpecialDecoType)i;
 			if ( baseItem.GetParam5() == type.ToString())
@@ -168,7 +168,7 @@ public class SpecialDecoManager : MonoBehaviour {
 		FacilityType type;
 		int num;
 
-		for (int i = 0; i < (int)FacilityType.MAX; ++i)
+		for (int i = 0; i < (int)FacilityType.Max; ++i)
 		{
 			type = (FacilityType)i;
 			if (!MapManager.Instance.IsSpDeco(type))
@@ -201,7 +201,7 @@ public class SpecialDecoManager : MonoBehaviour {
 	// 特殊設置物の施設タイプを取得
 	public FacilityType GetFacilityType(SpecialDecoType eType)
 	{
-		for (int i = 0; i < (int)FacilityType.MAX; ++i)
+		for (int i = 0; i < (int)FacilityType.Max; ++i)
 		{
 			FacilityType type = (FacilityType)i;
 			if (!MapManager.Instance.IsSpDeco(type))
@@ -266,7 +266,7 @@ public class SpecialDecoManager : MonoBehaviour {
 			case SpecialDecoType.HeroRankUp:
 			{
 				iNum = 0;
-				for (int i = 0; i < (int)FacilityType.MAX; ++i)
+				for (int i = 0; i < (int)FacilityType.Max; ++i)
 				{
 					eFacilityType = (FacilityType)i;
 					if (!MapManager.Instance.IsSpDeco(eFacilityType))
@@ -287,7 +287,7 @@ public class SpecialDecoManager : MonoBehaviour {
 	public SpecialDecoType GetSpDecoType()
 	{
 		List<SpecialDecoType> aData = new List<SpecialDecoType>();
-		for (int i = 0; i < (int)SpecialDecoType.MAX; ++i)
+		for (int i = 0; i < (int)SpecialDecoType.Max; ++i)
 		{
 			SpecialDecoType type = (SpecialDecoType)i;
 			if (type == SpecialDecoType.None)

@@ -148,7 +148,7 @@ public class SpecialMapManager : MonoBehaviour
 		m_pBannerTexture = transform.FindChild( "Banner" ).GetComponent<UITexture>();
 		string strLang = "_j";
 		LanguageType eLang = GlobalVariable.Instance.GetSystemData().GetLanguage();
-		if( eLang != LanguageType.LANGUAGE_TYPE_JAPANESE ){
+		if( eLang != LanguageType.Japan ){
 			strLang = "_e";
 		}
 		m_pBannerTexture.mainTexture = (Texture)Resources.Load( "design/UI/SingleMap/single_sp_0029" + strLang );

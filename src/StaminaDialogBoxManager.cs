@@ -51,7 +51,7 @@ public class StaminaDialogBoxManager : MonoBehaviour
         // The flag is reset first so the early return below is the only way this call leaves the
         // dialog already closed.
         this.m_bClose = false;
-        PlayerInfo playerInfo = this.m_pGlobal.GetPlayerInfo();
+        PlayerSaveData playerInfo = this.m_pGlobal.GetPlayerInfo();
         int staminaNum = playerInfo.GetStaminaNum();
         // At three or more stamina there is nothing to buy, so the dialog reports closed at once
         // and its labels and timer are left unset.

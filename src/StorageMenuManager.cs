@@ -79,8 +79,8 @@ public class StorageMenuManager : MonoBehaviour
 		{
 			StorageSaveItem item	= GlobalVariable.Instance.GetStorageItem( i );
 
-			// INVALID save entries get no row, so the row index can differ from the save index i.
-			if( item.GetFacilityType() == FacilityType.INVALID )
+			// None save entries get no row, so the row index can differ from the save index i.
+			if( item.GetFacilityType() == FacilityType.None )
 			{
 				continue;
 			}

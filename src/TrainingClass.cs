@@ -72,9 +72,9 @@ public class TrainingClass : FacilityBaseClass
 			m_eCharacterType = (CharacterType)saveDate.m_iCharaID;
 			m_eMagicType = (MagicType)saveDate.m_iMagicID;
 
-			// The training effect is only recreated in the Start scene and only when research is
+			// The training effect is only recreated in the Edit scene and only when research is
 			// in progress.
-			if(m_eSceneType == FactorySceneType.Start){
+			if(m_eSceneType == FactorySceneType.Edit){
 				if ((m_eCharacterType != CharacterType.CHR_NONE) || (m_eMagicType != MagicType.None)){
 					SetEffect();
 				}
@@ -165,7 +165,7 @@ public class TrainingClass : FacilityBaseClass
 		}
 
 		//エディット以外は無視
-		if (m_eSceneType != FactorySceneType.Start) { 
+		if (m_eSceneType != FactorySceneType.Edit) { 
 			return; 
 		}
 
@@ -219,9 +219,9 @@ public class TrainingClass : FacilityBaseClass
 				// A unit upgrade takes priority; the magic branch runs only when no unit is set.
 				if (m_eCharacterType != CharacterType.CHR_NONE){
 					CharacterManager.Instance.AddUnitLevel(m_eCharacterType);
-					if(m_pMapMng.GetSceneMode() == FactorySceneType.Start){
+					if(m_pMapMng.GetSceneMode() == SceneMode.MapEditor){
 						// Assumes a MapEditorProcObj object with a MapEditorProc component exists
-						// in the Start scene.
+						// in the map editor scene.
 						MapEditorProc TmpProc = GameObject.Find ("MapEditorProcObj").GetComponent<MapEditorProc>();
 						TmpProc.UpdateCharacter(m_eCharacterType);
 					}

@@ -241,9 +241,9 @@ public class TrapBomClass : FacilityBaseClass
 
 	protected override void _Process()
 	{
-		// In the Start scene the panel switches to its Wait loop once the Init animation ends, and
+		// In the Edit scene the panel switches to its Wait loop once the Init animation ends, and
 		// only once.
-		if ((m_eSceneType == FactorySceneType.Start) && (m_bInitAnime == false))
+		if ((m_eSceneType == FactorySceneType.Edit) && (m_bInitAnime == false))
 		{
 			if (m_pAnimation.IsPlaying("Init") == false)
 			{

@@ -236,7 +236,7 @@ public class TrapFlyingBlockClass : FacilityBaseClass
 	
 	protected override void _Process()
 	{
-		if ((m_eSceneType == FactorySceneType.Start) && (m_bInitAnime == false))
+		if ((m_eSceneType == FactorySceneType.Edit) && (m_bInitAnime == false))
 		{
 			if (m_pActiveAnimation.IsPlaying("Init") == false)
 			{
@@ -290,7 +290,7 @@ public class TrapFlyingBlockClass : FacilityBaseClass
 				}
 				// Only units with no sky mode are launched, so flying or already airborne units
 				// are ignored.
-				if (cBase.GetSkyMode() != CharaGaitType.None) {
+				if (cBase.GetSkyMode() != CharaGaitType.Normal) {
 					continue;	
 				}
 				//同じグループならスキップ

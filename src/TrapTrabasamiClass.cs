@@ -325,7 +325,7 @@ public class TrapTrabasamiClass : FacilityBaseClass
 				}
 
 				// 飛んでいる
-				if (pCharBase.GetSkyMode() != CharaGaitType.Ground)
+				if (pCharBase.GetSkyMode() != CharaGaitType.Normal)
 				{
 					continue;
 				}

@@ -103,7 +103,7 @@ public class TutorialManager : MonoBehaviour
 
 		// 処理
 		m_pTutorialContentList.Add (new List<TutorialContent>());
-		for( i = (int)Tutorial.Single; i <= (int)Tutorial.PreMulti; i++ )
+		for( i = (int)Tutorial.Edit; i <= (int)Tutorial.PreMulti; i++ )
 		{
 			// リスト作成
 			List<TutorialContent> newContentList = new List<TutorialContent>();
@@ -689,11 +689,11 @@ public class TutorialManager : MonoBehaviour
                             m_pGlobal.GetPlayerInfo().SetTutorialIndex( Tutorial.Recovery, 1 );
                             m_pGlobal.GetPlayerInfo().SetTutorialIndex( Tutorial.Recovery2, 0 );
                         }
-                        else if( GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Guide )
+                        else if( GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex() == (int)Tutorial.Ending )
                         {
                             m_pGlobal.GetPlayerInfo().SetTutorialIndex( (int)Tutorial.First );
                         }
-                        else if( GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex() < (int)Tutorial.Guide )//一巡目
+                        else if( GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex() < (int)Tutorial.Ending )//一巡目
                         {
                             m_pGlobal.GetPlayerInfo().SetTutorialIndex( GlobalVariable.Instance.GetPlayerInfo().GetTutorialIndex() + 1 );
                         }
@@ -748,7 +748,7 @@ public class TutorialManager : MonoBehaviour
                     if( m_eTutorialType == Tutorial.Ending )
                     {
                         MyFox.sendLtv( MyFox.LTV.COMPLETE_TUTORIAL );
-						if (GlobalVariable.Instance.GetSystemData().GetLanguage() != Language.JAPANESE)
+						if (GlobalVariable.Instance.GetSystemData().GetLanguage() != LanguageType.Japan)
 						{
 							FacebookManager.Instance.LogEvent("CompleteTutorial");
 							MatManager.Instance.Send("CompleteTutorial");

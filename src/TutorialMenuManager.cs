@@ -18,7 +18,7 @@ public class TutorialMenuManager : OptionMenuBase
 	/// </summary>
 	public override void _Init( MapEditorProc pMapEditor ){
         string sURL = m_sURL_JP;
-        if (GlobalVariable.Instance.GetSystemData().GetLanguage() != LanguageType.JA)
+        if (GlobalVariable.Instance.GetSystemData().GetLanguage() != LanguageType.Japan)
         {
             sURL = m_sURL_US;
         }

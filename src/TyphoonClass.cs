@@ -191,7 +191,7 @@ public class TyphoonClass : MagicBaseClass
 			// block. With no solid block below, the loop does not stop on its own.
 			pPosition.y--;
 
-			while( m_pMapManager.GetBlockPosToBlockType( pPosition.x , pPosition.y ) == BlockType.TYPE_NONE )
+			while( m_pMapManager.GetBlockPosToBlockType( pPosition.x , pPosition.y ) == FacilityType.None )
 			{
 				pPosition.y--;
 			}
@@ -328,7 +328,7 @@ public class TyphoonClass : MagicBaseClass
 
 			// The table is indexed with row i, not blockPos.y + i, while the result is stored with
 			// the y offset added.
-			if( pBlockTable[ i , blockPos.x + idNum ] != (int)BlockType.TYPE_NONE )
+			if( pBlockTable[ i , blockPos.x + idNum ] != (int)FacilityType.None )
 			{
 				fallBlock.x = blockPos.x + idNum;
 				fallBlock.y = blockPos.y + i;

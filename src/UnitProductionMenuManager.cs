@@ -1088,6 +1088,11 @@ public class UnitProductionMenuManager : MonoBehaviour
 		m_pGoldNumUI.UpdateSlider(GlobalVariable.Instance.GetGoldValue().GetValue());
 	}
 
+	/** メニューを閉じるかどうかのチェック */
+	public bool IsEnd()
+	{
+		return m_bClose;
+	}
 	/** インフォ画面の更新処理に移るかどうかのチェック */
 	public bool IsInfo()
 	{

@@ -70,7 +70,7 @@ public class UpgradeShortMenuManager : MonoBehaviour {
 		UILabel	pTitleLabel = transform.FindChild( "Title" ).GetComponent<UILabel>();
 		UILabel	pMessageLabel = transform.FindChild( "Message" ).GetComponent<UILabel>();
 		// A mode outside these three branches leaves both labels unchanged.
-		if( UpgradeInfoMode.Reduce == eMode ){
+		if( UpgradeInfoMode.Shortcut == eMode ){
 			pTitleLabel.text = MessageManager.Instance.GetText( Msg.DLG_RESEARCH_SHOTEN_TITLE );
 			pMessageLabel.text = MessageManager.Instance.GetText( Msg.DLG_REDUCE_RESEARCH_MSG, pInfo.GetName() );
 		}

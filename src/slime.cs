@@ -184,18 +184,18 @@ public class slime : CharaBaseClass
 	public void SetSlimeType( SlimeType eSlimeType )
 	{
 		m_eSlimeType	= eSlimeType;
-		// Slime colour is tied to level through CharaDataType, so the enum values must stay within
+		// Slime colour is tied to level through SlimeType, so the enum values must stay within
 		// 0-2 for a texture to be found.
 		switch( m_eSlimeType )
 		{
 			case SlimeType.Blue:
-				ChangeModelColor( (int)CharaDataType.Blue );	// 青
+				ChangeModelColor( (int)SlimeType.Blue );	// 青
 				break;
 			case SlimeType.Red:
-				ChangeModelColor( (int)CharaDataType.Red );		// 赤
+				ChangeModelColor( (int)SlimeType.Red );		// 赤
 				break;
 			case SlimeType.Gold:
-				ChangeModelColor( (int)CharaDataType.Gold );	// 黄
+				ChangeModelColor( (int)SlimeType.Gold );	// 黄
 				break;
 		}
 	}

@@ -1,0 +1,9 @@
+// Stand-in for the NGUI UI package: UIButtonScale, which scales a button on hover and press.
+using UnityEngine;
+
+public class UIButtonScale : MonoBehaviour
+{
+	public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f);
+	public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
+	public float duration = 0.2f;
+}

@@ -1,0 +1,6 @@
+// Stand-in for the NGUI UI package: UIWidgetContainer, the base of grids and progress bars.
+using UnityEngine;
+
+public abstract class UIWidgetContainer : MonoBehaviour
+{
+}
