@@ -537,14 +537,14 @@ public class CharacterManager : MonoBehaviour
 		{
 			// Every unit in the All list has its collision removed first. The lists are then
 			// cleared and dropped, and the next Create builds them again.
-			for( int j = 0 ; j < (int)m_pCharaList[0].Count ; ++j )
+			for( int j = 0 ; j < (int)m_pCharaList[(int)CharacterType.All].Count ; ++j )
 			{
-				CollisionManager.Instance.RemoveCollision( m_pCharaList[0][j] );
+				CollisionManager.Instance.RemoveCollision( m_pCharaList[(int)CharacterType.All][j] );
 			}
 			
-			// The array holds Max+1 lists, one per type index from 0 through Max. Each is cleared
+			// The array holds All+1 lists, one per type index from 0 through All. Each is cleared
 			// and nulled before the array itself is released.
-			int icharaMax = (int)CharacterType.Max+1;
+			int icharaMax = (int)CharacterType.All+1;
 			for( int i = 0 ; i < icharaMax ; ++i )
 			{
 				if( m_pCharaList[i] != null )
@@ -607,8 +607,8 @@ public class CharacterManager : MonoBehaviour
 		{
 			// Lists are made lazily on the first Create. Each unit is added to both the All list
 			// and its own type's list, so removal must touch both.
-			m_pCharaList = new List<CharaBaseClass>[(int)CharacterType.Max+1];
-			for( int i = 0 ; i < (int)CharacterType.Max+1 ; ++i )
+			m_pCharaList = new List<CharaBaseClass>[(int)CharacterType.All+1];
+			for( int i = 0 ; i < (int)CharacterType.All+1 ; ++i )
 			{
 				m_pCharaList[i] = new List<CharaBaseClass>();
 			}
@@ -708,10 +708,10 @@ public class CharacterManager : MonoBehaviour
 		
 		// キャラのリストからも除外しておく.
 		// CharacterTypeがAllの方を除外
-		int index = m_pCharaList[0].IndexOf( baseClass );
+		int index = m_pCharaList[(int)CharacterType.All].IndexOf( baseClass );
 		if( index >= 0 )
 		{
-			m_pCharaList[0].RemoveAt( index );
+			m_pCharaList[(int)CharacterType.All].RemoveAt( index );
 		}
 		
 		// CharacterTypeに該当するキャラの方を除外

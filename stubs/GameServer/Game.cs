@@ -438,7 +438,7 @@ namespace GameServer
 			if (string.IsNullOrEmpty(guid) || m_players.Exists(x => x.Guid == guid)) return Fail("0100");
 			Player p = new Player();
 			p.Guid = guid;
-			p.Uid = System.Guid.NewGuid().ToString("N");
+			p.Uid = guid;	// the client logs in with its GUID as the uid (TitleManager ServerProcState.None)
 			p.Pid = (m_nextPid++).ToString();
 			p.Platform = S(d, "platformtype") ?? "0";
 			p.OnlineId = S(d, "onlineid") ?? "";
@@ -634,9 +634,13 @@ namespace GameServer
 
 		static void SetName(Player p, string b64)
 		{
+			// Names travel as Base64 of UTF-8; anything else is taken as the plain name.
+			string name;
+			try { name = Encoding.UTF8.GetString(Convert.FromBase64String(b64)); }
+			catch (FormatException) { name = b64; b64 = B64(b64); }
 			p.Name = b64;
 			p.Base["sNameArray"] = b64;
-			p.Base["sName"] = Encoding.UTF8.GetString(Convert.FromBase64String(b64));
+			p.Base["sName"] = name;
 		}
 
 		// ---------- status_cycle ----------

@@ -141,7 +141,51 @@ namespace UnityEngine
 			if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)
 				|| type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour) || type == typeof(Transform))
 				return null;
-			return AddComponent(go, type, true);
+			Component c = AddComponent(go, ScriptOf(go, type), false);
+			if (c == null) return null;
+			FillSerialized(c, 0);
+			MonoBehaviour mb = c as MonoBehaviour;
+			if (mb != null && go.InScene && go.activeInHierarchy) Awake(mb);
+			return c;
+		}
+
+		// A prefab that is asked for a script class carries the script of that kind that it is named after
+		// (prefab/character/pc_maid: maid; Prefab/facilities/bdg_GoldPomp_01: GoldPompClass), else the class asked for.
+		static Type ScriptOf(GameObject go, Type type)
+		{
+			string name = (go.m_prefab ?? go.name).Replace("_", "").ToLowerInvariant();
+			Type best = type;
+			int bestLength = 0;
+			foreach (Type t in type.Assembly.GetTypes())
+			{
+				if (!t.IsSubclassOf(type) || t.IsAbstract) continue;
+				string n = t.Name.ToLowerInvariant();
+				if (n.EndsWith("class")) n = n.Substring(0, n.Length - 5);
+				if (n.Length > bestLength && name.Contains(n)) { best = t; bestLength = n.Length; }
+			}
+			return best;
+		}
+
+		// A component that a prefab carries comes out of Unity's serializer, which leaves no serialized field null:
+		// strings are empty, arrays and lists empty, and [Serializable] classes made (nested up to 7 levels).
+		static void FillSerialized(object o, int depth)
+		{
+			for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
+					Type ft = f.FieldType;
+					object v = null;
+					if (ft == typeof(string)) v = "";
+					else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+					else if (depth < 7 && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						v = Activator.CreateInstance(ft);
+						FillSerialized(v, depth + 1);
+					}
+					if (v != null) f.SetValue(o, v);
+				}
 		}
 
 		static void Awake(MonoBehaviour mb)
@@ -355,6 +399,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject src, Transform parent, List<MonoBehaviour> made)
 		{
 			GameObject go = new GameObject(src.name, src.m_placeholder, false);
+			go.m_prefab = src.m_prefab;
 			go.tag = src.tag;
 			go.m_activeSelf = src.m_activeSelf;
 			if (parent != null) { go.m_transform.m_parent = parent; parent.m_children.Add(go.m_transform); }
@@ -365,10 +410,31 @@ namespace UnityEngine
 				Component n = c.m_destroyed ? null : AddComponent(go, c.GetType(), false);
 				if (n == null) { go.m_components.Add(new Component { m_gameObject = go, m_destroyed = true }); continue; }
 				n.CopyFrom(c);
-				if (n is MonoBehaviour) made.Add((MonoBehaviour)n);
+				if (n is MonoBehaviour) { CopySerialized(c, n, 0); made.Add((MonoBehaviour)n); }
 			}
 			foreach (Transform ch in src.m_transform.m_children) CloneTree(ch.m_gameObject, go.m_transform, made);
 			return go;
+		}
+
+		// Instantiate copies a script's serialized fields (public or [SerializeField]); a [Serializable] class is copied too, not shared
+		static void CopySerialized(object src, object dst, int depth)
+		{
+			for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) continue;
+					object v = f.GetValue(src);
+					Type ft = f.FieldType;
+					if (v is Array) v = ((Array)v).Clone();
+					else if (v != null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft, v);
+					else if (v != null && depth < 7 && ft.IsClass && ft.IsSerializable && !(v is Object) && !(v is string) && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						object copy = Activator.CreateInstance(ft);
+						CopySerialized(v, copy, depth + 1);
+						v = copy;
+					}
+					f.SetValue(dst, v);
+				}
 		}
 
 		internal static void QueueDestroy(Object obj)
