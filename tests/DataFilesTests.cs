@@ -8,6 +8,11 @@ using Xunit;
 [Collection("Engine")]
 public class DataFilesTests
 {
+	public DataFilesTests()
+	{
+		EngineHost.Reset();
+	}
+
 	static T Make<T>() where T : Component
 	{
 		return EngineHost.CreatePlaceholder(typeof(T).Name).AddComponent<T>();
@@ -21,7 +26,7 @@ public class DataFilesTests
 		return rows[..^1];
 	}
 
-	// The managers are singletons found by type: reuse one that an earlier test made.
+	// The managers are singletons found by type: make each one once.
 	static T One<T>() where T : Component
 	{
 		T found = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
@@ -129,7 +134,8 @@ public class DataFilesTests
 		One<CharacterManager>();
 		One<MagicManager>();
 		One<FacilityDataManager>();
-		One<GlobalVariable>().SetDefaultSaveData();
+		GlobalVariable gv = One<GlobalVariable>();
+		gv.SetDefaultSaveData();
 		HashSet<int> pages = new HashSet<int>();
 		string[] npc = Rows("data/NpcDataList");
 		for (int i = 0; i < npc.Length; i++)
@@ -151,5 +157,7 @@ public class DataFilesTests
 			fortress |= new FacilityBaseSaveData(f.GetData()).GetFacilityType() == FacilityType.Fortress;
 		}
 		Assert.True(fortress);
+		gv.SetEnemyInfo(npcBase);
+		Assert.Equal("NPC", npcBase.sName);
 	}
 }

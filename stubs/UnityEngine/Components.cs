@@ -293,7 +293,13 @@ namespace UnityEngine
 		public void Stop() { }
 		public bool IsPlaying(string name) { return false; }
 		public bool isPlaying { get { return false; } }
-		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states).GetEnumerator(); }
+		// a placeholder's animation stands for the prefab's clips, which the art is not here to name: 16 blank ones
+		public IEnumerator GetEnumerator()
+		{
+			if (m_states.Count == 0 && m_gameObject != null && m_gameObject.m_placeholder)
+				for (int i = 0; i < 16; i++) m_states.Add(new AnimationState { name = "clip" + i.ToString("d2") });
+			return new List<AnimationState>(m_states).GetEnumerator();
+		}
 		internal override void CopyFrom(Component src)
 		{
 			base.CopyFrom(src);

@@ -343,6 +343,16 @@ namespace UnityEngine
 			return cur;
 		}
 
+		// A prefab carries a bounded run of numbered children (tree00, tree01...): a placeholder makes them up to 31, so
+		// that code probing for the first missing one ends.
+		internal static bool PastNumberedChildren(string name)
+		{
+			int i = name.Length;
+			while (i > 0 && char.IsDigit(name[i - 1])) i--;
+			int n;
+			return i < name.Length && int.TryParse(name.Substring(i), out n) && n > 31;
+		}
+
 		internal static Transform NewPlaceholderChild(Transform parent, string name)
 		{
 			GameObject go = new GameObject(name, true, parent.m_gameObject.m_asset);

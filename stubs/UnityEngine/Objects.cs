@@ -297,7 +297,7 @@ namespace UnityEngine
 					if (c.m_gameObject.name == part) { next = c; break; }
 				if (next == null)
 				{
-					if (!cur.m_gameObject.m_placeholder) return null;
+					if (!cur.m_gameObject.m_placeholder || Runtime.PastNumberedChildren(part)) return null;
 					next = Runtime.NewPlaceholderChild(cur, part);
 				}
 				cur = next;
