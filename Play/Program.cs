@@ -38,6 +38,7 @@ namespace Play
 			GameServer.Server server = null;
 			if (Environment.GetEnvironmentVariable("QRPG_SERVER") == null)
 			{
+				if (Environment.GetEnvironmentVariable("QRPG_SERVER_STATE") == null) Environment.SetEnvironmentVariable("QRPG_SERVER_STATE", "ServerState.json");
 				server = new GameServer.Server();
 				server.Start();
 				Environment.SetEnvironmentVariable("QRPG_SERVER", server.Url);

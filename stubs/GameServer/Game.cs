@@ -9,6 +9,8 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using LitJson;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace GameServer
 {
@@ -69,6 +71,14 @@ namespace GameServer
 			if (data == null) data = Obj();
 			lock (m_lock)
 			{
+				JsonData r = Dispatch(api, uid, sid, data);
+				SaveState();
+				return r;
+			}
+		}
+
+		JsonData Dispatch(string api, string uid, string sid, JsonData data)
+		{
 				DateTime now = DateTime.Now;
 				RollPeriod(now);
 				if (api == "regist") return Regist(uid, data, now);
@@ -76,7 +86,37 @@ namespace GameServer
 				Player p = uid == null ? null : m_players.Find(x => x.Uid == uid);
 				if (p == null || sid == null || p.Sid != sid) return Fail("0013");
 				return Handle(api, p, data, now);
+		}
+
+		// The state outlives the server's run when env QRPG_SERVER_STATE names a file: read at the start, written after each call.
+		static readonly string StateFile = Environment.GetEnvironmentVariable("QRPG_SERVER_STATE");
+		class SavedState { public List<Player> Players = new List<Player>(); public List<BattleLog> Logs = new List<BattleLog>(); public int NextPid, NextSeq, Period; }
+		static readonly JsonSerializerOptions StateJson = new JsonSerializerOptions { IncludeFields = true, PreferredObjectCreationHandling = JsonObjectCreationHandling.Populate, Converters = { new JsonDataConverter() } };
+		class JsonDataConverter : JsonConverter<JsonData>
+		{
+			public override JsonData Read(ref Utf8JsonReader reader, Type type, JsonSerializerOptions options)
+			{
+				using (JsonDocument doc = JsonDocument.ParseValue(ref reader)) return LitJson.JsonMapper.ToObject(doc.RootElement.GetRawText());
 			}
+			public override void Write(Utf8JsonWriter writer, JsonData value, JsonSerializerOptions options) { writer.WriteRawValue(value.ToJson()); }
+		}
+
+		public Game()
+		{
+			if (StateFile == null || !File.Exists(StateFile)) return;
+			SavedState state = JsonSerializer.Deserialize<SavedState>(File.ReadAllText(StateFile), StateJson);
+			m_players.AddRange(state.Players);
+			m_logs.AddRange(state.Logs);
+			m_nextPid = state.NextPid;
+			m_nextSeq = state.NextSeq;
+			m_period = state.Period;
+		}
+
+		void SaveState()
+		{
+			if (StateFile == null) return;
+			SavedState state = new SavedState { Players = m_players, Logs = m_logs, NextPid = m_nextPid, NextSeq = m_nextSeq, Period = m_period };
+			File.WriteAllText(StateFile, JsonSerializer.Serialize(state, StateJson));
 		}
 
 		JsonData Handle(string api, Player p, JsonData d, DateTime now)
