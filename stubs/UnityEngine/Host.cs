@@ -166,14 +166,21 @@ namespace UnityEngine
 			return best;
 		}
 
+		// the fields Unity serializes: public or [SerializeField], not readonly or [NonSerialized], up to MonoBehaviour
+		static IEnumerable<FieldInfo> SerializedFields(Type type)
+		{
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) yield return f;
+		}
+
 		// A component that a prefab carries comes out of Unity's serializer, which leaves no serialized field null:
 		// strings are empty, arrays and lists empty, and [Serializable] classes made (nested up to 7 levels).
 		static void FillSerialized(object o, int depth)
 		{
-			for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			foreach (FieldInfo f in SerializedFields(o.GetType()))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
+					if (f.GetValue(o) != null) continue;
 					Type ft = f.FieldType;
 					object v = null;
 					if (ft == typeof(string)) v = "";
@@ -429,10 +436,8 @@ namespace UnityEngine
 		// Instantiate copies a script's serialized fields (public or [SerializeField]); a [Serializable] class is copied too, not shared
 		static void CopySerialized(object src, object dst, int depth)
 		{
-			for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			foreach (FieldInfo f in SerializedFields(src.GetType()))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) continue;
 					object v = f.GetValue(src);
 					Type ft = f.FieldType;
 					if (v is Array) v = ((Array)v).Clone();
