@@ -58,6 +58,7 @@ namespace Play
 		/// <summary>Registers the scenes, loads scene 0 and runs the commands of <paramref name="input"/>.</summary>
 		public static void Run(TextReader input, TextWriter output)
 		{
+			EngineHost.PrefabScript = Prefabs.ScriptOf;
 			foreach (KeyValuePair<string, KeyValuePair<string, Type>> scene in s_drivers)
 			{
 				string name = scene.Key;

@@ -6,11 +6,12 @@ using UnityEngine;
 using Xunit;
 
 // The start (Play.Program.Run) against the server stand-in, one PlayerPrefs file per test: a new player from the
-// first start to the base, the next start logging in as the same player, and the name entry's length check.
+// first start to the base, the next start logging in as the same player, and the name entry's checks.
 [Collection("Engine")]
 public class PlayTests : IDisposable
 {
 	const string Dialog = "UI/Camera/Anchor/DialogBox(Clone)";
+	const string Information = "UI/Camera/Anchor/Editor/InfoContainer/Information";
 	readonly GameServer.Server m_pServer;
 	readonly string m_sPrefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "qrpg-play-" + Guid.NewGuid().ToString("N") + ".json");
 	readonly string m_sOldServer = Environment.GetEnvironmentVariable("QRPG_SERVER");
@@ -60,8 +61,12 @@ public class PlayTests : IDisposable
 	[Fact]
 	public void FirstStartReachesTheBaseAndTheNextLogsInAsTheSamePlayer()
 	{
-		string sOut = Run(NameEntry("Hero") + "tap " + Dialog + "/OkBtn InuOnButtonClick " + Dialog + "\nframes 600\nscene\n");
+		string sOut = Run(NameEntry("Hero") + "tap " + Dialog + "/OkBtn InuOnButtonClick " + Dialog + "\nframes 600\nscene\nlabels " + Information + "\n");
 		Assert.Contains("scene: MapEditor", sOut);
+		// The base shows the player and the resources: the gold cap is the sum over the base's gold tanks.
+		Assert.Contains(Information + "/NamePlateUI/Label: Hero", sOut);
+		Assert.Contains(Information + "/CrystalNumUI/Num: 350", sOut);
+		Assert.Contains(Information + "/GoldUI/Max: 1500", sOut);
 		string sUid = GlobalVariable.Instance.GetPlayerUID();
 		Assert.NotEmpty(sUid);
 		// No policy pages or name entry the next time: a login with the kept uid (a second regist would give a new one).
@@ -70,10 +75,15 @@ public class PlayTests : IDisposable
 	}
 
 	[Fact]
-	public void TooLongNameIsRefused()
+	public void TooLongNameAndNgWordAreRefused()
 	{
-		string sOut = Run(NameEntry("ThisNameIsTooLong") + "labels " + Dialog + "\nscene\n");
-		Assert.Contains("TIL_NAME_NUM_CHECK", sOut);
+		string sOut = Run(NameEntry("ThisNameIsTooLong") + "labels " + Dialog + "\n"
+			+ "tap " + Dialog + "/OkBtn InuOnButtonClick " + Dialog + "\nframes 30\n"
+			+ "tap UI/Camera/Anchor/NameWindow ClickNameWindow\ntype NGWORD\ntap UI/Camera/Anchor/NameWindow/Btn SetNameBtn\nframes 30\n"
+			+ "labels\nscene\n");
+		int iTooLong = sOut.IndexOf("TIL_NAME_NUM_CHECK");
+		Assert.True(iTooLong >= 0, sOut);
+		Assert.True(sOut.IndexOf("DLG_NGWORD_NAME_MSG") > iTooLong, sOut);
 		Assert.EndsWith("scene: Title" + Environment.NewLine, sOut);
 	}
 }

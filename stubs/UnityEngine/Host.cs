@@ -39,6 +39,9 @@ namespace UnityEngine
 		/// <summary>The last exception the game's code threw into the engine (Unity logs these and goes on).</summary>
 		public static Exception LastException { get; internal set; }
 
+		/// <summary>The host's answer to which script a prefab (by its Resources path) carries when a class is asked of it; null: the one it is named after.</summary>
+		public static Func<string, Type, Type> PrefabScript;
+
 		public static void RegisterScene(string name, Action build) { Runtime.scenes[name] = build; }
 		public static void LoadScene(string name) { Runtime.LoadSceneNow(name); }
 		public static void Frame() { Runtime.Frame(); }
@@ -153,7 +156,10 @@ namespace UnityEngine
 		// (prefab/character/pc_maid: maid; Prefab/facilities/bdg_GoldPomp_01: GoldPompClass), else the class asked for.
 		static Type ScriptOf(GameObject go, Type type)
 		{
-			string name = (go.m_prefab ?? go.name).Replace("_", "").ToLowerInvariant();
+			Type script = go.m_prefab != null && EngineHost.PrefabScript != null ? EngineHost.PrefabScript(go.m_prefab, type) : null;
+			if (script != null && script.IsSubclassOf(type) && !script.IsAbstract) return script;
+			string name = (go.m_prefab ?? go.name);
+			name = name.Substring(name.LastIndexOf('/') + 1).Replace("_", "").ToLowerInvariant();
 			Type best = type;
 			int bestLength = 0;
 			foreach (Type t in type.Assembly.GetTypes())

@@ -52,7 +52,7 @@ namespace UnityEngine
 		internal Transform m_transform;
 		internal bool m_activeSelf = true;
 		internal bool m_placeholder;
-		internal string m_prefab;	// the name of the prefab a placeholder was made from
+		internal string m_prefab;	// the Resources path of the prefab a placeholder was made from
 		internal bool m_asset;
 		internal bool m_dontDestroy;
 		public string tag = "Untagged";

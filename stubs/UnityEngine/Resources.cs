@@ -71,7 +71,7 @@ namespace UnityEngine
 				else type = typeof(GameObject);
 			}
 			Object made;
-			if (type == typeof(GameObject)) made = new GameObject(name, true, true) { m_prefab = name };
+			if (type == typeof(GameObject)) made = new GameObject(name, true, true) { m_prefab = path };
 			else if (type.IsAssignableFrom(typeof(Texture2D))) made = new Texture2D(2, 2);
 			else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && !typeof(Component).IsAssignableFrom(type))
 				made = (Object)Activator.CreateInstance(type);

@@ -1,0 +1,74 @@
+// The start's answer to which script a facility prefab carries, since the prefabs are not here: the FacilityType
+// whose model MapManager.GetModelFileName gives the prefab's path, joined by name to the FacilityBaseClass subclass
+// named after that type (GoldTank: GoldTankClass, Wall_L: WallClass, RemovalObstacle_R: ObstacleClass,
+// BlockStaircaseL: GroundBlockBase). Nothing here is prefab content: both halves are the game's own names.
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+
+namespace Play
+{
+	static class Prefabs
+	{
+		static readonly Dictionary<string, Type> s_facilityScripts = new Dictionary<string, Type>();
+
+		internal static Type ScriptOf(string path, Type asked)
+		{
+			if (asked != typeof(FacilityBaseClass) || MapManager.Instance == null) return null;
+			Type script;
+			if (s_facilityScripts.TryGetValue(path, out script)) return script;
+			foreach (FacilityType type in Enum.GetValues(typeof(FacilityType)))
+			{
+				// models are numbered by level; a type with no model gives an empty path at once
+				for (int level = 0; level <= 100 && script == null; level++)
+				{
+					string model = MapManager.Instance.GetModelFileName(type, level);
+					if (model.Length == 0) break;
+					if (model == path) script = ClassNamedAfter(type, asked) ?? asked;
+				}
+				if (script != null) break;
+			}
+			s_facilityScripts[path] = script;
+			return script;
+		}
+
+		// The subclass holding the longest run of the type's words (of any of its names); an earlier run in the type's
+		// name wins a tie, then the shorter class name.
+		static Type ClassNamedAfter(FacilityType type, Type asked)
+		{
+			Type best = null;
+			int bestRun = 0, bestStart = 0;
+			foreach (string typeName in Enum.GetNames(typeof(FacilityType)))
+			{
+				if (!Enum.Parse(typeof(FacilityType), typeName).Equals(type)) continue;
+				string[] typeWords = Words(typeName);
+				foreach (Type c in asked.Assembly.GetTypes())
+				{
+					if (!c.IsSubclassOf(asked) || c.IsAbstract) continue;
+					string classWords = " " + string.Join(" ", Words(c.Name)) + " ";
+					for (int start = 0; start < typeWords.Length; start++)
+						for (int run = typeWords.Length - start; run > 0; run--)
+						{
+							if (!classWords.Contains(" " + string.Join(" ", typeWords, start, run) + " ")) continue;
+							if (run > bestRun || (run == bestRun && (start < bestStart || (start == bestStart && c.Name.Length < best.Name.Length))))
+							{
+								best = c;
+								bestRun = run;
+								bestStart = start;
+							}
+							break;
+						}
+				}
+			}
+			return best;
+		}
+
+		static string[] Words(string name)
+		{
+			MatchCollection m = Regex.Matches(name, "[A-Z]?[a-z]+|[A-Z]+(?![a-z])|[0-9]+");
+			string[] words = new string[m.Count];
+			for (int i = 0; i < m.Count; i++) words[i] = m[i].Value;
+			return words;
+		}
+	}
+}
