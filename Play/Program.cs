@@ -87,8 +87,15 @@ namespace Play
 				}
 			}
 			objs.Add(Create("UI", "Untagged", typeof(UIRootScale)));
-			objs.Add(Create("Main Camera", "MainCamera", typeof(Camera)));
+			// the world camera as the game's code takes it: orthographic (it zooms by orthographicSize alone) and at the
+			// depth where the game itself puts it (z -10, BattleManager and the tutorial), since it reads the depth back
+			GameObject camera = Create("Main Camera", "MainCamera", typeof(Camera));
+			camera.GetComponent<Camera>().orthographic = true;
+			camera.transform.position = new Vector3(0f, 0f, -10f);
+			objs.Add(camera);
 			objs.Add(EngineHost.CreatePlaceholder("bg"));
+			// the battle's tap-to-start prompt, a world object of its own (BattleManager finds it as "TapIcon")
+			if (name == "Battle") objs.Add(EngineHost.CreatePlaceholder("TapIcon"));
 			KeyValuePair<string, Type> driver = s_drivers[name];
 			objs.Add(Create(driver.Key, "Untagged", driver.Value));
 			// every object of the scene exists before the first Awake runs, as in Unity

@@ -1426,8 +1426,8 @@ public class CharaThinkBase : MonoBehaviour
 			return false;
 		}
 
-		// With no facility selected, anything except walls and traps is a valid target.
-		if( m_eNowAiParam_F == FacilityTypeForCheck.None )
+		// Any facility (the All table) is anything except walls and traps.
+		if( m_eNowAiParam_F == FacilityTypeForCheck.All )
 		{
 			if( eType == FacilityType.Wall_L ||
 				eType == FacilityType.Wall_R )

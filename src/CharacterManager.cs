@@ -854,7 +854,7 @@ public class CharacterManager : MonoBehaviour
 			return 0;
 		}
 		
-		if( eType == CharacterType.All )
+		if( eType == CharacterType.CHR_NONE )
 		{
 			return m_pCharaList[(int)CharacterType.All].Count;
 		}
@@ -907,7 +907,7 @@ public class CharacterManager : MonoBehaviour
 			return null;
 		}
 		
-		if( eType == CharacterType.All )
+		if( eType == CharacterType.CHR_NONE )
 		{
 			// No bounds check is made, so index must be below GetCharaCount for the same type.
 			return m_pCharaList[(int)CharacterType.All][index];

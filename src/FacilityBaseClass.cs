@@ -156,9 +156,9 @@ public class FacilityBaseClass : CollisionBaseClass
 			}
 
 
-			// In battle a dead-loaded facility is given a 300-HP pool and a recovery time 10
+			// In the editor a dead-loaded facility is given a 300-HP pool and a recovery time 10
 			// seconds from now; _Update restores it when that time passes.
-			if (m_eSceneType == FactorySceneType.Battle)
+			if (m_eSceneType == FactorySceneType.Edit)
 			{
 				m_iHitPoint.SetMaxValue(300);
 				m_iHitPoint.SetValue(300);
@@ -1294,7 +1294,7 @@ public class FacilityBaseClass : CollisionBaseClass
 		m_pHpBarClass.UpdateHpBar();
 
 		//施設復活
-		if (m_eSceneType == FactorySceneType.Battle)
+		if (m_eSceneType == FactorySceneType.Edit)
 		{
 			if (m_pBlockenModel != null)
 			{

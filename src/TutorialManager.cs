@@ -103,7 +103,7 @@ public class TutorialManager : MonoBehaviour
 
 		// 処理
 		m_pTutorialContentList.Add (new List<TutorialContent>());
-		for( i = (int)Tutorial.Edit; i <= (int)Tutorial.PreMulti; i++ )
+		for( i = (int)Tutorial.Edit; i <= (int)Tutorial.Sp1_end; i++ )
 		{
 			// リスト作成
 			List<TutorialContent> newContentList = new List<TutorialContent>();

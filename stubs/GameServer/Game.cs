@@ -98,7 +98,7 @@ namespace GameServer
 			{
 				using (JsonDocument doc = JsonDocument.ParseValue(ref reader)) return LitJson.JsonMapper.ToObject(doc.RootElement.GetRawText());
 			}
-			public override void Write(Utf8JsonWriter writer, JsonData value, JsonSerializerOptions options) { writer.WriteRawValue(value.ToJson()); }
+			public override void Write(Utf8JsonWriter writer, JsonData value, JsonSerializerOptions options) { writer.WriteRawValue(Server.Json(value)); }
 		}
 
 		public Game()
@@ -824,6 +824,8 @@ namespace GameServer
 				}
 				enemy = free[0];
 			}
+			// The gold that the search costs (the game takes it on its side too) is paid when a base is given.
+			Add(p.Base, "sGold", -I(d, "cost"));
 			if (enemy != null)
 			{
 				p.LastMatched = enemy.Pid;
@@ -872,13 +874,17 @@ namespace GameServer
 				if (last != null) { log.OffPre = last.OffPre; log.DefPre = last.DefPre; log.MaxMana = last.MaxMana; log.MaxGold = last.MaxGold; log.MaxResource = last.MaxResource; }
 			}
 
-			// The attacker keeps the loot, crystals and hero points won.
+			// The attacker keeps the loot, crystals and hero points won, up to the capacities of its base
+			// as the game sent it at the start (offpredata).
+			JsonData off = string.IsNullOrEmpty(log.OffPre) ? null : LitJson.JsonMapper.ToObject(log.OffPre);
+			foreach (string k in new[] { "sMana", "sGold", "sResource" })
+				if (off != null && off.ContainsKey(k)) p.Base[k]["m_iMaxValue"] = I(off[k], "m_iMaxValue");
 			Add(p.Base, "sMana", I(d, "mana") + I(d, "bonusmana"));
 			Add(p.Base, "sGold", I(d, "gold") + I(d, "bonusgold"));
 			Add(p.Base, "sResource", I(d, "resource") + I(d, "bonusresource"));
 			p.Base["iFreeCrystal"] = I(p.Base, "iFreeCrystal") + I(d, "garnestone") + I(d, "bonusgarnestone");
 			AddHero(p, point);
-			if (log.Result == "1") p.AtkWins++;
+			if (log.Result != "2") p.AtkWins++;	// 1 a win, 0 a perfect one (the game sends no number for it)
 
 			// The defender loses the loot and the points, and is no longer under attack.
 			if (def != null && def != p)
@@ -927,7 +933,7 @@ namespace GameServer
 			e["battledate"] = l.Date;
 			e["battlestartdate"] = l.StartDate;
 			// A lost defence can be fought again once to win the loot back.
-			e["recoveryflg"] = l.Result == "1" && !l.Recovered ? "1" : "0";
+			e["recoveryflg"] = l.Result != "2" && !l.Recovered ? "1" : "0";
 			e["unitdata"] = l.UnitData;
 			e["vspid"] = vs;
 			e["maxmana"] = l.MaxMana;

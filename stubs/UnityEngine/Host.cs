@@ -148,7 +148,7 @@ namespace UnityEngine
 			if (c == null) return null;
 			FillSerialized(c, 0);
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb != null && go.InScene && go.activeInHierarchy) Awake(mb);
+			if (mb != null && go.InScene && (go.activeInHierarchy || go.m_wasActive)) Awake(mb);
 			return c;
 		}
 
@@ -269,6 +269,7 @@ namespace UnityEngine
 		{
 			List<GameObject> affected = new List<GameObject>();
 			CollectActiveSubtree(go, affected, true);
+			foreach (GameObject g in affected) g.m_wasActive = true;
 			foreach (GameObject g in affected)
 				foreach (Component c in g.m_components.ToArray())
 				{
@@ -371,6 +372,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(name, true, parent.m_gameObject.m_asset);
 			go.m_transform.m_parent = parent;
 			parent.m_children.Add(go.m_transform);
+			go.m_wasActive = go.activeInHierarchy;
 			return go.m_transform;
 		}
 

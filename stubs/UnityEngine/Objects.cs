@@ -55,6 +55,7 @@ namespace UnityEngine
 		internal string m_prefab;	// the Resources path of the prefab a placeholder was made from
 		internal bool m_asset;
 		internal bool m_dontDestroy;
+		internal bool m_wasActive;	// has been active in the hierarchy: a script its prefab carried there has had its Awake
 		public string tag = "Untagged";
 
 		public GameObject(string name) : this(name, false, false) { }
