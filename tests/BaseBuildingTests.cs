@@ -1,0 +1,34 @@
+using Xunit;
+
+// Base building through the start against the server stand-in: a new player buys a facility in the shop, drags it
+// onto a free cell of the map, places it, and the next start finds it on the server.
+[Collection("Engine")]
+public class BaseBuildingTests : StartTestBase
+{
+	const string Mana = Information + "/ManaNumUI/Num: ";
+
+	[Fact]
+	public void BoughtGoldPumpIsPlacedOnAFreeCellAndKeptByTheServer()
+	{
+		string sPrefs = NewPrefs();
+		// Shop > factory > gold pump (100 mana), dragged from the screen's middle to the free cell at block x 21, placed.
+		string sBuild = "labels " + Information + "/ManaNumUI\n"
+			+ "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
+			+ Tap(Anchor + "/ShopMenu/Button/01_ShigenButton", Anchor + "/ShopMenu") + "frames 30\n"
+			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item002", Anchor + "/FacilityMenu") + "frames 30\n"
+			+ "touch 568 320\nframes 2\ntouch 781 320\nframes 2\nrelease\nframes 2\n"
+			+ "tap " + Anchor + "/Editor/OparationContainer/Oparation/OnBtn InuOnButtonClick\nframes 300\n"
+			+ "labels " + Information + "/ManaNumUI\n";
+		string sOut = Run(sPrefs, FirstStart("Hero"), sBuild);
+		// The price off the mana shown, and the pump (a new base has none) on the map.
+		int iBefore = sOut.IndexOf(Mana + "500");
+		Assert.True(iBefore >= 0, sOut);
+		Assert.True(sOut.IndexOf(Mana + "400", iBefore) > iBefore, sOut);
+		Assert.Equal(1, MapManager.Instance.GetFacilityDataNum(FacilityType.GoldPomp));
+		// The next start loads the base from the server: the pump is there, still being built, and the mana stays paid.
+		sOut = Run(sPrefs, "frames 600\nlabels " + Information + "\n");
+		Assert.Contains(Mana + "400", sOut);
+		Assert.Contains(Information + "/CarpenterNumUI/Num: 0", sOut);
+		Assert.Equal(1, MapManager.Instance.GetFacilityDataNum(FacilityType.GoldPomp));
+	}
+}

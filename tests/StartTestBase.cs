@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+
+// What the tests of the start share: a server stand-in of their own on a free port, PlayerPrefs files of their own (a
+// file a player), and starts of the game (Play.Program.Run), each with the engine reset first, running typed input and
+// the test's own steps between its lines.
+public abstract class StartTestBase : IDisposable
+{
+	protected const string Anchor = "UI/Camera/Anchor";
+	protected const string Dialog = Anchor + "/DialogBox(Clone)";
+	protected const string Notice = Anchor + "/InfoWebViewMenu";
+	protected const string TopMenu = Anchor + "/Editor/TopMenuContainer/TopMenu/";
+	protected const string Information = Anchor + "/Editor/InfoContainer/Information";
+	protected readonly GameServer.Server m_pServer;
+	readonly List<string> m_pPrefs = new List<string>();
+	readonly string m_sOldServer = Environment.GetEnvironmentVariable("QRPG_SERVER");
+	readonly string m_sOldPrefs = Environment.GetEnvironmentVariable("QRPG_PREFS");
+
+	protected StartTestBase()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int iPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		m_pServer = new GameServer.Server(iPort);
+		m_pServer.Start();
+		Environment.SetEnvironmentVariable("QRPG_SERVER", m_pServer.Url);
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		m_pServer.Stop();
+		Environment.SetEnvironmentVariable("QRPG_SERVER", m_sOldServer);
+		Environment.SetEnvironmentVariable("QRPG_PREFS", m_sOldPrefs);
+		foreach (string sPrefs in m_pPrefs) File.Delete(sPrefs);
+	}
+
+	// A PlayerPrefs file of the test's own: a player.
+	protected string NewPrefs()
+	{
+		string sPrefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "qrpg-test-" + Guid.NewGuid().ToString("N") + ".json");
+		m_pPrefs.Add(sPrefs);
+		return sPrefs;
+	}
+
+	// A start with the player's PlayerPrefs file, running the parts in turn: input lines, and the test's own steps.
+	protected static string Run(string sPrefs, params object[] pParts)
+	{
+		Environment.SetEnvironmentVariable("QRPG_PREFS", sPrefs);
+		EngineHost.Reset();
+		StringWriter pOut = new StringWriter();
+		Play.Program.Run(new Parts(pParts), pOut);
+		return pOut.ToString();
+	}
+
+	sealed class Parts : TextReader
+	{
+		readonly Queue<object> m_pParts;
+		TextReader m_pNow = new StringReader("");
+
+		public Parts(object[] pParts) { m_pParts = new Queue<object>(pParts); }
+
+		public override string ReadLine()
+		{
+			string sLine;
+			while ((sLine = m_pNow.ReadLine()) == null)
+			{
+				if (m_pParts.Count == 0) return null;
+				object pPart = m_pParts.Dequeue();
+				if (pPart is Action) ((Action)pPart)();
+				else m_pNow = new StringReader((string)pPart);
+			}
+			return sLine;
+		}
+	}
+
+	// A button's message: the object at sTarget receives InuOnButtonClick with the button.
+	protected static string Tap(string sPath, string sTarget)
+	{
+		return "tap " + sPath + " InuOnButtonClick " + sTarget + "\n";
+	}
+
+	// From the first start through the policy pages and the language dialog to a name entered and sent.
+	protected static string NameEntry(string sName)
+	{
+		return "frames 300\n"
+			+ "tap " + Anchor + "/UserPolicy/PolicyPage/YesBtn InuOnButtonClick\nframes 5\n"
+			+ "tap " + Anchor + "/UserPolicy/CheckPage/SelectBtn/YesBtn InuOnButtonClick\nframes 200\n"
+			+ Tap(Dialog + "/LangBtn/Japanese", Dialog) + "frames 60\n"
+			+ "tap " + Anchor + "/NameWindow ClickNameWindow\ntype " + sName + "\n"
+			+ "tap " + Anchor + "/NameWindow/Btn SetNameBtn\nframes 30\n";
+	}
+
+	// A new player's first start to the base, the notice closed.
+	protected static string FirstStart(string sName)
+	{
+		return NameEntry(sName) + Tap(Dialog + "/OkBtn", Dialog) + "frames 600\n" + Tap(Notice + "/Bar/CloseBtn", Notice) + "frames 30\n";
+	}
+
+	// A later start to the base: its notice opens later than on the first start.
+	protected const string NextStart = "frames 900\ntap " + Notice + "/Bar/CloseBtn InuOnButtonClick " + Notice + "\nframes 30\n";
+}
