@@ -19,21 +19,6 @@ public class BattleTests : StartTestBase
 		m_sOtherPrefs = NewPrefs();
 	}
 
-	// A new player has no units and no gold (the game's first save), and hiring needs the Inn's icons, which have no
-	// colliders here (prefab content). So this stands for the knights the player would have trained and the gold the
-	// gold pits would have given: added to the save data by the game's own GlobalVariable and queued for the game's
-	// FacilityAutoUpload, which sends them to the server in its 10-second cycle (the frames 300 after this step).
-	static Action Army(int iKnights, int iGold)
-	{
-		return delegate
-		{
-			for (int i = 0; i < iKnights; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
-			GlobalVariable.Instance.AddAssetCost(AssetCostKind.Gold, iGold);
-			FacilityAutoUpload.Instance.AddSyncUnitSaveData();
-			FacilityAutoUpload.Instance.AddSyncPlayerSaveData();
-		};
-	}
-
 	// In the battle scene: the knights dropped one touch each at the enemy's left edge, the battle run until the
 	// knights have taken the base (about 1450 frames), the result read and left with its back button.
 	static string Battle()

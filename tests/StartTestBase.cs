@@ -104,4 +104,19 @@ public abstract class StartTestBase : IDisposable
 
 	// A later start to the base: its notice opens later than on the first start.
 	protected const string NextStart = "frames 900\ntap " + Notice + "/Bar/CloseBtn InuOnButtonClick " + Notice + "\nframes 30\n";
+
+	// A new player has no units and no gold (the game's first save), and hiring needs the Inn's icons, which have no
+	// colliders here (prefab content). So this stands for the knights the player would have trained and the gold the
+	// gold pits would have given: added to the save data by the game's own GlobalVariable and queued for the game's
+	// FacilityAutoUpload, which sends them to the server in its 10-second cycle (the frames 300 after this step).
+	protected static Action Army(int iKnights, int iGold)
+	{
+		return delegate
+		{
+			for (int i = 0; i < iKnights; i++) GlobalVariable.Instance.AddEmploymentUnit(CharacterType.PC_KNIGHT);
+			GlobalVariable.Instance.AddAssetCost(AssetCostKind.Gold, iGold);
+			FacilityAutoUpload.Instance.AddSyncUnitSaveData();
+			FacilityAutoUpload.Instance.AddSyncPlayerSaveData();
+		};
+	}
 }

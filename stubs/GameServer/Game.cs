@@ -222,11 +222,12 @@ namespace GameServer
 				if (log == null) return Fail(NotFound);
 				log.Recovered = true;
 				log.MagicData = S(d, "magicdata") ?? "";
-				Add(p.Base, "sMana", I(d, "mana"));
-				Add(p.Base, "sGold", I(d, "gold"));
-				Add(p.Base, "sResource", I(d, "resource"));
+				// The game sends what the attacker took again in the recovery battle: the defender wins back the
+				// rest of the logged loot, and no hero points (the result shows 0; heropoint is the logged loss).
+				Add(p.Base, "sMana", Math.Max(0, int.Parse(log.Mana) - I(d, "mana")));
+				Add(p.Base, "sGold", Math.Max(0, int.Parse(log.Gold) - I(d, "gold")));
+				Add(p.Base, "sResource", Math.Max(0, int.Parse(log.Resource) - I(d, "resource")));
 				p.Base["iFreeCrystal"] = I(p.Base, "iFreeCrystal") + I(d, "garnestone");
-				AddHero(p, I(d, "heropoint"));
 				return r;
 			}
 			case "map_result_reflection":
