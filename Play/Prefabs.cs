@@ -1,7 +1,9 @@
-// The start's answer to which script a facility prefab carries, since the prefabs are not here: the FacilityType
-// whose model MapManager.GetModelFileName gives the prefab's path, joined by name to the FacilityBaseClass subclass
-// named after that type (GoldTank: GoldTankClass, Wall_L: WallClass, RemovalObstacle_R: ObstacleClass,
-// BlockStaircaseL: GroundBlockBase). Nothing here is prefab content: both halves are the game's own names.
+// The start's answer to which script a facility or hero prefab carries, since the prefabs are not here: the
+// FacilityType whose model MapManager.GetModelFileName gives the prefab's path, joined by name to the
+// FacilityBaseClass subclass named after that type (GoldTank: GoldTankClass, Wall_L: WallClass, RemovalObstacle_R:
+// ObstacleClass, BlockStaircaseL: GroundBlockBase); and the hero CharacterType whose info icon
+// (CharacterManager.GetInfoIconFileName) has the prefab's name (hero_01), joined to the CharaBaseClass subclass
+// named after it (HERO_MASTERKNIGHT: masterKnight). Nothing here is prefab content: both halves are the game's own names.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -14,6 +16,7 @@ namespace Play
 
 		internal static Type ScriptOf(string path, Type asked)
 		{
+			if (asked == typeof(CharaBaseClass)) return HeroScriptOf(path.Substring(path.LastIndexOf('/') + 1), asked);
 			if (asked != typeof(FacilityBaseClass) || MapManager.Instance == null) return null;
 			Type script;
 			if (s_facilityScripts.TryGetValue(path, out script)) return script;
@@ -61,6 +64,20 @@ namespace Play
 				}
 			}
 			return best;
+		}
+
+		static Type HeroScriptOf(string name, Type asked)
+		{
+			if (CharacterManager.Instance == null) return null;
+			foreach (CharacterType type in Enum.GetValues(typeof(CharacterType)))
+			{
+				if (!CharacterManager.Instance.IsHeroType(type) || CharacterManager.Instance.GetInfoIconFileName(type, 0) != name) continue;
+				// HERO_NIGUGURATOFU_1: niguguratofu (the prefix and the number are not part of the class's name)
+				string named = Regex.Replace(type.ToString(), "^[A-Z]+_|_[0-9]+$", "");
+				foreach (Type c in asked.Assembly.GetTypes())
+					if (c.IsSubclassOf(asked) && !c.IsAbstract && string.Equals(c.Name, named, StringComparison.OrdinalIgnoreCase)) return c;
+			}
+			return null;
 		}
 
 		static string[] Words(string name)

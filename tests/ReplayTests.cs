@@ -29,14 +29,14 @@ public class ReplayTests : StartTestBase
 		return sInput + "frames 1600\n" + Tap(Result + "/Page2/BackBtn", Result) + "frames 600\n";
 	}
 
-	// The defender sees the attack on the next start, and fights it again from the log with a rental hero (which
-	// cannot be dropped here: hero prefabs lack their class). The attacker takes the loot again, so nothing is won
-	// back: the base keeps what the attack left, and no hero points are lost twice.
+	// The defender sees the attack on the next start, and fights it again from the log with a rental hero (the one
+	// at the attacker's hero base), not dropped. The attacker takes the loot again, so nothing is won back: the base
+	// keeps what the attack left, and no hero points are lost twice.
 	[Fact]
 	public void RecoveryBattleFromTheDefenseLogWinsBackOnlyWhatTheAttackerDidNotTakeAgain()
 	{
 		Run(m_sOtherPrefs, FirstStart("Guard"));
-		Run(m_sPrefs, FirstStart("Hero"), Army(10, 500), Attack());
+		Run(m_sPrefs, FirstStart("Hero"), HeroBase, Army(10, 500), Attack());
 		const string Defense = Anchor + "/Defense(Clone)", Ranking = Anchor + "/RankingAnnounce(Clone)";
 		string sOut = Run(m_sOtherPrefs, NextStart + "labels " + Defense + "\n"
 			+ Tap(Defense + "/Result/Btn", Defense) + "frames 30\n" + Tap(Ranking + "/Result/Btn", Ranking) + "frames 30\n"
@@ -48,7 +48,7 @@ public class ReplayTests : StartTestBase
 		Assert.Contains(Defense + "/Result/Window/List/Grid/item000/Name/Label: Hero", sOut);
 		Assert.Contains(Defense + "/Result/Rank/AddNum: ( -30 )", sOut);
 		// The recovery battle's result: the attacker took all of it again, nothing won back.
-		Assert.Contains("scene: Battle", sOut);
+		Assert.True(sOut.Contains("scene: Battle"), sOut);
 		Assert.Contains(Result + "/Page3/Offense/01_Mana/getValue: 125", sOut);
 		Assert.Contains(Result + "/Page3/Offense/01_Mana/ResultNum: ±0", sOut);
 		// Back at the base, as the server keeps it: what the attack left (500 mana, 69 resource, 100 points before).

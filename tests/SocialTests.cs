@@ -1,6 +1,4 @@
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using Xunit;
 
 // Friends and rankings from the base: two players (Alice, then Bob, each with a PlayerPrefs file of their own) on one
@@ -29,11 +27,8 @@ public class SocialTests : StartTestBase
 	// The pids that the server keeps for the player with that pid in Friends, or in Applied (requests sent).
 	string Kept(string sPid, string sField)
 	{
-		object pGame = typeof(GameServer.Server).GetField("m_game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_pServer);
-		foreach (object pPlayer in (IEnumerable)pGame.GetType().GetField("m_players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pGame))
-			if ((string)pPlayer.GetType().GetField("Pid").GetValue(pPlayer) == sPid)
-				return string.Join(",", (IEnumerable<string>)pPlayer.GetType().GetField(sField).GetValue(pPlayer));
-		return null;
+		object pPlayer = KeptPlayer(sPid);
+		return string.Join(",", (IEnumerable<string>)pPlayer.GetType().GetField(sField).GetValue(pPlayer));
 	}
 
 	// Bob finds Alice by her id and sends a request; Alice, on her next start, sees it and approves it; then each has

@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 
 // What the tests of the start share: a server stand-in of their own on a free port, PlayerPrefs files of their own (a
@@ -15,6 +17,7 @@ public abstract class StartTestBase : IDisposable
 	protected const string Notice = Anchor + "/InfoWebViewMenu";
 	protected const string TopMenu = Anchor + "/Editor/TopMenuContainer/TopMenu/";
 	protected const string Information = Anchor + "/Editor/InfoContainer/Information";
+	protected const string Oparation = Anchor + "/Editor/OparationContainer/Oparation/";
 	protected readonly GameServer.Server m_pServer;
 	readonly List<string> m_pPrefs = new List<string>();
 	readonly string m_sOldServer = Environment.GetEnvironmentVariable("QRPG_SERVER");
@@ -38,6 +41,15 @@ public abstract class StartTestBase : IDisposable
 		Environment.SetEnvironmentVariable("QRPG_SERVER", m_sOldServer);
 		Environment.SetEnvironmentVariable("QRPG_PREFS", m_sOldPrefs);
 		foreach (string sPrefs in m_pPrefs) File.Delete(sPrefs);
+	}
+
+	// The player that the server stand-in keeps under that pid (read by reflection: the stand-in shows its state to no one).
+	protected object KeptPlayer(string sPid)
+	{
+		object pGame = typeof(GameServer.Server).GetField("m_game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_pServer);
+		foreach (object pPlayer in (IEnumerable)pGame.GetType().GetField("m_players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pGame))
+			if ((string)pPlayer.GetType().GetField("Pid").GetValue(pPlayer) == sPid) return pPlayer;
+		return null;
 	}
 
 	// A PlayerPrefs file of the test's own: a player.
@@ -104,6 +116,21 @@ public abstract class StartTestBase : IDisposable
 
 	// A later start to the base: its notice opens later than on the first start.
 	protected const string NextStart = "frames 900\ntap " + Notice + "/Bar/CloseBtn InuOnButtonClick " + Notice + "\nframes 30\n";
+
+	// The hero base bought in the shop (defense, 150 mana), dragged to the free cells at block x 25..27 and placed, its
+	// building shortened with crystals, selected again and the first hero (the master knight) employed there.
+	protected const string HeroBase = "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 10\n"
+		+ "tap " + Anchor + "/ShopMenu/Button/04_SeisanButton InuOnButtonClick " + Anchor + "/ShopMenu\nframes 10\n"
+		+ "tap " + Anchor + "/FacilityMenu/Button/Grid/item001 InuOnButtonClick " + Anchor + "/FacilityMenu\nframes 10\n"
+		+ "touch 568 320\nframes 2\ntouch 900 320\nframes 2\ntouch 1261 320\nframes 2\nrelease\nframes 2\n"
+		+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 10\n"
+		+ "touch 1261 320\nframes 2\nrelease\nframes 2\n"
+		+ "tap " + Oparation + "CrystalBtn InuOnButtonClick\nframes 3\n"
+		+ "tap " + Anchor + "/DialogBox/SelectBtn/OkBtn InuOnButtonClick " + Anchor + "/DialogBox\nframes 3\n"
+		+ "touch 1261 320\nframes 2\nrelease\nframes 2\n"
+		+ "tap " + Oparation + "HeroBtn InuOnButtonClick\nframes 3\n"
+		+ "tap " + Anchor + "/HeroMenu/Button/Grid/item000 InuOnButtonClick " + Anchor + "/HeroMenu\nframes 3\n"
+		+ "tap " + Anchor + "/HeroInfoMenu/Button/Recast/Button InuOnButtonClick " + Anchor + "/HeroInfoMenu\nframes 3\n";
 
 	// A new player has no units and no gold (the game's first save), and hiring needs the Inn's icons, which have no
 	// colliders here (prefab content). So this stands for the knights the player would have trained and the gold the

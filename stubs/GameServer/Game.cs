@@ -287,7 +287,7 @@ namespace GameServer
 			case "hero_rental_data":
 			{
 				JsonData list = Arr();
-				foreach (Player q in m_players.Where(q => q != p).OrderBy(q => p.Friends.Contains(q.Pid) ? 0 : 1).Take(20))
+				foreach (Player q in m_players.Where(q => q != p && LentHero(q) != 0).OrderBy(q => p.Friends.Contains(q.Pid) ? 0 : 1).Take(20))
 				{
 					JsonData h = Summary(q, now, "pid", "lv", "name", "unitid", "unitrank");
 					h["borrownum"] = q.LendNum.ToString();
@@ -306,7 +306,7 @@ namespace GameServer
 				r["lv"] = Level(p);
 				r["heropoint"] = HeroPoint(p).ToString();
 				r["heroid"] = I(h, "m_eType").ToString();
-				r["herorank"] = "0";
+				r["herorank"] = HeroRank(p).ToString();
 				Stats(r, p);
 				int done = 0;
 				JsonData open = p.Base["sAchieveOpen"];
@@ -326,7 +326,7 @@ namespace GameServer
 				r["otherlv"] = Level(q);
 				r["heropoint"] = HeroPoint(q).ToString();
 				r["heroid"] = I(MainHero(q), "m_eType").ToString();
-				r["herorank"] = "0";
+				r["herorank"] = HeroRank(q).ToString();
 				Stats(r, q);
 				r["friendstatus"] = p.Friends.Contains(q.Pid) ? 2 : p.Applied.Contains(q.Pid) ? 1 : 0;
 				return r;
@@ -697,7 +697,7 @@ namespace GameServer
 				break;
 			case 1: case 4:		// facility / block move
 			case 2:				// facility update
-				PutFacility(b, S(d, "newName"), S(d, "data"), FindFacility(b, S(d, "oldName"), FacilityTypeOf(S(d, "data"))));
+				PutFacility(b, S(d, "newName"), S(d, "data"), FindFacility(b, S(d, "oldName"), FacilityTypeOf(S(d, "data")), type == 2));
 				break;
 			case 14:			// facility remove
 				RemoveFacility(b, S(d, "oldName"), FacilityTypeOf(S(d, "data")));
@@ -747,7 +747,8 @@ namespace GameServer
 		}
 
 		// A facility is known by its position ("y/x", "0/4" = "0/04") and its type; a block and the facility
-		// on it share a position.
+		// on it share a position. An update may change the type within its kind (a block with stairs to Block, before
+		// it is stored), so it finds the block or the facility at the position.
 		static int FacilityTypeOf(string data)
 		{
 			if (string.IsNullOrEmpty(data)) return -1;
@@ -761,11 +762,15 @@ namespace GameServer
 			int y, x;
 			return s.Length == 2 && int.TryParse(s[0], out y) && int.TryParse(s[1], out x) ? y + "/" + x : name;
 		}
-		static int FindFacility(JsonData b, string name, int type)
+		static int FindFacility(JsonData b, string name, int type, bool kind = false)
 		{
 			JsonData list = b["pFactoryData"];
 			for (int i = 0; list != null && i < list.Count; i++)
-				if (Pos(S(list[i], "m_strName")) == Pos(name) && FacilityTypeOf(S(list[i], "m_strData")) == type) return i;
+			{
+				int t = FacilityTypeOf(S(list[i], "m_strData"));
+				if (Pos(S(list[i], "m_strName")) == Pos(name) && (t == type || kind && t >= 0 && type >= 0
+					&& (t < (int)FacilityType.FacilityStart) == (type < (int)FacilityType.FacilityStart))) return i;
+			}
 			return -1;
 		}
 		static void RemoveFacility(JsonData b, string name, int type)
@@ -900,7 +905,8 @@ namespace GameServer
 				def.BattleEnd = now;
 			}
 
-			// Borrowed heroes: counted for the lender and the borrower.
+			// Borrowed heroes: counted for the lender and the borrower; the borrower pays the rental (cost, after a
+			// friend's discount) and the lender's hero base earns its hero's rental money (cost2).
 			if (!string.IsNullOrEmpty(log.HeroData))
 			{
 				JsonData heroes = LitJson.JsonMapper.ToObject(log.HeroData);
@@ -912,6 +918,8 @@ namespace GameServer
 					lender.LendNum++;
 					lender.RentalCount[id] = (lender.RentalCount.ContainsKey(id) ? lender.RentalCount[id] : 0) + 1;
 					p.BorrowNum++;
+					Add(p.Base, "sResource", -I(heroes[i], "cost"));
+					Add(lender.Base, "sResource", I(heroes[i], "cost2"));
 				}
 			}
 			m_logs.Add(log);
@@ -1024,7 +1032,7 @@ namespace GameServer
 				case "heropoint": e[k] = HeroPoint(q).ToString(); break;
 				case "lastdate": e[k] = ((int)(now - q.LastLogin).TotalHours).ToString(); break;
 				case "unitid": e[k] = I(MainHero(q), "m_eType").ToString(); break;
-				case "unitrank": e[k] = "0"; break;
+				case "unitrank": e[k] = HeroRank(q).ToString(); break;
 				}
 			}
 			return e;
@@ -1098,16 +1106,44 @@ namespace GameServer
 		}
 		static string Level(Player q) { return I(q.Base["sLevel"], "m_iValue").ToString(); }
 
-		/// <summary>The player's most trained hero, shown with the player in lists.</summary>
+		/// <summary>The hero set at the player's hero base, the one it lends (its rental income is that hero's), or 0.</summary>
+		static int LentHero(Player q)
+		{
+			JsonData list = q.Base["pFactoryData"];
+			for (int i = 0; list != null && i < list.Count; i++)
+			{
+				string data = S(list[i], "m_strData");
+				if (FacilityTypeOf(data) == (int)FacilityType.HeroBase) return I(LitJson.JsonMapper.ToObject(data), "m_iHeroID");
+			}
+			return 0;
+		}
+
+		/// <summary>The player's lent hero, else its most trained one, shown with the player in lists.</summary>
 		static JsonData MainHero(Player q)
 		{
 			JsonData list = q.Base["pHero"], best = null;
+			if (LentHero(q) != 0)
+			{
+				best = Obj();
+				best["m_eType"] = LentHero(q);
+				return best;
+			}
 			for (int i = 0; list != null && i < list.Count; i++)
 				if (best == null || I(list[i], "m_iEXP") > I(best, "m_iEXP")) best = list[i];
 			if (best != null) return best;
 			best = Obj();
 			best["m_eType"] = (int)CharacterType.HERO_MASTERKNIGHT;
 			return best;
+		}
+
+		/// <summary>The rank (level) of the player's main hero, as its unit levels keep it.</summary>
+		static int HeroRank(Player q)
+		{
+			int type = I(MainHero(q), "m_eType");
+			JsonData list = q.Base["pUnitLevel"];
+			for (int i = 0; list != null && i < list.Count; i++)
+				if (I(list[i], "m_eCharaType") == type) return I(list[i], "m_iLevel");
+			return 0;
 		}
 
 		Player ByPid(string pid) { return pid == null ? null : m_players.Find(q => q.Pid == pid); }

@@ -1,6 +1,6 @@
 // Stand-in for the Google Play in-app billing plugin (GoogleIAB, GooglePurchase, GoogleSkuInfo and the
-// event data classes). There is no store here: billing starts, the inventory is empty, and a purchase ends
-// as cancelled. Only a test's own call to ApprovePurchaseForTest can make one purchase go through.
+// event data classes). There is no store here: billing starts, the inventory lists the products asked for, and a
+// purchase ends as cancelled. Only a test's own call to ApprovePurchaseForTest can make one purchase go through.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -79,10 +79,17 @@ public static class GoogleIAB
 	{
 	}
 
-	// Nothing is on sale here, so the inventory comes back empty.
+	// The products asked for are listed by their ids; there is no store listing here to give their titles and prices.
 	public static void queryInventory(string[] skus)
 	{
-		Raise("queryInventorySucceededEvent", new queryInventoryClass());
+		queryInventoryClass data = new queryInventoryClass();
+		foreach (string sku in skus)
+		{
+			GoogleSkuInfo info = new GoogleSkuInfo();
+			info.productId = sku;
+			data.skus.Add(info);
+		}
+		Raise("queryInventorySucceededEvent", data);
 	}
 
 	public static void purchaseProduct(string sku)
