@@ -172,7 +172,7 @@ namespace Play
 		static void Labels(string path, TextWriter output)
 		{
 			foreach (UILabel label in Find(path).GetComponentsInChildren<UILabel>())
-				if (!string.IsNullOrEmpty(label.text)) output.WriteLine(PathOf(label.transform) + ": " + label.text);
+				if (label.enabled && !string.IsNullOrEmpty(label.text)) output.WriteLine(PathOf(label.transform) + ": " + label.text);
 		}
 
 		static string PathOf(Transform t)

@@ -765,6 +765,8 @@ public class FacilityAutoUpload : MonoBehaviour
 		ServerUploadSpDecoData pData = new ServerUploadSpDecoData();
 
 		pData.pSpDecoData = pGlobal.GetSpDecoSaveInfoList();
+
+		_AddUploadData((int)SERVER_SYNC_DATA_TYPE.SPDECO_UPDATE, JsonMapper.ToJson(pData));
 	}
 
 	public void AddSpDecoPutData()
@@ -773,6 +775,8 @@ public class FacilityAutoUpload : MonoBehaviour
 		ServerUploadSpDecoPutData pData = new ServerUploadSpDecoPutData();
 
 		pData.pSpDecoPutData = pGlobal.GetSpDecoPutData();
+
+		_AddUploadData((int)SERVER_SYNC_DATA_TYPE.SPDECO_UPDATE, JsonMapper.ToJson(pData));
 	}
 
 	public void AddSpecialEventFlagUpdate()
