@@ -4,6 +4,7 @@
 // ObstacleClass, BlockStaircaseL: GroundBlockBase); and the hero CharacterType whose info icon
 // (CharacterManager.GetInfoIconFileName) has the prefab's name (hero_01), joined to the CharaBaseClass subclass
 // named after it (HERO_MASTERKNIGHT: masterKnight). Nothing here is prefab content: both halves are the game's own names.
+// Effect prefabs carry no script, so that the game's own code gives each effect its class.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -16,6 +17,9 @@ namespace Play
 
 		internal static Type ScriptOf(string path, Type asked)
 		{
+			// An effect prefab is art and carries no script: EffectManager adds the class it names for each effect
+			// (EffArrowClass for a tower's arrow) when the prefab has none.
+			if (asked == typeof(EffectBaseClass)) return typeof(void);
 			if (asked == typeof(CharaBaseClass)) return HeroScriptOf(path.Substring(path.LastIndexOf('/') + 1), asked);
 			if (asked != typeof(FacilityBaseClass) || MapManager.Instance == null) return null;
 			Type script;

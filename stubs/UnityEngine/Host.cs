@@ -39,7 +39,7 @@ namespace UnityEngine
 		/// <summary>The last exception the game's code threw into the engine (Unity logs these and goes on).</summary>
 		public static Exception LastException { get; internal set; }
 
-		/// <summary>The host's answer to which script a prefab (by its Resources path) carries when a class is asked of it; null: the one it is named after.</summary>
+		/// <summary>The host's answer to which script a prefab (by its Resources path) carries when a class is asked of it; null: the one it is named after; typeof(void): none of that kind.</summary>
 		public static Func<string, Type, Type> PrefabScript;
 
 		public static void RegisterScene(string name, Action build) { Runtime.scenes[name] = build; }
@@ -144,7 +144,9 @@ namespace UnityEngine
 			if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)
 				|| type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour) || type == typeof(Transform))
 				return null;
-			Component c = AddComponent(go, ScriptOf(go, type), false);
+			Type script = ScriptOf(go, type);
+			if (script == null) return null;
+			Component c = AddComponent(go, script, false);
 			if (c == null) return null;
 			FillSerialized(c, 0);
 			MonoBehaviour mb = c as MonoBehaviour;
@@ -157,6 +159,7 @@ namespace UnityEngine
 		static Type ScriptOf(GameObject go, Type type)
 		{
 			Type script = go.m_prefab != null && EngineHost.PrefabScript != null ? EngineHost.PrefabScript(go.m_prefab, type) : null;
+			if (script == typeof(void)) return null;
 			if (script != null && script.IsSubclassOf(type) && !script.IsAbstract) return script;
 			string name = (go.m_prefab ?? go.name);
 			name = name.Substring(name.LastIndexOf('/') + 1).Replace("_", "").ToLowerInvariant();
