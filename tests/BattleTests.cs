@@ -11,12 +11,6 @@ public class BattleTests : StartTestBase
 	const string Result = Anchor + "/Result";
 	const string Info = Information + "/";
 	const int DropNum = 10;
-	const string Menu = Anchor + "/SingleMapMenu";
-	// The single play menu's first NPC map, and its information (what there is to take).
-	const string SingleMap = "tap " + TopMenu + "BattleBtn InuOnButtonClick\nframes 10\n"
-		+ "tap " + TopMenu + "SinglePlayBtn InuOnButtonClick\nframes 10\n"
-		+ "tap " + Menu + "/BG_Offset/Scroll/Grid/BG000/000 InuOnButtonClick " + Menu + "\nframes 10\n"
-		+ "labels " + Menu + "/Infomation\n";
 	readonly string m_sPrefs, m_sOtherPrefs;
 
 	public BattleTests()
@@ -72,13 +66,13 @@ public class BattleTests : StartTestBase
 	{
 		// Two knights more than are dropped, so that the battle menu opens again afterwards.
 		string sOut = Run(m_sPrefs, FirstStart("Hero"), Army(DropNum + 2, 0), "frames 300\n" + SingleMap
-			+ "tap " + Menu + "/Infomation/OkBtn OnOkButtonClick " + Menu + "/Infomation\n" + Battle()
+			+ "tap " + SingleMapMenu + "/Infomation/OkBtn OnOkButtonClick " + SingleMapMenu + "/Infomation\n" + Battle()
 			+ "frames 30\n" + SingleMap);
 		Assert.Contains("scene: MapEditor", sOut);
 		int iBack = sOut.IndexOf("scene: MapEditor");
 		string sBefore = sOut.Substring(0, iBack), sAfter = sOut.Substring(iBack);
 		// The first map's spoils, all of them taken.
-		Assert.Contains(Menu + "/Infomation/GoldUI/Num: 300", sBefore);
+		Assert.Contains(SingleMapMenu + "/Infomation/GoldUI/Num: 300", sBefore);
 		Assert.Contains(Spoils + "03_Gold/getValue: 300", sBefore);
 		Assert.Contains(Spoils + "04_Mana/getValue: 300", sBefore);
 		Assert.Contains(Spoils + "05_Resource/getValue: 10", sBefore);
@@ -87,8 +81,8 @@ public class BattleTests : StartTestBase
 		Assert.Contains(Info + "ManaNumUI/Num: 800", sAfter);
 		Assert.Contains(Info + "ResourceNumUI/Num: 79", sAfter);
 		// The server keeps the map's result: nothing left to take there.
-		Assert.Contains(Menu + "/Infomation/GoldUI/Num: 0", sAfter);
-		Assert.Contains(Menu + "/Infomation/ManaNumUI/Num: 0", sAfter);
+		Assert.Contains(SingleMapMenu + "/Infomation/GoldUI/Num: 0", sAfter);
+		Assert.Contains(SingleMapMenu + "/Infomation/ManaNumUI/Num: 0", sAfter);
 	}
 
 	// The first NPC map's arrow tower shoots the one knight dropped: its arrows (their own effect class) hit.
@@ -96,7 +90,7 @@ public class BattleTests : StartTestBase
 	public void NpcMapsTowerShootsTheDroppedKnight()
 	{
 		Run(m_sPrefs, FirstStart("Hero"), Army(1, 0), "frames 300\n" + SingleMap
-			+ "tap " + Menu + "/Infomation/OkBtn OnOkButtonClick " + Menu + "/Infomation\nframes 300\n"
+			+ "tap " + SingleMapMenu + "/Infomation/OkBtn OnOkButtonClick " + SingleMapMenu + "/Infomation\nframes 300\n"
 			+ "touch 568 320\nframes 3\nrelease\nframes 3\nframes 240\n");
 		CharaBaseClass pKnight = CharacterManager.Instance.GetChara(CharacterType.PC_KNIGHT, 0);
 		Assert.True(pKnight.GetHitPoint() < pKnight.GetMaxHitPoint(), pKnight.GetHitPoint() + " of " + pKnight.GetMaxHitPoint());

@@ -132,6 +132,13 @@ public abstract class StartTestBase : IDisposable
 		+ "tap " + Anchor + "/HeroMenu/Button/Grid/item000 InuOnButtonClick " + Anchor + "/HeroMenu\nframes 3\n"
 		+ "tap " + Anchor + "/HeroInfoMenu/Button/Recast/Button InuOnButtonClick " + Anchor + "/HeroInfoMenu\nframes 3\n";
 
+	protected const string SingleMapMenu = Anchor + "/SingleMapMenu";
+	// The single play menu's first NPC map, and its information (what there is to take).
+	protected const string SingleMap = "tap " + TopMenu + "BattleBtn InuOnButtonClick\nframes 10\n"
+		+ "tap " + TopMenu + "SinglePlayBtn InuOnButtonClick\nframes 10\n"
+		+ "tap " + SingleMapMenu + "/BG_Offset/Scroll/Grid/BG000/000 InuOnButtonClick " + SingleMapMenu + "\nframes 10\n"
+		+ "labels " + SingleMapMenu + "/Infomation\n";
+
 	// A new player has no units and no gold (the game's first save), and hiring needs the Inn's icons, which have no
 	// colliders here (prefab content). So this stands for the knights the player would have trained and the gold the
 	// gold pits would have given: added to the save data by the game's own GlobalVariable and queued for the game's
