@@ -1,4 +1,3 @@
-using LitJson;
 using Xunit;
 
 // Buying crystals with money from the base: shop > treasure > buy crystals, the age choice, the store's products, one
@@ -12,8 +11,7 @@ public class CrystalPurchaseTests : StartTestBase
 	// The free crystals that the server keeps for the player with that pid.
 	int KeptCrystal(string sPid)
 	{
-		object pPlayer = KeptPlayer(sPid);
-		return (int)((JsonData)pPlayer.GetType().GetField("Base").GetValue(pPlayer))["iFreeCrystal"];
+		return (int)KeptBase(sPid)["iFreeCrystal"];
 	}
 
 	[Fact]

@@ -22,8 +22,7 @@ public class MagicTests : StartTestBase
 	// The number of fevers that the server keeps for the player.
 	int KeptFevers()
 	{
-		object pPlayer = KeptPlayer(GlobalVariable.Instance.GetServerPID());
-		foreach (JsonData pMagic in ((JsonData)pPlayer.GetType().GetField("Base").GetValue(pPlayer))["pMagic"])
+		foreach (JsonData pMagic in KeptBase(GlobalVariable.Instance.GetServerPID())["pMagic"])
 			if ((int)pMagic["m_eMagicType"] == (int)MagicType.Fever) return (int)pMagic["m_iNum"];
 		return -1;
 	}

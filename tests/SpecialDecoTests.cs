@@ -10,8 +10,7 @@ public class SpecialDecoTests : StartTestBase
 	public void MergedSpecialDecorationListReachesTheServer()
 	{
 		Run(NewPrefs(), FirstStart("Hero"), "frames 300\n");
-		object pPlayer = KeptPlayer(GlobalVariable.Instance.GetServerPID());
-		JsonData pKept = ((JsonData)pPlayer.GetType().GetField("Base").GetValue(pPlayer))["pSpDecoData"];
+		JsonData pKept = KeptBase(GlobalVariable.Instance.GetServerPID())["pSpDecoData"];
 		Assert.Equal(GlobalVariable.Instance.GetSpDecoSaveInfoList().Count, pKept.Count);
 		Assert.Equal((int)FacilityType.SpecialDeco_00, (int)pKept[0]["m_eType"]);
 	}

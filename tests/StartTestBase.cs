@@ -52,6 +52,13 @@ public abstract class StartTestBase : IDisposable
 		return null;
 	}
 
+	// The base (the save data) that the server stand-in keeps for the player with that pid.
+	protected LitJson.JsonData KeptBase(string sPid)
+	{
+		object pPlayer = KeptPlayer(sPid);
+		return (LitJson.JsonData)pPlayer.GetType().GetField("Base").GetValue(pPlayer);
+	}
+
 	// A PlayerPrefs file of the test's own: a player.
 	protected string NewPrefs()
 	{

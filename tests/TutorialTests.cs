@@ -34,7 +34,6 @@ public class TutorialTests : StartTestBase
 		Assert.StartsWith("Maid/Panel/MaidFukidashi/Label: TUTORIAL_NEW_RECOVERY_001", pSteps[1]);
 		Assert.Contains(Anchor + "/ShopMenu/Window/Label: IFO_SHOP_NAME", sOut);
 		Assert.False(TutorialManager.Instance.IsProcess());
-		object pPlayer = KeptPlayer(GlobalVariable.Instance.GetServerPID());
-		Assert.Equal(1, (int)((LitJson.JsonData)pPlayer.GetType().GetField("Base").GetValue(pPlayer))["sTutorial"][(int)TutorialIndex.Recovery]);
+		Assert.Equal(1, (int)KeptBase(GlobalVariable.Instance.GetServerPID())["sTutorial"][(int)TutorialIndex.Recovery]);
 	}
 }

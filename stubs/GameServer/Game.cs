@@ -768,11 +768,11 @@ namespace GameServer
 			for (int i = 0; list != null && i < list.Count; i++)
 			{
 				int t = FacilityTypeOf(S(list[i], "m_strData"));
-				if (Pos(S(list[i], "m_strName")) == Pos(name) && (t == type || kind && t >= 0 && type >= 0
-					&& (t < (int)FacilityType.FacilityStart) == (type < (int)FacilityType.FacilityStart))) return i;
+				if (Pos(S(list[i], "m_strName")) == Pos(name) && (t == type || kind && t >= 0 && type >= 0 && IsBlock(t) == IsBlock(type))) return i;
 			}
 			return -1;
 		}
+		static bool IsBlock(int type) { return type >= 0 && type < (int)FacilityType.FacilityStart; }
 		static void RemoveFacility(JsonData b, string name, int type)
 		{
 			int i = FindFacility(b, name, type);
@@ -788,7 +788,7 @@ namespace GameServer
 			if (index < 0) index = FindFacility(b, name, FacilityTypeOf(data));
 			if (index >= 0) { list[index] = item; return; }
 			int type = FacilityTypeOf(data), at = list.Count;
-			if (type >= 0 && type < (int)FacilityType.FacilityStart)
+			if (IsBlock(type))
 				for (at = 0; at < list.Count; at++)
 				{
 					int t = FacilityTypeOf(S((JsonData)list[at], "m_strData"));
@@ -1122,10 +1122,11 @@ namespace GameServer
 		static JsonData MainHero(Player q)
 		{
 			JsonData list = q.Base["pHero"], best = null;
-			if (LentHero(q) != 0)
+			int lent = LentHero(q);
+			if (lent != 0)
 			{
 				best = Obj();
-				best["m_eType"] = LentHero(q);
+				best["m_eType"] = lent;
 				return best;
 			}
 			for (int i = 0; list != null && i < list.Count; i++)
