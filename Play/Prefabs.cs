@@ -5,6 +5,8 @@
 // (CharacterManager.GetInfoIconFileName) has the prefab's name (hero_01), joined to the CharaBaseClass subclass
 // named after it (HERO_MASTERKNIGHT: masterKnight). Nothing here is prefab content: both halves are the game's own names.
 // Effect prefabs carry no script, so that the game's own code gives each effect its class.
+// The option menu's pages (scene placeholders, Contents/05_Sound) carry the class named after the
+// OptionMenuManager.MenuBtnType that names them (SoundMenuManager), by the game's own names as well.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -20,6 +22,7 @@ namespace Play
 			// An effect prefab is art and carries no script: EffectManager adds the class it names for each effect
 			// (EffArrowClass for a tower's arrow) when the prefab has none.
 			if (asked == typeof(EffectBaseClass)) return typeof(void);
+			if (asked == typeof(OptionMenuBase)) return OptionPageOf(path, asked);
 			if (asked == typeof(CharaBaseClass)) return HeroScriptOf(path.Substring(path.LastIndexOf('/') + 1), asked);
 			if (asked != typeof(FacilityBaseClass) || MapManager.Instance == null) return null;
 			Type script;
@@ -82,6 +85,16 @@ namespace Play
 					if (c.IsSubclassOf(asked) && !c.IsAbstract && string.Equals(c.Name, named, StringComparison.OrdinalIgnoreCase)) return c;
 			}
 			return null;
+		}
+
+		// An option menu's page, Contents/NN_<MenuBtnType name> (05_Sound), carries the class named after that
+		// OptionMenuManager.MenuBtnType (SoundMenuManager); NN is the type's value, as OptionMenuManager numbers them.
+		static Type OptionPageOf(string path, Type asked)
+		{
+			Match m = Regex.Match(path, "/Contents/([0-9]+)_([A-Za-z]+)$");
+			OptionMenuManager.MenuBtnType type;
+			if (!m.Success || !Enum.TryParse(m.Groups[2].Value, out type) || (int)type != int.Parse(m.Groups[1].Value)) return null;
+			return asked.Assembly.GetType(type + "MenuManager");
 		}
 
 		static string[] Words(string name)

@@ -59,6 +59,8 @@ namespace Play
 		public static void Run(TextReader input, TextWriter output)
 		{
 			EngineHost.PrefabScript = Prefabs.ScriptOf;
+			// the browser is the host's: each address the game opens is shown
+			EngineHost.URLOpened = delegate(string url) { output.WriteLine("url: " + url); };
 			foreach (KeyValuePair<string, KeyValuePair<string, Type>> scene in s_drivers)
 			{
 				string name = scene.Key;

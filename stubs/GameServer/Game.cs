@@ -63,6 +63,8 @@ namespace GameServer
 		readonly List<BattleLog> m_logs = new List<BattleLog>();
 		readonly DateTime m_start = DateTime.Now;
 		int m_nextPid = 100001, m_nextSeq = 1, m_period;
+		/// <summary>The stand-in's own address, sent wherever login sends an address (the notice page).</summary>
+		internal string Address;
 
 		/// <summary>The inner reply (holding "code") for an API name, or null for a name the game does not use.</summary>
 		public JsonData Call(string api, string uid, string sid, JsonData data)
@@ -551,12 +553,12 @@ namespace GameServer
 			return r;
 		}
 
-		/// <summary>The server's game settings sent at login (slime spawns, break-rush cost, boost prices).</summary>
-		static JsonData Config()
+		/// <summary>The server's game settings sent at login (slime spawns, break-rush cost, boost prices, the notice page's address).</summary>
+		JsonData Config()
 		{
 			JsonData c = Obj();
 			c["iSlimeInterval"] = 3;
-			c["sNoticeUrl"] = null;
+			c["sNoticeUrl"] = Address;
 			c["dSlimeEncount"] = 10.0;
 			c["iSlimeGarnestone"] = 1.0;
 			c["iSlimeMax"] = 3;

@@ -35,6 +35,7 @@ namespace GameServer
 		{
 			Port = port;
 			m_listener.Prefixes.Add(Url + "/");
+			m_game.Address = Url + "/";
 		}
 
 		public void Start()

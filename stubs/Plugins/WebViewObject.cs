@@ -23,6 +23,7 @@ public class WebViewObject : MonoBehaviour
 	public void LoadURL(string newUrl)
 	{
 		url = newUrl;
+		if (EngineHost.URLOpened != null) EngineHost.URLOpened(newUrl);
 	}
 
 	public void SetMargins(int left, int top, int right, int bottom)

@@ -36,10 +36,12 @@ namespace UnityEngine
 		public static string CurrentScene { get; internal set; }
 		public static bool QuitRequested { get; internal set; }
 		public static string LastOpenedURL { get; internal set; }
+		/// <summary>The host's browser: told of each address the game opens.</summary>
+		public static Action<string> URLOpened;
 		/// <summary>The last exception the game's code threw into the engine (Unity logs these and goes on).</summary>
 		public static Exception LastException { get; internal set; }
 
-		/// <summary>The host's answer to which script a prefab (by its Resources path) carries when a class is asked of it; null: the one it is named after; typeof(void): none of that kind.</summary>
+		/// <summary>The host's answer to which script a prefab (by its Resources path) or scene placeholder (by its path in the scene) carries when a class is asked of it; null: the one it is named after; typeof(void): none of that kind.</summary>
 		public static Func<string, Type, Type> PrefabScript;
 
 		public static void RegisterScene(string name, Action build) { Runtime.scenes[name] = build; }
@@ -158,7 +160,7 @@ namespace UnityEngine
 		// (prefab/character/pc_maid: maid; Prefab/facilities/bdg_GoldPomp_01: GoldPompClass), else the class asked for.
 		static Type ScriptOf(GameObject go, Type type)
 		{
-			Type script = go.m_prefab != null && EngineHost.PrefabScript != null ? EngineHost.PrefabScript(go.m_prefab, type) : null;
+			Type script = EngineHost.PrefabScript != null ? EngineHost.PrefabScript(go.m_prefab ?? ScenePath(go.m_transform), type) : null;
 			if (script == typeof(void)) return null;
 			if (script != null && script.IsSubclassOf(type) && !script.IsAbstract) return script;
 			string name = (go.m_prefab ?? go.name);
@@ -174,6 +176,8 @@ namespace UnityEngine
 			}
 			return best;
 		}
+
+		static string ScenePath(Transform t) { return t.m_parent == null ? t.m_gameObject.name : ScenePath(t.m_parent) + "/" + t.m_gameObject.name; }
 
 		// the fields Unity serializes: public or [SerializeField], not readonly or [NonSerialized], up to MonoBehaviour
 		static IEnumerable<FieldInfo> SerializedFields(Type type)

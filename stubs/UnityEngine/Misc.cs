@@ -31,7 +31,11 @@ namespace UnityEngine
 		/// <summary>At the end of the frame the scene the host registered under this name replaces the current one.</summary>
 		public static void LoadLevel(string name) { Runtime.pendingLevel = name; }
 		public static void Quit() { EngineHost.QuitRequested = true; }
-		public static void OpenURL(string url) { EngineHost.LastOpenedURL = url; }
+		public static void OpenURL(string url)
+		{
+			EngineHost.LastOpenedURL = url;
+			if (EngineHost.URLOpened != null) EngineHost.URLOpened(url);
+		}
 	}
 
 	public static class Screen
