@@ -16,6 +16,34 @@ public class HeroesTests : StartTestBase
 		FacilityAutoUpload.Instance.AddSyncUnitSaveData();
 	};
 
+	// The experience the hero would have won in earlier battles, 5 short of its next rank, uploaded in the cycle.
+	static readonly Action Experienced = delegate
+	{
+		GlobalVariable.Instance.GetPossessHeroData(CharacterType.HERO_MASTERKNIGHT).SetEXP(45);
+		FacilityAutoUpload.Instance.AddSyncUnitSaveData();
+	};
+
+	// The hero dropped on the first NPC map ranks up with the battle's experience; the next start has its rank and
+	// experience, as the server keeps them.
+	[Fact]
+	public void HeroRankAndExperienceWonInABattleAreThereAtTheNextStart()
+	{
+		string sPrefs = NewPrefs();
+		string sOut = Run(sPrefs, FirstStart("Hero"), HeroBase + "frames 300\n", Experienced, "frames 300\n" + SingleMap
+			+ "tap " + SingleMapMenu + "/Infomation/OkBtn OnOkButtonClick " + SingleMapMenu + "/Infomation\n"
+			+ "frames 300\ntouch 568 320\nframes 3\nrelease\nframes 3600\nlabels " + Anchor + "/Result/Page2/HeroExpUI\n"
+			+ Tap(Anchor + "/Result/Page2/BackBtn", Anchor + "/Result") + "frames 600\n");
+		const string Exp = Anchor + "/Result/Page2/HeroExpUI/Offset/000/";
+		Assert.Contains(Exp + "Level: 2", sOut);
+		Assert.Contains(Exp + "Exp/Num: 3", sOut);
+		sOut = Run(sPrefs, NextStart + "touch 1261 320\nframes 2\nrelease\nframes 2\ntap " + Oparation + "HeroBtn InuOnButtonClick\nframes 3\n"
+			+ "labels " + Anchor + "/HeroMenu/Button/Grid/item000\n");
+		Assert.Contains(Anchor + "/HeroMenu/Button/Grid/item000/RankUI/Num: 2", sOut);
+		LitJson.JsonData pBase = KeptBase(GlobalVariable.Instance.GetServerPID());
+		Assert.Equal(3, (int)pBase["pPossessHero"][0]["m_iEXP"]);
+		Assert.Equal(1, (int)pBase["pUnitLevel"][(int)CharacterType.HERO_MASTERKNIGHT]["m_iLevel"]);
+	}
+
 	[Fact]
 	public void HeroEmployedAtAHeroBaseIsOfferedForRentAtItsRank()
 	{

@@ -140,9 +140,11 @@ public abstract class StartTestBase : IDisposable
 		+ "tap " + Anchor + "/HeroInfoMenu/Button/Recast/Button InuOnButtonClick " + Anchor + "/HeroInfoMenu\nframes 3\n";
 
 	protected const string SingleMapMenu = Anchor + "/SingleMapMenu";
+	// The single play menu, after the special event's opening message (shown the first time), closed by a touch.
+	protected const string SingleMenu = "tap " + TopMenu + "BattleBtn InuOnButtonClick\nframes 10\n"
+		+ "tap " + TopMenu + "SinglePlayBtn InuOnButtonClick\nframes 60\ntouch 100 600\nframes 2\nrelease\nframes 60\n";
 	// The single play menu's first NPC map, and its information (what there is to take).
-	protected const string SingleMap = "tap " + TopMenu + "BattleBtn InuOnButtonClick\nframes 10\n"
-		+ "tap " + TopMenu + "SinglePlayBtn InuOnButtonClick\nframes 10\n"
+	protected const string SingleMap = SingleMenu
 		+ "tap " + SingleMapMenu + "/BG_Offset/Scroll/Grid/BG000/000 InuOnButtonClick " + SingleMapMenu + "\nframes 10\n"
 		+ "labels " + SingleMapMenu + "/Infomation\n";
 

@@ -30,6 +30,10 @@ namespace GameServer
 		}
 		class Present { public int Seq, Num; public string Id, Headline; }
 		class NpcMap { public JsonData Base; public int Mana, Gold, Resource; }
+		/// <summary>The special event: its version (the client's event id) and its dates.</summary>
+		class SpecialEvent { public int Ver; public DateTime Start, End; }
+		/// <summary>A stage of the special event: a row of data/NpcDataList, its stamina cost and the item it may give.</summary>
+		class Stage { public string Id; public string[] Row; public int Stamina, Item; }
 		class BattleLog
 		{
 			public int Seq;
@@ -57,11 +61,16 @@ namespace GameServer
 		static readonly TimeSpan PeriodLength = TimeSpan.FromDays(7);
 		static readonly TimeSpan BattleTime = TimeSpan.FromMinutes(3);
 		static readonly int[] PeriodReward = { 100, 50, 30 };	// crystals for period ranks 1 to 3
+		static readonly TimeSpan StaminaTime = TimeSpan.FromHours(4);	// a stamina point back, as the base counts it (MapEditorProc.3)
+		const int StaminaMax = 3;		// StaminaClass's full stamina
+		const int SpecialNpcIndex = 100;	// the special stages' entries in the NPC table (150 long), past the normal maps'
+		const int RematchCrystal = 20;	// the rematch's price: the result page offers it from 20 crystals on
 
 		readonly object m_lock = new object();
 		readonly List<Player> m_players = new List<Player>();
 		readonly List<BattleLog> m_logs = new List<BattleLog>();
-		readonly DateTime m_start = DateTime.Now;
+		DateTime m_start = DateTime.Now;
+		SpecialEvent m_event;
 		int m_nextPid = 100001, m_nextSeq = 1, m_period;
 
 		/// <summary>The inner reply (holding "code") for an API name, or null for a name the game does not use.</summary>
@@ -81,6 +90,7 @@ namespace GameServer
 		{
 				DateTime now = DateTime.Now;
 				RollPeriod(now);
+				RollEvent(now);
 				if (api == "regist") return Regist(uid, data, now);
 				if (api == "login") return Login(uid, data, now);
 				Player p = uid == null ? null : m_players.Find(x => x.Uid == uid);
@@ -90,7 +100,7 @@ namespace GameServer
 
 		// The state outlives the server's run when env QRPG_SERVER_STATE names a file: read at the start, written after each call.
 		static readonly string StateFile = Environment.GetEnvironmentVariable("QRPG_SERVER_STATE");
-		class SavedState { public List<Player> Players = new List<Player>(); public List<BattleLog> Logs = new List<BattleLog>(); public int NextPid, NextSeq, Period; }
+		class SavedState { public List<Player> Players = new List<Player>(); public List<BattleLog> Logs = new List<BattleLog>(); public int NextPid, NextSeq, Period; public DateTime Start; public SpecialEvent Event; }
 		static readonly JsonSerializerOptions StateJson = new JsonSerializerOptions { IncludeFields = true, PreferredObjectCreationHandling = JsonObjectCreationHandling.Populate, Converters = { new JsonDataConverter() } };
 		class JsonDataConverter : JsonConverter<JsonData>
 		{
@@ -110,12 +120,14 @@ namespace GameServer
 			m_nextPid = state.NextPid;
 			m_nextSeq = state.NextSeq;
 			m_period = state.Period;
+			if (state.Start != default(DateTime)) m_start = state.Start;
+			m_event = state.Event;
 		}
 
 		void SaveState()
 		{
 			if (StateFile == null) return;
-			SavedState state = new SavedState { Players = m_players, Logs = m_logs, NextPid = m_nextPid, NextSeq = m_nextSeq, Period = m_period };
+			SavedState state = new SavedState { Players = m_players, Logs = m_logs, NextPid = m_nextPid, NextSeq = m_nextSeq, Period = m_period, Start = m_start, Event = m_event };
 			File.WriteAllText(StateFile, JsonSerializer.Serialize(state, StateJson));
 		}
 
@@ -134,6 +146,7 @@ namespace GameServer
 				return r;
 			case "status_resume":
 			{
+				Stamina(p, now);
 				r["fielddata"] = p.Base;
 				JsonData notice = Obj();
 				notice["battle"] = m_logs.Count(l => l.DefPid == p.Pid && l.Unread);
@@ -185,6 +198,7 @@ namespace GameServer
 			{
 				BattleLog log = m_logs.LastOrDefault(l => l.OffPid == p.Pid);
 				if (log == null) return Fail(NotFound);
+				UseCrystal(p.Base, RematchCrystal);
 				r["offpredata"] = log.OffPre;
 				r["deffpredata"] = log.DefPre;
 				r["deffpid"] = log.DefPid;
@@ -239,17 +253,24 @@ namespace GameServer
 				m.Gold = Math.Max(0, m.Gold - I(d, "gold"));
 				m.Resource = Math.Max(0, m.Resource - I(d, "resource"));
 				p.Base["iFreeCrystal"] = I(p.Base, "iFreeCrystal") + I(d, "garnestone");
-				int item = I(d, "itemid");
-				if (item >= (int)FacilityType.SpecialDeco_00) AddSpDeco(p.Base, item);
+				// A special stage played costs its stamina; the stage's item that the result reports won (a special decoration) is the player's.
+				Stage st = Stages(S(d, "eventid")).Find(x => x.Id == S(d, "mapid"));
+				if (st == null) return r;
+				JsonData sta = Stamina(p, now);
+				if (I(sta, "staminaNum") >= StaminaMax) sta["m_tLastTime"] = now.ToBinary().ToString();
+				sta["staminaNum"] = Math.Max(0, I(sta, "staminaNum") - st.Stamina);
+				if (I(d, "itemid") == st.Item) AddSpDeco(p.Base, st.Item);
 				return r;
 			}
 			case "map_data":
 			case "map_special_data":
 			{
 				string id = S(d, "mapid");
+				Stage st = Stages(m_event.Ver.ToString()).Find(x => x.Id == id);
+				if (api == "map_special_data" && st == null) return Fail(NotFound);
 				NpcMap m = Map(p, id);
 				string[] row = NpcRow(id);
-				r["eventid"] = "0";
+				r["eventid"] = st != null ? m_event.Ver.ToString() : "0";
 				r["mapid"] = id;
 				r["mapname"] = B64(row != null ? row[1] : id);
 				if (api == "map_special_data") r["mapdesc"] = B64("");
@@ -259,16 +280,28 @@ namespace GameServer
 				r["resource"] = m.Resource.ToString();
 				r["garnestone"] = "0";
 				r["recoverydate"] = "";
-				if (api == "map_special_data") r["itemid"] = Arr();
+				if (api == "map_special_data")
+				{
+					r["itemid"] = Arr();
+					r["itemid"].Add(st.Item);
+				}
 				return r;
 			}
 			case "map_special_list":
 			{
-				// No special event is held here (login sends no specialmapinfo): the list is empty.
-				JsonData list = Obj();
-				list["iStartIndex"] = 0;
-				list["iStageNum"] = 0;
-				list["StageList"] = Arr();
+				// The stages of the event asked for (none once it is over).
+				JsonData list = Obj(), stages = Arr();
+				foreach (Stage st in Stages(S(d, "eventid")))
+				{
+					JsonData e = Obj();
+					e["StageId"] = st.Id;
+					e["StageName"] = B64(st.Row[1]);
+					e["iStageStamina"] = st.Stamina;
+					stages.Add(e);
+				}
+				list["iStartIndex"] = SpecialNpcIndex;
+				list["iStageNum"] = stages.Count;
+				list["StageList"] = stages;
 				r["SpecialMapList"] = list;
 				return r;
 			}
@@ -355,6 +388,10 @@ namespace GameServer
 			{
 				Player q = ByPid(S(d, "applypid"));
 				bool ok = q != null && q != p && !p.Friends.Contains(q.Pid);
+				// Refused: one's own friend list full, the other's full, a request already made.
+				if (ok && p.Friends.Count >= I(p.Base, "iFriendMax")) return Fail("0130");
+				if (ok && q.Friends.Count >= I(q.Base, "iFriendMax")) return Fail("0131");
+				if (ok && p.Applied.Contains(q.Pid)) return Fail("0132");
 				if (ok && q.Applied.Remove(p.Pid)) MakeFriends(p, q);
 				else if (ok) p.Applied.Add(q.Pid);
 				r["pid"] = p.Pid;
@@ -536,6 +573,21 @@ namespace GameServer
 			r["gameconfig"] = Config();
 			r["time"] = now.ToBinary().ToString();
 			r["forcenotice"] = 0;
+			JsonData info = Obj(), items = Arr();
+			info["iVer"] = m_event.Ver;
+			info["StartDate"] = m_event.Start.ToBinary().ToString();
+			info["EndDate"] = m_event.End.ToBinary().ToString();
+			r["specialmapinfo"] = info;
+			// The event's items (special decorations) are in season for the event's time.
+			foreach (int item in Stages(m_event.Ver.ToString()).Select(x => x.Item).Distinct())
+			{
+				JsonData e = Obj();
+				e["Itemid"] = item;
+				e["StartDate"] = info["StartDate"];
+				e["EndDate"] = info["EndDate"];
+				items.Add(e);
+			}
+			r["iteminfo"] = items;
 
 			int total = TotalRank(p), period = PeriodRank(p);
 			r["countdate"] = PeriodLeft(now).ToString();
@@ -712,15 +764,9 @@ namespace GameServer
 			case 18: case 22:	// taken out of storage (placed again by a create)
 				b["pStorageData"] = d["storageList"];
 				break;
-			case 8:				// crystals spent: the free ones first, as GlobalVariable.UseAssetCost does
-			{
-				int use = I(d, "iUseCrystal"), free = I(b, "iFreeCrystal"), pay = I(b, "iCrystal");
-				if (free > 0) { free -= use; if (free < 0) { pay += free; free = 0; } }
-				else pay -= use;
-				b["iFreeCrystal"] = free;
-				b["iCrystal"] = pay;
+			case 8:				// crystals spent
+				UseCrystal(b, I(d, "iUseCrystal"));
 				break;
-			}
 			case 9:				// free crystals gained
 				b["iFreeCrystal"] = I(b, "iFreeCrystal") + I(d, "iGetCrystal");
 				break;
@@ -795,6 +841,16 @@ namespace GameServer
 					if (t >= (int)FacilityType.FacilityStart) break;
 				}
 			list.Insert(at, item);
+		}
+
+		/// <summary>Crystals spent: the free ones first, as GlobalVariable.UseAssetCost does.</summary>
+		static void UseCrystal(JsonData b, int use)
+		{
+			int free = I(b, "iFreeCrystal"), pay = I(b, "iCrystal");
+			if (free > 0) { free -= use; if (free < 0) { pay += free; free = 0; } }
+			else pay -= use;
+			b["iFreeCrystal"] = free;
+			b["iCrystal"] = pay;
 		}
 
 		static void AddSpDeco(JsonData b, int type)
@@ -890,6 +946,7 @@ namespace GameServer
 			Add(p.Base, "sResource", I(d, "resource") + I(d, "bonusresource"));
 			p.Base["iFreeCrystal"] = I(p.Base, "iFreeCrystal") + I(d, "garnestone") + I(d, "bonusgarnestone");
 			AddHero(p, point);
+			SetHeroRank(p, log.UnitData, I(d, "herolv"));
 			if (log.Result != "2") p.AtkWins++;	// 1 a win, 0 a perfect one (the game sends no number for it)
 
 			// The defender loses the loot and the points, and is no longer under attack.
@@ -1098,6 +1155,54 @@ namespace GameServer
 			m_period = period;
 		}
 
+		/// <summary>One special event always runs: a week from the day it began, the next one taking over at its end.</summary>
+		void RollEvent(DateTime now)
+		{
+			if (m_event == null) m_event = new SpecialEvent { Ver = 1, Start = now.Date, End = now.Date + PeriodLength };
+			while (m_event.End <= now) m_event = new SpecialEvent { Ver = m_event.Ver + 1, Start = m_event.End, End = m_event.End + PeriodLength };
+		}
+
+		/// <summary>
+		/// The stages of the running event when eventid names it, else none: every map of data/NpcDataList, its stamina
+		/// cost the map's page (the later page's maps cost more), its item the special decorations in turn.
+		/// </summary>
+		List<Stage> Stages(string eventid)
+		{
+			List<Stage> list = new List<Stage>();
+			if (eventid != m_event.Ver.ToString()) return list;
+			int decos = FacilityType.FacilityEnd - FacilityType.SpecialDeco_00;
+			foreach (string[] row in NpcRows().Where(x => x.Length > 3 && x[1] != ""))
+				list.Add(new Stage { Id = eventid + "-" + row[0], Row = row, Stamina = int.Parse(row[3]), Item = (int)FacilityType.SpecialDeco_00 + list.Count % decos });
+			return list;
+		}
+
+		/// <summary>The player's stamina (StaminaClass), a point back for every 4 hours since its last time, up to full.</summary>
+		static JsonData Stamina(Player p, DateTime now)
+		{
+			JsonData s = p.Base["sStamina"];
+			long bin;
+			if (I(s, "staminaNum") >= StaminaMax || !long.TryParse(S(s, "m_tLastTime"), out bin)) return s;
+			DateTime last = DateTime.FromBinary(bin);
+			int back = (int)((now - last).Ticks / StaminaTime.Ticks);
+			s["staminaNum"] = Math.Min(StaminaMax, I(s, "staminaNum") + back);
+			s["m_tLastTime"] = (last + TimeSpan.FromTicks(StaminaTime.Ticks * back)).ToBinary().ToString();
+			return s;
+		}
+
+		/// <summary>The rank (herolv) that the player's own hero reached in a battle: the first not rented hero of the units sent.</summary>
+		static void SetHeroRank(Player p, string units, int rank)
+		{
+			JsonData list = LitJson.JsonMapper.ToObject(string.IsNullOrEmpty(units) ? "[]" : units), levels = p.Base["pUnitLevel"];
+			for (int i = 0; list.IsArray && i < list.Count; i++)
+			{
+				int type = I(list[i], "type");
+				if (S(list[i], "rental") == "true" || type < (int)HeroRange.Hero || type >= (int)HeroRange.HeroEnd) continue;
+				for (int j = 0; j < levels.Count; j++)
+					if (I(levels[j], "m_eCharaType") == type) levels[j]["m_iLevel"] = Math.Max(rank, I(levels[j], "m_iLevel"));
+				return;
+			}
+		}
+
 		static int HeroPoint(Player q) { return I(q.Base["sHero"], "m_iValue"); }
 		static void AddHero(Player q, int point)
 		{
@@ -1158,17 +1263,18 @@ namespace GameServer
 			return text == null ? null : LitJson.JsonMapper.ToObject(text);
 		}
 
-		/// <summary>The row of data/NpcDataList for a map id: id, name, nameKey, page, x, y, gold, mana, resource, items.</summary>
-		static string[] NpcRow(string id)
+		/// <summary>The rows of data/NpcDataList: id, name, nameKey, page, x, y, gold, mana, resource, items.</summary>
+		static List<string[]> NpcRows()
 		{
 			string text = ResourceText("data/NpcDataList");
-			if (text == null) return null;
-			foreach (string line in text.Split(new[] { "\r\n" }, StringSplitOptions.None))
-			{
-				string[] cols = line.Split(',');
-				if (cols.Length > 1 && cols[0] == id) return cols;
-			}
-			return null;
+			return text == null ? new List<string[]>() : text.Split(new[] { "\r\n" }, StringSplitOptions.None).Select(line => line.Split(',')).ToList();
+		}
+
+		/// <summary>The row for a map id, or for a special stage's id (event-row).</summary>
+		static string[] NpcRow(string id)
+		{
+			id = id == null ? "" : id.Substring(id.IndexOf('-') + 1);
+			return NpcRows().Find(cols => cols.Length > 1 && cols[0] == id);
 		}
 
 		/// <summary>A data file as the engine's Resources.Load finds it: env QRPG_RESOURCES, else the nearest Resources folder.</summary>
