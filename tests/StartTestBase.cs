@@ -43,10 +43,16 @@ public abstract class StartTestBase : IDisposable
 		foreach (string sPrefs in m_pPrefs) File.Delete(sPrefs);
 	}
 
-	// The player that the server stand-in keeps under that pid (read by reflection: the stand-in shows its state to no one).
+	// The server stand-in's state (read by reflection: the stand-in shows its state to no one).
+	object Game()
+	{
+		return typeof(GameServer.Server).GetField("m_game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_pServer);
+	}
+
+	// The player that the server stand-in keeps under that pid.
 	protected object KeptPlayer(string sPid)
 	{
-		object pGame = typeof(GameServer.Server).GetField("m_game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_pServer);
+		object pGame = Game();
 		foreach (object pPlayer in (IEnumerable)pGame.GetType().GetField("m_players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pGame))
 			if ((string)pPlayer.GetType().GetField("Pid").GetValue(pPlayer) == sPid) return pPlayer;
 		return null;
@@ -57,6 +63,27 @@ public abstract class StartTestBase : IDisposable
 	{
 		object pPlayer = KeptPlayer(sPid);
 		return (LitJson.JsonData)pPlayer.GetType().GetField("Base").GetValue(pPlayer);
+	}
+
+	// Each facility of that type in the kept base of the player with that pid: its data, written back after pEach.
+	protected void KeptFacilities(string sPid, FacilityType eType, Action<LitJson.JsonData> pEach)
+	{
+		foreach (LitJson.JsonData pItem in KeptBase(sPid)["pFactoryData"])
+		{
+			LitJson.JsonData pData = LitJson.JsonMapper.ToObject((string)pItem["m_strData"]);
+			if ((int)pData["Type"] != (int)eType) continue;
+			pEach(pData);
+			pItem["m_strData"] = pData.ToJson();
+		}
+	}
+
+	// A request of the player with that pid, with its uid and sid, as another start of the player's would send it to
+	// the server stand-in (another device's, or an attacker's start, which cannot run beside the test's); the answer.
+	protected LitJson.JsonData Send(string sPid, string sApi, string sData)
+	{
+		object pPlayer = KeptPlayer(sPid), pGame = Game();
+		object[] pArgs = { sApi, pPlayer.GetType().GetField("Uid").GetValue(pPlayer), pPlayer.GetType().GetField("Sid").GetValue(pPlayer), LitJson.JsonMapper.ToObject(sData) };
+		return (LitJson.JsonData)pGame.GetType().GetMethod("Call").Invoke(pGame, pArgs);
 	}
 
 	// A PlayerPrefs file of the test's own: a player.

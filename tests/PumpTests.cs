@@ -1,0 +1,59 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Gold and mana pumps at the base: a new player buys a gold pump and a mana pump in the shop and shortens their
+// building with crystals. An hour later (their last collection set back in the server's kept base, since the game's
+// clock is real time), the next start collects the gold pump's gold; with the mana tanks filled from the treasure
+// shop, the mana pump's mana is refused.
+[Collection("Engine")]
+public class PumpTests : StartTestBase
+{
+	const string Info = Information + "/";
+	const string Box = Anchor + "/DialogBox";
+
+	// Shop > resource (or treasure) > item.
+	static string Shop(string sButton, string sItem)
+	{
+		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 10\n" + Tap(Anchor + "/ShopMenu/Button/" + sButton, Anchor + "/ShopMenu")
+			+ "frames 10\n" + Tap(Anchor + "/FacilityMenu/Button/Grid/" + sItem, Anchor + "/FacilityMenu") + "frames 10\n";
+	}
+
+	// The facility at that point of the screen touched (selected, or let go with a touch elsewhere).
+	static string Touch(string sPoint)
+	{
+		return "touch " + sPoint + "\nframes 2\nrelease\nframes 5\n";
+	}
+
+	// A pump bought, dragged from the screen's middle over the points, placed, selected where it stands and shortened.
+	static string Pump(string sItem, string sDrag, string sAt)
+	{
+		return Shop("01_ShigenButton", sItem) + "touch 568 320\nframes 2\n" + sDrag + "release\nframes 2\n"
+			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 10\n" + Touch(sAt)
+			+ "tap " + Oparation + "CrystalBtn InuOnButtonClick\nframes 3\n" + Tap(Box + "/SelectBtn/OkBtn", Box) + "frames 30\n";
+	}
+
+	[Fact]
+	public void GoldIsCollectedAfterTimeAndManaRefusedWithFullTanks()
+	{
+		string sPrefs = NewPrefs();
+		Run(sPrefs, FirstStart("Hero") + Pump("item002", "touch 781 320\nframes 2\n", "781 320")
+			+ Pump("item000", "touch 900 320\nframes 2\ntouch 1261 320\nframes 2\n", "1205 320") + "frames 300\n");
+		string sPid = GlobalVariable.Instance.GetServerPID();
+		string sHourAgo = DateTime.Now.AddSeconds(-3630).ToBinary().ToString();
+		foreach (FacilityType eType in new[] { FacilityType.GoldPomp, FacilityType.ManaPomp })
+			KeptFacilities(sPid, eType, delegate(LitJson.JsonData pData) { pData["m_lastUpdateDate"] = sHourAgo; });
+
+		string sSprite = null;
+		string sOut = Run(sPrefs, NextStart + Touch("781 320") + "tap " + Oparation + "GoldCollectionBtn InuOnButtonClick\nframes 10\n"
+			+ Touch("650 500") + "labels " + Information + "\n" + Shop("00_ZaihouButton", "item005") + Tap(Dialog + "/SelectBtn/OkBtn", Dialog)
+			+ "frames 30\n" + Touch("1205 320") + "tap " + Oparation + "ManaCollectionBtn InuOnButtonClick\nframes 10\nlabels " + Information + "\n",
+			(Action)delegate { sSprite = GameObject.Find(Oparation + "ManaCollectionBtn").GetComponent<UISprite>().spriteName; }, Touch("650 500"));
+		// An hour of the gold pump's 4 gold a minute (a new player has none).
+		Assert.Contains(Info + "GoldUI/Num: 240", sOut);
+		// The tanks full: the mana pump's button shows that its mana cannot be collected, and the pump keeps its hour's mana.
+		Assert.Contains(Info + "ManaNumUI/Num: 1 500", sOut);
+		Assert.Equal("btn_0060", sSprite);
+		Assert.Equal(240, ((ManaPompClass)MapManager.Instance.GetFacilityData(FacilityType.ManaPomp)).GetManaValue().GetValue());
+	}
+}
