@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// Melee unit whose attack also splashes the other units and facilities on its block.
 /// </summary>
-public class liviathan : CharaBaseClass
+public class leviathan : CharaBaseClass
 {
-	public liviathan()
+	public leviathan()
 	{
 	}
 	
