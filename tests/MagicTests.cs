@@ -10,14 +10,17 @@ public class MagicTests : StartTestBase
 	const string Icons = Anchor + "/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
 
 	// Magic is made by touching the magic labo's icons, which have no colliders here (prefab content). So this stands
-	// for a fever the player would have made at a magic labo of rank 5: added to the save data by the game's own
-	// GlobalVariable and queued for FacilityAutoUpload, as MagicLaboClass does when a making ends. (The explosion of
-	// rank 1 strikes only while its blasts' effects play, and effects, being art, end at once here.)
-	static readonly Action Fever = delegate
+	// for the magic the player would have made at a magic labo (a fever at rank 5, an explosion at rank 1): added to the
+	// save data by the game's own GlobalVariable and queued for FacilityAutoUpload, as MagicLaboClass does when a
+	// making ends.
+	static Action Magic(MagicType eType, int iNum)
 	{
-		GlobalVariable.Instance.AddMagicNum(MagicType.Fever, 1);
-		FacilityAutoUpload.Instance.AddSyncMagicSaveData();
-	};
+		return delegate
+		{
+			GlobalVariable.Instance.AddMagicNum(eType, iNum);
+			FacilityAutoUpload.Instance.AddSyncMagicSaveData();
+		};
+	}
 
 	// The number of fevers that the server keeps for the player.
 	int KeptFevers()
@@ -33,7 +36,7 @@ public class MagicTests : StartTestBase
 		int iTowerHp = 0, iKeptBefore = 0;
 		// The knight dropped at the enemy's left edge starts the battle; the fever (the second icon) is cast on the
 		// arrow tower at block x 8, and the battle goes on past the 10-second upload of FacilityAutoUpload.
-		string sOut = Run(NewPrefs(), FirstStart("Hero"), Army(1, 0), Fever, "frames 300\n",
+		string sOut = Run(NewPrefs(), FirstStart("Hero"), Army(1, 0), Magic(MagicType.Fever, 1), "frames 300\n",
 			(Action)delegate { iKeptBefore = KeptFevers(); },
 			SingleMap + "tap " + SingleMapMenu + "/Infomation/OkBtn OnOkButtonClick " + SingleMapMenu + "/Infomation\nframes 300\n"
 			+ "touch 568 320\nframes 3\nrelease\nframes 3\n"
@@ -47,5 +50,26 @@ public class MagicTests : StartTestBase
 		Assert.Contains(Icons + "001/Label: 0", sOut);
 		Assert.Equal(1, iKeptBefore);
 		Assert.Equal(0, KeptFevers());
+	}
+
+	[Fact]
+	public void ExplosionsCastOnTheNpcMapStrikeItsTowerUntilItFalls()
+	{
+		int iFirst = 0, iBeforeLast = 0;
+		// An explosion (the second icon) cast on the arrow tower at block x 8; its five blasts go off about two seconds
+		// later and the next cast waits for them.
+		string sCast = Tap(Icons + "001", Anchor + "/UnitMenu") + "frames 3\ntouch 1100 320\nframes 3\nrelease\nframes 50\n";
+		Run(NewPrefs(), FirstStart("Hero"), Army(1, 0), Magic(MagicType.Explosion, 4), "frames 300\n" + SingleMap
+			+ "tap " + SingleMapMenu + "/Infomation/OkBtn OnOkButtonClick " + SingleMapMenu + "/Infomation\nframes 300\n"
+			+ "touch 568 320\nframes 3\nrelease\nframes 3\n" + sCast + "frames 30\n",
+			(Action)delegate { iFirst = MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetHitPoint(); },
+			sCast + sCast + sCast,
+			(Action)delegate { iBeforeLast = MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetHitPoint(); },
+			"frames 30\n");
+		// The first explosion's blasts on the tower's two cells (60 each at rank 1), before the knight gets there.
+		Assert.Equal(430 - 2 * 60, iFirst);
+		// The tower, weak after two more (and the knight), falls to the last one's blasts.
+		Assert.InRange(iBeforeLast, 1, 2 * 60);
+		Assert.True(MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).IsDead());
 	}
 }

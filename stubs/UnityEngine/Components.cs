@@ -257,12 +257,15 @@ namespace UnityEngine
 		internal AnimationClip clip;
 	}
 
-	/// <summary>Records clips and plays; a play ends at once (there is no animation data to run).</summary>
+	/// <summary>Records clips and plays; a clip has no data to run, so every play lasts BlankLength seconds. A placeholder's
+	/// animation stands for the prefab's art, which plays as its object awakes: it plays as it appears or is copied.</summary>
 	public class Animation : Behaviour, IEnumerable
 	{
+		internal const float BlankLength = 1f;
 		readonly List<AnimationState> m_states = new List<AnimationState>();
 		public bool playAutomatically = true;
 		internal string m_lastPlayed;
+		float m_playEnd = -1f;
 
 		public AnimationState this[string name]
 		{
@@ -287,12 +290,12 @@ namespace UnityEngine
 			s.clip = clip;
 		}
 		public int GetClipCount() { return m_states.Count; }
-		public bool Play() { m_lastPlayed = m_states.Count > 0 ? m_states[0].name : null; return m_lastPlayed != null; }
-		public bool Play(string animation) { m_lastPlayed = animation; return this[animation] != null; }
-		public void Blend(string animation) { m_lastPlayed = animation; }
-		public void Stop() { }
-		public bool IsPlaying(string name) { return false; }
-		public bool isPlaying { get { return false; } }
+		public bool Play() { Blend(m_states.Count > 0 ? m_states[0].name : null); return m_lastPlayed != null; }
+		public bool Play(string animation) { Blend(animation); return this[animation] != null; }
+		public void Blend(string animation) { m_lastPlayed = animation; m_playEnd = Time.time + BlankLength; }
+		public void Stop() { m_playEnd = -1f; }
+		public bool IsPlaying(string name) { return isPlaying && name == m_lastPlayed; }
+		public bool isPlaying { get { return Time.time < m_playEnd; } }
 		// a placeholder's animation stands for the prefab's clips, which the art is not here to name: 16 blank ones
 		public IEnumerator GetEnumerator()
 		{
@@ -306,6 +309,7 @@ namespace UnityEngine
 			Animation a = (Animation)src;
 			playAutomatically = a.playAutomatically;
 			foreach (AnimationState s in a.m_states) m_states.Add(new AnimationState { name = s.name, speed = s.speed, clip = s.clip });
+			if (m_gameObject.m_placeholder) Blend(null);
 		}
 	}
 
@@ -326,14 +330,15 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A play ends at once (there are no particles to run).</summary>
+	/// <summary>There are no particles to run: a play lasts Animation.BlankLength seconds.</summary>
 	public class ParticleSystem : Component
 	{
-		public void Play() { }
-		public void Play(bool withChildren) { }
-		public void Pause() { }
+		float m_playEnd = -1f;
+		public void Play() { m_playEnd = Time.time + Animation.BlankLength; }
+		public void Play(bool withChildren) { Play(); }
+		public void Pause() { m_playEnd = -1f; }
 		public void Clear() { }
-		public bool isPlaying { get { return false; } }
+		public bool isPlaying { get { return Time.time < m_playEnd; } }
 	}
 
 	public class TextMesh : Component

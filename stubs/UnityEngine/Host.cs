@@ -151,6 +151,7 @@ namespace UnityEngine
 			Component c = AddComponent(go, script, false);
 			if (c == null) return null;
 			FillSerialized(c, 0);
+			if (c is Animation) ((Animation)c).Blend(null);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && go.InScene && (go.activeInHierarchy || go.m_wasActive)) Awake(mb);
 			return c;
