@@ -1,7 +1,8 @@
 using Xunit;
 
 // Base building through the start against the server stand-in: a new player buys a facility in the shop, drags it
-// onto a free cell of the map, places it, and the next start finds it on the server.
+// onto a free cell of the map, places it, and the next start finds it on the server; blocks placed on one row are
+// joined by a bridge.
 [Collection("Engine")]
 public class BaseBuildingTests : StartTestBase
 {
@@ -30,5 +31,28 @@ public class BaseBuildingTests : StartTestBase
 		Assert.Contains(Mana + "400", sOut);
 		Assert.Contains(Information + "/CarpenterNumUI/Num: 0", sOut);
 		Assert.Equal(1, MapManager.Instance.GetFacilityDataNum(FacilityType.GoldPomp));
+	}
+
+	// Shop > decoration > block, dragged from the screen's middle to the second row at screen x (block x 21 at 781,
+	// x 16 at 181) and placed.
+	static string Block(int iX)
+	{
+		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
+			+ Tap(Anchor + "/ShopMenu/Button/02_SousyokuButton", Anchor + "/ShopMenu") + "frames 30\n"
+			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item000", Anchor + "/FacilityMenu") + "frames 30\n"
+			+ "touch 568 320\nframes 2\ntouch " + iX + " 607\nframes 2\nrelease\nframes 2\n"
+			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 30\n";
+	}
+
+	[Fact]
+	public void BlocksOnOneRowWithAnOddGapGetABridgeBetweenThem()
+	{
+		Run(NewPrefs(), FirstStart("Hero"), Block(781) + Block(181));
+		// The blocks at x 16 and x 21 (the first with stairs) keep their cells; the bridge fills the three between them,
+		// one piece a cell.
+		MapManager pMap = MapManager.Instance;
+		Assert.Equal(FacilityType.Block, pMap.GetBlockPosToBlockType(17, 1));
+		for (int x = 18; x <= 20; x++) Assert.Equal(FacilityType.RainbowBridgeBlock, pMap.GetBlockPosToBlockType(x, 1));
+		Assert.Equal(FacilityType.BlockStaircaseL, pMap.GetBlockPosToBlockType(21, 1));
 	}
 }
