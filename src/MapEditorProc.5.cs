@@ -1456,13 +1456,13 @@ public partial class MapEditorProc : MonoBehaviour
             SoundManager.Instance.PlaySE(SE_LIST.SYS_CANCEL, false);
         }
         // Cancelling a move puts the object back at its old world and block position, then
-        // registers it again with its data and worker.
+        // registers it there again, forced as in _CloseMenuWindow, with its data and worker.
         if (m_eState == MapEditorState.ObjMove)
         {
             m_pNewObject.transform.localPosition = m_vOldBlockWorldPos;
             m_pNewObjectBaseClass.SetBlockPos(m_sOldBlockPos);
 
-            pFacility = m_pMapMng.CreateFacility(m_pNewObject, false);
+            pFacility = m_pMapMng.CreateFacility(m_pNewObject, true);
             pFacility.InitFacility();
             pFacility.InitEditMode();
             pFacility.SetGroupMask(1);
