@@ -1,9 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-// New logic of issue 4, items 1 and 3.
+// The UI root fits the game's manual layout size into the screen.
 [Collection("Engine")]
-public class Issue4NewLogicTests
+public class UIRootScaleTests
 {
 	// UIRootScale fits manualWidth x manualHeight into the screen: the height fills a wider
 	// screen, the width a narrower one (the UI camera shows 2 units of height).
