@@ -4,10 +4,12 @@
 // ObstacleClass, BlockStaircaseL: GroundBlockBase); and the hero CharacterType whose info icon
 // (CharacterManager.GetInfoIconFileName) has the prefab's name (hero_01), joined to the CharaBaseClass subclass
 // named after it (HERO_MASTERKNIGHT: masterKnight). Nothing here is prefab content: both halves are the game's own names.
-// Effect prefabs carry no script, so that the game's own code gives each effect its class.
+// Effect prefabs carry no script, so that the game's own code gives each effect its class. Also which placeholders hold
+// the collider that NGUI's touches need: the game's buttons.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using UnityEngine;
 
 namespace Play
 {
@@ -68,6 +70,28 @@ namespace Play
 				}
 			}
 			return best;
+		}
+
+		// NGUI hands a touch to the object whose collider the UI camera's ray meets, and those colliders are prefab content.
+		// An object holds one where the game's code makes it a button: it carries NGUI's UIButtonMessage (the game's
+		// ButtonBaseClass adds one to each of its icons), or a child carries the game's badge of a button
+		// (BadgeButtonClass). The collider covers the active widgets of the object and of its children.
+		internal static Bounds? ColliderOf(GameObject go)
+		{
+			bool button = false;
+			foreach (MonoBehaviour part in go.GetComponentsInChildren<MonoBehaviour>())
+				button |= (part is UIButtonMessage && part.gameObject == go) || (part is BadgeButtonClass && part.transform.parent == go.transform);
+			UIWidget[] widgets = go.GetComponentsInChildren<UIWidget>();
+			if (!button || widgets.Length == 0) return null;
+			Vector3 min = new Vector3(float.MaxValue, float.MaxValue, 0f), max = new Vector3(float.MinValue, float.MinValue, 0f);
+			foreach (UIWidget w in widgets)
+				foreach (float corner in new[] { -0.5f, 0.5f })
+				{
+					Vector3 p = go.transform.InverseTransformPoint(w.transform.TransformPoint(new Vector3(w.width, w.height, 0f) * corner));
+					min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), 0f);
+					max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), 0f);
+				}
+			return new Bounds((min + max) * 0.5f, max - min);
 		}
 
 		static Type HeroScriptOf(string name, Type asked)

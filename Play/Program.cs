@@ -59,6 +59,7 @@ namespace Play
 		public static void Run(TextReader input, TextWriter output)
 		{
 			EngineHost.PrefabScript = Prefabs.ScriptOf;
+			EngineHost.PlaceholderCollider = Prefabs.ColliderOf;
 			foreach (KeyValuePair<string, KeyValuePair<string, Type>> scene in s_drivers)
 			{
 				string name = scene.Key;
@@ -86,7 +87,18 @@ namespace Play
 					objs.Add(Create(objName, type == typeof(GlobalVariable) ? "GlovalVariable" : type.Name, type));
 				}
 			}
-			objs.Add(Create("UI", "Untagged", typeof(UIRootScale)));
+			// the UI root stands apart from the world, behind the world camera, as its own layer would keep it: a ray of
+			// either camera meets only its own objects
+			GameObject ui = Create("UI", "Untagged", typeof(UIRootScale));
+			ui.transform.position = new Vector3(0f, 0f, -1000f);
+			objs.Add(ui);
+			// NGUI's camera, as the menus take it for their physics rays: under the UI root (which scales the UI to two
+			// units high), orthographic with size 1, its rays starting 10 before the widgets and seeing to 10 behind them
+			Camera nguiCamera = ui.transform.Find("Camera").gameObject.AddComponent<Camera>();
+			nguiCamera.orthographic = true;
+			nguiCamera.orthographicSize = 1f;
+			nguiCamera.nearClipPlane = -10f;
+			nguiCamera.farClipPlane = 10f;
 			// the world camera as the game's code takes it: orthographic (it zooms by orthographicSize alone) and at the
 			// depth where the game itself puts it (z -10, BattleManager and the tutorial), since it reads the depth back
 			GameObject camera = Create("Main Camera", "MainCamera", typeof(Camera));
@@ -126,6 +138,14 @@ namespace Play
 				EngineHost.TypeText(line.Substring(4).Trim());
 				break;
 			case "touch":
+				if (w.Length == 2)
+				{
+					// touch PATH: where the object is drawn, through the UI camera for the UI, else the world camera
+					Camera camera = w[1].StartsWith("UI/") ? Find("UI/Camera").GetComponent<Camera>() : Camera.main;
+					Vector3 at = camera.WorldToScreenPoint(Find(w[1]).transform.position);
+					EngineHost.SetTouches(new Vector2(at.x, at.y));
+					break;
+				}
 				List<Vector2> points = new List<Vector2>();
 				for (int i = 1; i + 1 < w.Length; i += 2) points.Add(new Vector2(float.Parse(w[i]), float.Parse(w[i + 1])));
 				EngineHost.SetTouches(points.ToArray());
@@ -164,7 +184,7 @@ namespace Play
 
 		static GameObject Find(string path)
 		{
-			GameObject go = GameObject.Find(path);
+			GameObject go = EngineHost.Find(path);
 			if (go == null) throw new ArgumentException("no active object at " + path);
 			return go;
 		}

@@ -133,7 +133,7 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(new Ray(origin, direction), out hitInfo, distance); }
-		/// <summary>Nearest enabled BoxCollider on an active object whose world box the ray meets within distance.</summary>
+		/// <summary>Nearest enabled BoxCollider on an active object whose world box the ray meets within distance (a placeholder that the host says holds one is given it first).</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = new RaycastHit();
@@ -141,6 +141,13 @@ namespace UnityEngine
 			foreach (GameObject go in Runtime.objects.ToArray())
 			{
 				if (go.m_destroyed || !go.activeInHierarchy) continue;
+				Bounds? area = go.m_placeholder && EngineHost.PlaceholderCollider != null && go.FindComponent(typeof(Collider)) == null ? EngineHost.PlaceholderCollider(go) : null;
+				if (area != null)
+				{
+					BoxCollider made = (BoxCollider)Runtime.AddComponent(go, typeof(BoxCollider), false);
+					made.center = area.Value.center;
+					made.size = new Vector3(area.Value.size.x, area.Value.size.y, made.size.z);
+				}
 				foreach (Component c in go.m_components)
 				{
 					BoxCollider box = c as BoxCollider;
@@ -187,6 +194,7 @@ namespace UnityEngine
 		public bool orthographic;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
+		public float farClipPlane = 1000f;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
 		/// <summary>The enabled camera on an active object tagged MainCamera, else the first such camera.</summary>
@@ -239,12 +247,23 @@ namespace UnityEngine
 			return t.position + (t.forward + across) * position.z;
 		}
 
+		/// <summary>The screen point where the world point is drawn (z: its distance in front of the camera).</summary>
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Transform t = transform;
+			Vector3 d = position - t.position;
+			float z = Vector3.Dot(d, t.forward);
+			float h = orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * Math.PI / 360.0);
+			float aspect = (float)Screen.width / Screen.height;
+			return new Vector3((Vector3.Dot(d, t.right) / (h * aspect) + 1f) * 0.5f * Screen.width, (Vector3.Dot(d, t.up) / h + 1f) * 0.5f * Screen.height, z);
+		}
+
 		internal override void CopyFrom(Component src)
 		{
 			base.CopyFrom(src);
 			Camera c = (Camera)src;
 			orthographicSize = c.orthographicSize; orthographic = c.orthographic; fieldOfView = c.fieldOfView;
-			nearClipPlane = c.nearClipPlane; backgroundColor = c.backgroundColor;
+			nearClipPlane = c.nearClipPlane; farClipPlane = c.farClipPlane; backgroundColor = c.backgroundColor;
 		}
 	}
 

@@ -41,6 +41,8 @@ namespace UnityEngine
 
 		/// <summary>The host's answer to which script a prefab (by its Resources path) carries when a class is asked of it; null: the one it is named after; typeof(void): none of that kind.</summary>
 		public static Func<string, Type, Type> PrefabScript;
+		/// <summary>The host's answer to whether a placeholder stands for an object holding a collider, which a ray then meets: the box's rectangle in the object's own space; null: none.</summary>
+		public static Func<GameObject, Bounds?> PlaceholderCollider;
 
 		public static void RegisterScene(string name, Action build) { Runtime.scenes[name] = build; }
 		public static void LoadScene(string name) { Runtime.LoadSceneNow(name); }
@@ -49,6 +51,8 @@ namespace UnityEngine
 
 		/// <summary>A blank scene object standing for scene content that is not here (children and components appear as looked up).</summary>
 		public static GameObject CreatePlaceholder(string name) { return new GameObject(name, true, false); }
+		/// <summary>The active object at the path, as GameObject.Find, but making no placeholder child on the way.</summary>
+		public static GameObject Find(string path) { return Runtime.Find(path, false); }
 
 		public static void SetTouches(params Vector2[] points) { Input.hostPoints = points ?? new Vector2[0]; }
 		public static void TypeText(string text)
@@ -324,7 +328,7 @@ namespace UnityEngine
 
 		static bool Live(GameObject go) { return go.InScene && go.activeInHierarchy; }
 
-		internal static GameObject Find(string path)
+		internal static GameObject Find(string path, bool make = true)
 		{
 			if (path == null) return null;
 			bool rootOnly = path.StartsWith("/");
@@ -342,7 +346,7 @@ namespace UnityEngine
 			}
 			foreach (GameObject go in first)
 			{
-				if (!go.m_placeholder) continue;
+				if (!go.m_placeholder || !make) continue;
 				Transform t = go.m_transform.Find(string.Join("/", parts, 1, parts.Length - 1));
 				if (t != null && t.m_gameObject.activeInHierarchy) return t.m_gameObject;
 			}

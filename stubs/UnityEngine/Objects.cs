@@ -236,13 +236,13 @@ namespace UnityEngine
 		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
 
 		internal Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
-		internal Vector3 TransformPoint(Vector3 p)
+		public Vector3 TransformPoint(Vector3 p)
 		{
 			for (Transform t = this; t != null; t = t.m_parent)
 				p = t.m_localPosition + t.m_localRotation * Vector3.Scale(t.m_localScale, p);
 			return p;
 		}
-		internal Vector3 InverseTransformPoint(Vector3 p)
+		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (m_parent != null) p = m_parent.InverseTransformPoint(p);
 			p = m_localRotation.Inverse * (p - m_localPosition);
