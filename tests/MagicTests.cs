@@ -9,8 +9,8 @@ public class MagicTests : StartTestBase
 {
 	const string Icons = Anchor + "/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
 
-	// Magic is made by touching the magic labo's icons, which have no colliders here (prefab content). So this stands
-	// for a fever the player would have made at a magic labo of rank 5: added to the save data by the game's own
+	// A fever is made at a magic labo of rank 5, far from a new player's base (MenuTouchTests makes magic at rank 1). So
+	// this stands for a fever the player would have made there: added to the save data by the game's own
 	// GlobalVariable and queued for FacilityAutoUpload, as MagicLaboClass does when a making ends. (The explosion of
 	// rank 1 strikes only while its blasts' effects play, and effects, being art, end at once here.)
 	static readonly Action Fever = delegate

@@ -124,20 +124,43 @@ public abstract class StartTestBase : IDisposable
 	// A later start to the base: its notice opens later than on the first start.
 	protected const string NextStart = "frames 900\ntap " + Notice + "/Bar/CloseBtn InuOnButtonClick " + Notice + "\nframes 30\n";
 
-	// The hero base bought in the shop (defense, 150 mana), dragged to the free cells at block x 25..27 and placed, its
-	// building shortened with crystals, selected again and the first hero (the master knight) employed there.
-	protected const string HeroBase = "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 10\n"
-		+ "tap " + Anchor + "/ShopMenu/Button/04_SeisanButton InuOnButtonClick " + Anchor + "/ShopMenu\nframes 10\n"
-		+ "tap " + Anchor + "/FacilityMenu/Button/Grid/item001 InuOnButtonClick " + Anchor + "/FacilityMenu\nframes 10\n"
-		+ "touch 568 320\nframes 2\ntouch 900 320\nframes 2\ntouch 1261 320\nframes 2\nrelease\nframes 2\n"
-		+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 10\n"
-		+ "touch 1261 320\nframes 2\nrelease\nframes 2\n"
-		+ "tap " + Oparation + "CrystalBtn InuOnButtonClick\nframes 3\n"
-		+ "tap " + Anchor + "/DialogBox/SelectBtn/OkBtn InuOnButtonClick " + Anchor + "/DialogBox\nframes 3\n"
-		+ "touch 1261 320\nframes 2\nrelease\nframes 2\n"
+	// A facility bought in the shop (SHOPBUTTON > ITEM), dragged to the free cells at block x 25..27 and placed, its
+	// building shortened with crystals, and selected again (its buttons shown).
+	protected static string Built(string sShopButton, string sItem)
+	{
+		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 10\n"
+			+ "tap " + Anchor + "/ShopMenu/Button/" + sShopButton + " InuOnButtonClick " + Anchor + "/ShopMenu\nframes 10\n"
+			+ "tap " + Anchor + "/FacilityMenu/Button/Grid/" + sItem + " InuOnButtonClick " + Anchor + "/FacilityMenu\nframes 10\n"
+			+ "touch 568 320\nframes 2\ntouch 900 320\nframes 2\ntouch 1261 320\nframes 2\nrelease\nframes 2\n"
+			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 10\n"
+			+ "touch 1261 320\nframes 2\nrelease\nframes 2\n"
+			+ "tap " + Oparation + "CrystalBtn InuOnButtonClick\nframes 3\n"
+			+ "tap " + Anchor + "/DialogBox/SelectBtn/OkBtn InuOnButtonClick " + Anchor + "/DialogBox\nframes 3\n"
+			+ "touch 1261 320\nframes 2\nrelease\nframes 2\n";
+	}
+
+	// The hero base (defense, 150 mana) built and the first hero (the master knight) employed there.
+	protected static readonly string HeroBase = Built("04_SeisanButton", "item001")
 		+ "tap " + Oparation + "HeroBtn InuOnButtonClick\nframes 3\n"
 		+ "tap " + Anchor + "/HeroMenu/Button/Grid/item000 InuOnButtonClick " + Anchor + "/HeroMenu\nframes 3\n"
 		+ "tap " + Anchor + "/HeroInfoMenu/Button/Recast/Button InuOnButtonClick " + Anchor + "/HeroInfoMenu\nframes 3\n";
+
+	// A buy in the treasure shop (crystals for gold or mana), confirmed.
+	protected static string Treasure(string sItem)
+	{
+		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 10\n"
+			+ "tap " + Anchor + "/ShopMenu/Button/00_ZaihouButton InuOnButtonClick " + Anchor + "/ShopMenu\nframes 10\n"
+			+ "tap " + Anchor + "/FacilityMenu/Button/Grid/" + sItem + " InuOnButtonClick " + Anchor + "/FacilityMenu\nframes 10\n"
+			+ Tap(Dialog + "/SelectBtn/OkBtn", Dialog) + "frames 30\n";
+	}
+
+	// Gold from the treasure shop, the fortress (touched where it stands) upgraded to the rank that a magic labo needs
+	// and shortened with crystals, then the magic labo built; its end starts the Recovery tutorial.
+	protected static readonly string MagicLabo = Treasure("item011")
+		+ "touch 515 320\nframes 2\nrelease\nframes 2\ntap " + Oparation + "UpgradeBtn InuOnButtonClick\nframes 5\n"
+		+ Tap(Anchor + "/FactoryInfomationMenu/Upgrade/UpgradeBtn00", Anchor + "/FactoryInfomationMenu") + "frames 10\n"
+		+ "touch 515 320\nframes 2\nrelease\nframes 2\ntap " + Oparation + "CrystalBtn InuOnButtonClick\nframes 3\n"
+		+ Tap(Anchor + "/DialogBox/SelectBtn/OkBtn", Anchor + "/DialogBox") + "frames 30\n" + Built("03_GunjiButton", "item002");
 
 	protected const string SingleMapMenu = Anchor + "/SingleMapMenu";
 	// The single play menu's first NPC map, and its information (what there is to take).
@@ -146,10 +169,10 @@ public abstract class StartTestBase : IDisposable
 		+ "tap " + SingleMapMenu + "/BG_Offset/Scroll/Grid/BG000/000 InuOnButtonClick " + SingleMapMenu + "\nframes 10\n"
 		+ "labels " + SingleMapMenu + "/Infomation\n";
 
-	// A new player has no units and no gold (the game's first save), and hiring needs the Inn's icons, which have no
-	// colliders here (prefab content). So this stands for the knights the player would have trained and the gold the
-	// gold pits would have given: added to the save data by the game's own GlobalVariable and queued for the game's
-	// FacilityAutoUpload, which sends them to the server in its 10-second cycle (the frames 300 after this step).
+	// A new player has no units and no gold (the game's first save); training at an Inn (MenuTouchTests) and filling
+	// gold pits would make each battle test long. So this stands for the knights the player would have trained and the
+	// gold the gold pits would have given: added to the save data by the game's own GlobalVariable and queued for the
+	// game's FacilityAutoUpload, which sends them to the server in its 10-second cycle (the frames 300 after this step).
 	protected static Action Army(int iKnights, int iGold)
 	{
 		return delegate
