@@ -9,10 +9,10 @@ public class MagicTests : StartTestBase
 {
 	const string Icons = Anchor + "/UnitMenu/Container/ScrollOffset/ScrollPanel/Grid/";
 
-	// Magic is made by touching the magic labo's icons, which have no colliders here (prefab content). So this stands
-	// for the magic the player would have made at a magic labo (a fever at rank 5, an explosion at rank 1): added to the
-	// save data by the game's own GlobalVariable and queued for FacilityAutoUpload, as MagicLaboClass does when a
-	// making ends.
+	// A fever is made at a magic labo of rank 5, far from a new player's base, and a labo of rank 1 holds two
+	// explosions (MenuTouchTests makes them by touch). So this stands for the magic the player would have made: added
+	// to the save data by the game's own GlobalVariable and queued for FacilityAutoUpload, as MagicLaboClass does when
+	// a making ends.
 	static Action Magic(MagicType eType, int iNum)
 	{
 		return delegate

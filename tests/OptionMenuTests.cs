@@ -2,7 +2,7 @@ using System.IO;
 using System.Text.Json;
 using Xunit;
 
-// The option menu from the base (the sub menu opened by its own method): its pages carry their own classes.
+// The option menu from the base (the sub menu opened by a touch on its side button): its pages carry their own classes.
 [Collection("Engine")]
 public class OptionMenuTests : StartTestBase
 {
@@ -15,7 +15,7 @@ public class OptionMenuTests : StartTestBase
 	public void SoundPageSavesBgmOff()
 	{
 		string sPrefs = NewPrefs();
-		string sOut = Run(sPrefs, FirstStart("Hero") + "tap " + SubMenu + " DispSubMenu " + SubMenu + "\nframes 10\n"
+		string sOut = Run(sPrefs, FirstStart("Hero") + Touch(SubMenu + "/SideBtn") + "frames 10\n"
 			+ Tap(SubMenu + "/IconMenu/3_Option", SubMenu) + "frames 10\n"
 			+ Tap(Option + "/Menu/List/Grid/05_Sound", Option) + "frames 5\n"
 			+ Tap(Option + "/Contents/05_Sound/BtnBGM", Option + "/Contents/05_Sound") + "frames 5\nlabels " + Option + "/Contents\n"

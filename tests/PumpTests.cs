@@ -12,17 +12,11 @@ public class PumpTests : StartTestBase
 	const string Info = Information + "/";
 	const string Box = Anchor + "/DialogBox";
 
-	// Shop > resource (or treasure) > item.
+	// Shop > resource > item.
 	static string Shop(string sButton, string sItem)
 	{
 		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 10\n" + Tap(Anchor + "/ShopMenu/Button/" + sButton, Anchor + "/ShopMenu")
 			+ "frames 10\n" + Tap(Anchor + "/FacilityMenu/Button/Grid/" + sItem, Anchor + "/FacilityMenu") + "frames 10\n";
-	}
-
-	// The facility at that point of the screen touched (selected, or let go with a touch elsewhere).
-	static string Touch(string sPoint)
-	{
-		return "touch " + sPoint + "\nframes 2\nrelease\nframes 5\n";
 	}
 
 	// A pump bought, dragged from the screen's middle over the points, placed, selected where it stands and shortened.
@@ -46,8 +40,8 @@ public class PumpTests : StartTestBase
 
 		string sSprite = null;
 		string sOut = Run(sPrefs, NextStart + Touch("781 320") + "tap " + Oparation + "GoldCollectionBtn InuOnButtonClick\nframes 10\n"
-			+ Touch("650 500") + "labels " + Information + "\n" + Shop("00_ZaihouButton", "item005") + Tap(Dialog + "/SelectBtn/OkBtn", Dialog)
-			+ "frames 30\n" + Touch("1205 320") + "tap " + Oparation + "ManaCollectionBtn InuOnButtonClick\nframes 10\nlabels " + Information + "\n",
+			+ Touch("650 500") + "labels " + Information + "\n" + Treasure("item005")
+			+ Touch("1205 320") + "tap " + Oparation + "ManaCollectionBtn InuOnButtonClick\nframes 10\nlabels " + Information + "\n",
 			(Action)delegate { sSprite = GameObject.Find(Oparation + "ManaCollectionBtn").GetComponent<UISprite>().spriteName; }, Touch("650 500"));
 		// An hour of the gold pump's 4 gold a minute (a new player has none).
 		Assert.Contains(Info + "GoldUI/Num: 240", sOut);

@@ -10,9 +10,9 @@ public class UpgradeTests : StartTestBase
 	const string Menu = Anchor + "/FactoryInfomationMenu";
 	const string Box = Anchor + "/DialogBox";
 	// The fortress touched where it stands.
-	const string Fortress = "touch 515 320\nframes 2\nrelease\nframes 5\n";
+	static readonly string Fortress = Touch("515 320");
 	// Its upgrade button, and the upgrade menu's (gold) button.
-	const string Upgrade = Fortress + "tap " + Oparation + "UpgradeBtn InuOnButtonClick\nframes 5\nlabels " + Menu + "/Upgrade\n"
+	static readonly string Upgrade = Fortress + "tap " + Oparation + "UpgradeBtn InuOnButtonClick\nframes 5\nlabels " + Menu + "/Upgrade\n"
 		+ "tap " + Menu + "/Upgrade/UpgradeBtn00 InuOnButtonClick " + Menu + "\nframes 10\n";
 
 	[Fact]
@@ -20,11 +20,7 @@ public class UpgradeTests : StartTestBase
 	{
 		string sOut = Run(NewPrefs(), FirstStart("Hero") + Upgrade + "labels " + Box + "\n"
 			+ Tap(Box + "/CloseBtn", Box) + "frames 10\nlabels " + Information + "\nscene\n"
-			+ "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 10\n"
-			+ Tap(Anchor + "/ShopMenu/Button/00_ZaihouButton", Anchor + "/ShopMenu") + "frames 10\n"
-			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item011", Anchor + "/FacilityMenu") + "frames 10\n"
-			+ Tap(Dialog + "/SelectBtn/OkBtn", Dialog) + "frames 30\n"
-			+ Upgrade + "labels " + Information + "\n"
+			+ Treasure("item011") + Upgrade + "labels " + Information + "\n"
 			+ Fortress + "tap " + Oparation + "CrystalBtn InuOnButtonClick\nframes 3\nlabels " + Box + "\n"
 			+ Tap(Box + "/SelectBtn/OkBtn", Box) + "frames 30\n" + Fortress + "labels " + Anchor + "/Editor\nframes 300\n");
 		string[] pParts = sOut.Split("scene: MapEditor");
