@@ -17,7 +17,7 @@ public class BaseBuildingTests : StartTestBase
 			+ "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
 			+ Tap(Anchor + "/ShopMenu/Button/01_ShigenButton", Anchor + "/ShopMenu") + "frames 30\n"
 			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item002", Anchor + "/FacilityMenu") + "frames 30\n"
-			+ "touch 568 320\nframes 2\ntouch 781 320\nframes 2\nrelease\nframes 2\n"
+			+ "touch 568 310\nframes 2\ntouch 781 310\nframes 2\nrelease\nframes 2\n"
 			+ "tap " + Anchor + "/Editor/OparationContainer/Oparation/OnBtn InuOnButtonClick\nframes 300\n"
 			+ "labels " + Information + "/ManaNumUI\n";
 		string sOut = Run(sPrefs, FirstStart("Hero"), sBuild);
@@ -40,7 +40,7 @@ public class BaseBuildingTests : StartTestBase
 		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
 			+ Tap(Anchor + "/ShopMenu/Button/02_SousyokuButton", Anchor + "/ShopMenu") + "frames 30\n"
 			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item000", Anchor + "/FacilityMenu") + "frames 30\n"
-			+ "touch 568 320\nframes 2\ntouch " + iX + " 607\nframes 2\nrelease\nframes 2\n"
+			+ "touch 568 310\nframes 2\ntouch " + iX + " 607\nframes 2\nrelease\nframes 2\n"
 			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 30\n";
 	}
 

@@ -36,7 +36,7 @@ public class HeroesTests : StartTestBase
 		const string Exp = Anchor + "/Result/Page2/HeroExpUI/Offset/000/";
 		Assert.Contains(Exp + "Level: 2", sOut);
 		Assert.Contains(Exp + "Exp/Num: 3", sOut);
-		sOut = Run(sPrefs, NextStart + "touch 1261 320\nframes 2\nrelease\nframes 2\ntap " + Oparation + "HeroBtn InuOnButtonClick\nframes 3\n"
+		sOut = Run(sPrefs, NextStart + "touch 1261 310\nframes 2\nrelease\nframes 2\ntap " + Oparation + "HeroBtn InuOnButtonClick\nframes 3\n"
 			+ "labels " + Anchor + "/HeroMenu/Button/Grid/item000\n");
 		Assert.Contains(Anchor + "/HeroMenu/Button/Grid/item000/RankUI/Num: 2", sOut);
 		LitJson.JsonData pBase = KeptBase(GlobalVariable.Instance.GetServerPID());

@@ -67,7 +67,7 @@ public class MenuTouchTests : StartTestBase
 		// The magic labo, its tutorial ended by a touch, the mana filled from the treasure shop; the first magic's icon (the
 		// explosion, 50 mana) touched 3 times with room for 2: the third refused.
 		Run(NewPrefs(), FirstStart("Hero"), MagicLabo + "frames 60\ntouch 100 600\nframes 2\nrelease\nframes 300\n" + Treasure("item005")
-			+ "touch 1261 320\nframes 2\nrelease\nframes 2\ntap " + Oparation + "MagicBtn InuOnButtonClick\nframes 10\n"
+			+ "touch 1261 310\nframes 2\nrelease\nframes 2\ntap " + Oparation + "MagicBtn InuOnButtonClick\nframes 10\n"
 			+ Touch(Menu + "/MagicListWindow/MagicList/Grid/item000", 3) + Finished(Menu, "/ProductionWindow/MagicList/CrystalBtn"));
 		Assert.Equal(GlobalVariable.Instance.GetManaValue().GetMaxValue() - 2 * 50, GlobalVariable.Instance.GetManaValue().GetValue());
 		Assert.Equal(2, Num(KeptBase(GlobalVariable.Instance.GetServerPID())["pMagic"], "m_eMagicType", (int)MagicType.Explosion));

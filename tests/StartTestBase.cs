@@ -159,6 +159,8 @@ public abstract class StartTestBase : IDisposable
 	// A later start to the base: its notice opens later than on the first start.
 	protected const string NextStart = "frames 900\ntap " + Notice + "/Bar/CloseBtn InuOnButtonClick " + Notice + "\nframes 30\n";
 
+	// The tests touch the base's facilities at screen y 310, the lower edge of their placeholder's collider: the maid who
+	// walks the ground row stands in front of its middle (y 320), and a touch on her picks her up instead.
 	// A facility bought in the shop (SHOPBUTTON > ITEM), dragged to the free cells at block x 25..27 and placed, its
 	// building shortened with crystals, and selected again (its buttons shown).
 	protected static string Built(string sShopButton, string sItem)
@@ -166,12 +168,12 @@ public abstract class StartTestBase : IDisposable
 		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 10\n"
 			+ "tap " + Anchor + "/ShopMenu/Button/" + sShopButton + " InuOnButtonClick " + Anchor + "/ShopMenu\nframes 10\n"
 			+ "tap " + Anchor + "/FacilityMenu/Button/Grid/" + sItem + " InuOnButtonClick " + Anchor + "/FacilityMenu\nframes 10\n"
-			+ "touch 568 320\nframes 2\ntouch 900 320\nframes 2\ntouch 1261 320\nframes 2\nrelease\nframes 2\n"
+			+ "touch 568 310\nframes 2\ntouch 900 310\nframes 2\ntouch 1261 310\nframes 2\nrelease\nframes 2\n"
 			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 10\n"
-			+ "touch 1261 320\nframes 2\nrelease\nframes 2\n"
+			+ "touch 1261 310\nframes 2\nrelease\nframes 2\n"
 			+ "tap " + Oparation + "CrystalBtn InuOnButtonClick\nframes 3\n"
 			+ "tap " + Anchor + "/DialogBox/SelectBtn/OkBtn InuOnButtonClick " + Anchor + "/DialogBox\nframes 3\n"
-			+ "touch 1261 320\nframes 2\nrelease\nframes 2\n";
+			+ "touch 1261 310\nframes 2\nrelease\nframes 2\n";
 	}
 
 	// The hero base (defense, 150 mana) built and the first hero (the master knight) employed there.
@@ -192,9 +194,9 @@ public abstract class StartTestBase : IDisposable
 	// Gold from the treasure shop, the fortress (touched where it stands) upgraded to the rank that a magic labo needs
 	// and shortened with crystals, then the magic labo built; its end starts the Recovery tutorial.
 	protected static readonly string MagicLabo = Treasure("item011")
-		+ "touch 515 320\nframes 2\nrelease\nframes 2\ntap " + Oparation + "UpgradeBtn InuOnButtonClick\nframes 5\n"
+		+ "touch 515 310\nframes 2\nrelease\nframes 2\ntap " + Oparation + "UpgradeBtn InuOnButtonClick\nframes 5\n"
 		+ Tap(Anchor + "/FactoryInfomationMenu/Upgrade/UpgradeBtn00", Anchor + "/FactoryInfomationMenu") + "frames 10\n"
-		+ "touch 515 320\nframes 2\nrelease\nframes 2\ntap " + Oparation + "CrystalBtn InuOnButtonClick\nframes 3\n"
+		+ "touch 515 310\nframes 2\nrelease\nframes 2\ntap " + Oparation + "CrystalBtn InuOnButtonClick\nframes 3\n"
 		+ Tap(Anchor + "/DialogBox/SelectBtn/OkBtn", Anchor + "/DialogBox") + "frames 30\n" + Built("03_GunjiButton", "item002");
 
 	protected const string SingleMapMenu = Anchor + "/SingleMapMenu";

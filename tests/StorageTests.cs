@@ -8,7 +8,7 @@ public class StorageTests : StartTestBase
 {
 	const string Storage = Anchor + "/StorageMenu";
 	// Dragged from the screen's middle to block x 21 on the second row, above free cells, and placed.
-	const string Place = "touch 568 320\nframes 2\ntouch 781 607\nframes 2\nrelease\nframes 2\n"
+	const string Place = "touch 568 310\nframes 2\ntouch 781 607\nframes 2\nrelease\nframes 2\n"
 		+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 30\n";
 
 	[Fact]

@@ -10,7 +10,7 @@ public class UpgradeTests : StartTestBase
 	const string Menu = Anchor + "/FactoryInfomationMenu";
 	const string Box = Anchor + "/DialogBox";
 	// The fortress touched where it stands.
-	static readonly string Fortress = Touch("515 320");
+	static readonly string Fortress = Touch("515 310");
 	// Its upgrade button, and the upgrade menu's (gold) button.
 	static readonly string Upgrade = Fortress + "tap " + Oparation + "UpgradeBtn InuOnButtonClick\nframes 5\nlabels " + Menu + "/Upgrade\n"
 		+ "tap " + Menu + "/Upgrade/UpgradeBtn00 InuOnButtonClick " + Menu + "\nframes 10\n";
