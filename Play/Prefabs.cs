@@ -84,8 +84,9 @@ namespace Play
 			bool button = false;
 			foreach (MonoBehaviour part in go.GetComponentsInChildren<MonoBehaviour>())
 				button |= (part is UIButtonMessage && part.gameObject == go) || (part is BadgeButtonClass && part.transform.parent == go.transform);
+			if (!button) return null;
 			UIWidget[] widgets = go.GetComponentsInChildren<UIWidget>();
-			if (!button || widgets.Length == 0) return null;
+			if (widgets.Length == 0) return null;
 			Vector3 min = new Vector3(float.MaxValue, float.MaxValue, 0f), max = new Vector3(float.MinValue, float.MinValue, 0f);
 			foreach (UIWidget w in widgets)
 				foreach (float corner in new[] { -0.5f, 0.5f })
