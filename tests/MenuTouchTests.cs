@@ -51,12 +51,10 @@ public class MenuTouchTests : StartTestBase
 		Assert.Equal(50, GlobalVariable.Instance.GetManaValue().GetValue());
 		// The server keeps the 10 in the camp's data.
 		int iKept = -1;
-		foreach (JsonData pFacility in KeptBase(GlobalVariable.Instance.GetServerPID())["pFactoryData"])
+		KeptFacilities(GlobalVariable.Instance.GetServerPID(), FacilityType.GuardCamp, delegate(JsonData pData)
 		{
-			JsonData pData = JsonMapper.ToObject<JsonData>((string)pFacility["m_strData"]);
-			if ((int)pData["Type"] == (int)FacilityType.GuardCamp)
-				iKept = Num(pData["m_pUnitData"]["m_pEmployUnit"], "m_eCharaType", (int)CharacterType.PC_KNIGHT);
-		}
+			iKept = Num(pData["m_pUnitData"]["m_pEmployUnit"], "m_eCharaType", (int)CharacterType.PC_KNIGHT);
+		});
 		Assert.Equal(10, iKept);
 	}
 
