@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application, Screen, Time, Debug, Social sign-in (not signed in), the Android Java bridge (no Java side), GUI (draws nothing).
+// Stand-in for the Unity engine: Application, Screen, Time, Debug, Social sign-in (not signed in), the Android Java bridge (no Java side, no other app installed), GUI (draws nothing).
 using System;
 using System.IO;
 using UnityEngine.SocialPlatforms;
@@ -86,7 +86,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>There is no Java side: calls do nothing; object results are blank Java objects, strings empty, other values default.</summary>
+	/// <summary>There is no Java side: calls do nothing; object results are blank Java objects, strings empty, other values default.
+	/// No other app is installed on this host: the package manager's getLaunchIntentForPackage answers null.</summary>
 	public class AndroidJavaObject : IDisposable
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
@@ -98,7 +99,7 @@ namespace UnityEngine
 			return default(T);
 		}
 		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return Blank<T>(); }
+		public T Call<T>(string methodName, params object[] args) { return methodName == "getLaunchIntentForPackage" ? default(T) : Blank<T>(); }
 		public T CallStatic<T>(string methodName, params object[] args) { return Blank<T>(); }
 		public T GetStatic<T>(string fieldName) { return Blank<T>(); }
 		public void Dispose() { }
