@@ -1034,9 +1034,9 @@ public partial class MapEditorProc : MonoBehaviour
             {
                 int[,] iFacilityTable = m_pMapMng.GetFacilityTable();
                 bool bIsBlock = false;
-                if (m_pTouchModelBaseClass != null)
+                if (m_pNewObjectBaseClass != null)
                 {
-                    for (int iCnt = 0; iCnt < m_pTouchModelBaseClass.GetBlockSize(); iCnt++)
+                    for (int iCnt = 0; iCnt < m_pNewObjectBaseClass.GetBlockSize(); iCnt++)
                     {
                         if (m_pNewObjectBaseClass.GetBlockPos().y >= m_pMapMng.GetWorldBlockHeightNum()) { continue; }
                         if (m_pNewObjectBaseClass.GetBlockPos().x >= m_pMapMng.GetWorldBlockWidthNum()) { continue; }
@@ -1439,9 +1439,11 @@ public partial class MapEditorProc : MonoBehaviour
         }
         m_pNewObjectBaseClass.ReleaseAttackZoneZoc();
         // A preview for a new creation is never registered in the map, so it is only removed from
-        // the map when an existing object was being moved.
+        // the map when an existing object was being moved: from its old block position, where it
+        // is registered, not from where it was dragged.
         if (m_eState != MapEditorState.CreateObj)
         {
+            m_pNewObjectBaseClass.SetBlockPos(m_sOldBlockPos);
             m_pMapMng.DeleteFacility(m_pNewObject);
         }
         // The edit-cancel sound plays when the object left its original spot, and the plain cancel

@@ -55,4 +55,33 @@ public class BaseBuildingTests : StartTestBase
 		for (int x = 18; x <= 20; x++) Assert.Equal(FacilityType.RainbowBridgeBlock, pMap.GetBlockPosToBlockType(x, 1));
 		Assert.Equal(FacilityType.BlockStaircaseL, pMap.GetBlockPosToBlockType(21, 1));
 	}
+
+	// Two refused spots. The block at x 16 picked up, dragged onto the stairs at x 21 and the move cancelled by a tap on
+	// the sky: it leaves the stairs' and the bridge's cells as they were. A new block dropped above the fortress (OK
+	// refused), the map scrolled by a touch off the block, OK again: refused again, and No cancels the purchase.
+	[Fact]
+	public void BlockOnARefusedSpotLeavesTheMapWhole()
+	{
+		Run(NewPrefs(), FirstStart("Hero"), Block(781) + Block(181)
+			+ "touch 248 558\nframes 2\nrelease\nframes 5\n"
+			+ "touch 248 558\nframes 2\ntouch 500 567\nframes 2\ntouch 781 607\nframes 2\nrelease\nframes 5\n"
+			+ "touch 568 620\nframes 2\nrelease\nframes 10\n");
+		MapManager pMap = MapManager.Instance;
+		Assert.Equal(FacilityType.Block, pMap.GetBlockPosToBlockType(16, 1));
+		for (int x = 18; x <= 20; x++) Assert.Equal(FacilityType.RainbowBridgeBlock, pMap.GetBlockPosToBlockType(x, 1));
+		Assert.Equal(FacilityType.BlockStaircaseL, pMap.GetBlockPosToBlockType(21, 1));
+
+		string sOut = Run(NewPrefs(), FirstStart("Hero"), "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
+			+ Tap(Anchor + "/ShopMenu/Button/02_SousyokuButton", Anchor + "/ShopMenu") + "frames 30\n"
+			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item000", Anchor + "/FacilityMenu") + "frames 30\n"
+			+ "touch 568 310\nframes 2\ntouch 674 607\nframes 2\nrelease\nframes 2\n"
+			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 30\n"
+			+ "touch 568 310\nframes 2\ntouch 181 310\nframes 2\nrelease\nframes 5\n"
+			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 30\nlabels " + Anchor + "/Editor/MessageBox\n"
+			+ "touch 568 620\nframes 2\nrelease\nframes 10\n"
+			+ "tap " + Oparation + "NoBtn InuOnButtonClick\nframes 10\nlabels " + Information + "/ManaNumUI\n");
+		Assert.Null(UnityEngine.EngineHost.LastException);
+		Assert.Contains(Anchor + "/Editor/MessageBox/Label: DLG_CREATE_ERROR", sOut);
+		Assert.Contains(Mana + "500", sOut);
+	}
 }
