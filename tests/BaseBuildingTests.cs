@@ -34,7 +34,7 @@ public class BaseBuildingTests : StartTestBase
 	}
 
 	// Shop > decoration > block, dragged from the screen's middle to the second row at screen x (block x 21 at 781,
-	// x 16 at 181) and placed.
+	// x 16 at 181, x 20 at 674) and OK pressed: placed where the spot allows it.
 	static string Block(int iX)
 	{
 		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
@@ -71,11 +71,7 @@ public class BaseBuildingTests : StartTestBase
 		for (int x = 18; x <= 20; x++) Assert.Equal(FacilityType.RainbowBridgeBlock, pMap.GetBlockPosToBlockType(x, 1));
 		Assert.Equal(FacilityType.BlockStaircaseL, pMap.GetBlockPosToBlockType(21, 1));
 
-		string sOut = Run(NewPrefs(), FirstStart("Hero"), "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
-			+ Tap(Anchor + "/ShopMenu/Button/02_SousyokuButton", Anchor + "/ShopMenu") + "frames 30\n"
-			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item000", Anchor + "/FacilityMenu") + "frames 30\n"
-			+ "touch 568 310\nframes 2\ntouch 674 607\nframes 2\nrelease\nframes 2\n"
-			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 30\n"
+		string sOut = Run(NewPrefs(), FirstStart("Hero"), Block(674)
 			+ "touch 568 310\nframes 2\ntouch 181 310\nframes 2\nrelease\nframes 5\n"
 			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 30\nlabels " + Anchor + "/Editor/MessageBox\n"
 			+ "touch 568 620\nframes 2\nrelease\nframes 10\n"
