@@ -33,17 +33,6 @@ public class BaseBuildingTests : StartTestBase
 		Assert.Equal(1, MapManager.Instance.GetFacilityDataNum(FacilityType.GoldPomp));
 	}
 
-	// Shop > decoration > block, dragged from the screen's middle to the second row at screen x (block x 21 at 781,
-	// x 16 at 181, x 20 at 674) and OK pressed: placed where the spot allows it.
-	static string Block(int iX)
-	{
-		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
-			+ Tap(Anchor + "/ShopMenu/Button/02_SousyokuButton", Anchor + "/ShopMenu") + "frames 30\n"
-			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item000", Anchor + "/FacilityMenu") + "frames 30\n"
-			+ "touch 568 310\nframes 2\ntouch " + iX + " 607\nframes 2\nrelease\nframes 2\n"
-			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 30\n";
-	}
-
 	[Fact]
 	public void BlocksOnOneRowWithAnOddGapGetABridgeBetweenThem()
 	{
@@ -63,7 +52,7 @@ public class BaseBuildingTests : StartTestBase
 	public void BlockOnARefusedSpotLeavesTheMapWhole()
 	{
 		Run(NewPrefs(), FirstStart("Hero"), Block(781) + Block(181)
-			+ "touch 248 558\nframes 2\nrelease\nframes 5\n"
+			+ Touch("248 558")
 			+ "touch 248 558\nframes 2\ntouch 500 567\nframes 2\ntouch 781 607\nframes 2\nrelease\nframes 5\n"
 			+ "touch 568 620\nframes 2\nrelease\nframes 10\n");
 		MapManager pMap = MapManager.Instance;

@@ -176,6 +176,17 @@ public abstract class StartTestBase : IDisposable
 			+ "touch 1261 310\nframes 2\nrelease\nframes 2\n";
 	}
 
+	// Shop > decoration > block, dragged from the screen's middle to the second row at screen x (block x 21 at 781,
+	// x 16 at 181, x 20 at 674) and OK pressed: placed where the spot allows it.
+	protected static string Block(int iX)
+	{
+		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
+			+ Tap(Anchor + "/ShopMenu/Button/02_SousyokuButton", Anchor + "/ShopMenu") + "frames 30\n"
+			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item000", Anchor + "/FacilityMenu") + "frames 30\n"
+			+ "touch 568 310\nframes 2\ntouch " + iX + " 607\nframes 2\nrelease\nframes 2\n"
+			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 30\n";
+	}
+
 	// The hero base (defense, 150 mana) built and the first hero (the master knight) employed there.
 	protected static readonly string HeroBase = Built("04_SeisanButton", "item001")
 		+ "tap " + Oparation + "HeroBtn InuOnButtonClick\nframes 3\n"

@@ -16,10 +16,7 @@ public class StorageTests : StartTestBase
 	{
 		string sPrefs = NewPrefs();
 		// Shop > decoration > block, placed; then the block tapped where it stands, and its storage button.
-		string sStore = "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
-			+ Tap(Anchor + "/ShopMenu/Button/02_SousyokuButton", Anchor + "/ShopMenu") + "frames 30\n"
-			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item000", Anchor + "/FacilityMenu") + "frames 30\n" + Place
-			+ "touch 781 567\nframes 2\nrelease\nframes 5\n"
+		string sStore = Block(781) + Touch("781 567")
 			+ "tap " + Oparation + "StorageBtn InuOnButtonClick\nframes 300\n";
 		Run(sPrefs, FirstStart("Hero"), sStore);
 		Assert.Null(MapManager.Instance.GetBlockData(21, 1));
