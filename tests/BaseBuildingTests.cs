@@ -14,9 +14,7 @@ public class BaseBuildingTests : StartTestBase
 		string sPrefs = NewPrefs();
 		// Shop > factory > gold pump (100 mana), dragged from the screen's middle to the free cell at block x 21, placed.
 		string sBuild = "labels " + Information + "/ManaNumUI\n"
-			+ "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
-			+ Tap(Anchor + "/ShopMenu/Button/01_ShigenButton", Anchor + "/ShopMenu") + "frames 30\n"
-			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item002", Anchor + "/FacilityMenu") + "frames 30\n"
+			+ Shop("01_ShigenButton", "item002", 30)
 			+ "touch 568 310\nframes 2\ntouch 781 310\nframes 2\nrelease\nframes 2\n"
 			+ "tap " + Anchor + "/Editor/OparationContainer/Oparation/OnBtn InuOnButtonClick\nframes 300\n"
 			+ "labels " + Information + "/ManaNumUI\n";

@@ -18,9 +18,7 @@ public class CrystalPurchaseTests : StartTestBase
 	public void UnboughtCrystalsShowTheStoreFailureAndGrantNothing()
 	{
 		string sOut = Run(NewPrefs(), FirstStart("Hero")
-			+ "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
-			+ Tap(Anchor + "/ShopMenu/Button/00_ZaihouButton", Anchor + "/ShopMenu") + "frames 30\n"
-			+ Tap(Menu + "/Button/Grid/item000", Menu) + "frames 30\n"
+			+ Shop("00_ZaihouButton", "item000", 30)
 			+ Tap(Minor + "/SelectPage/Button3", Minor) + "frames 60\n"
 			+ "labels " + Menu + "/Button\n"
 			+ Tap(Menu + "/Button/Grid/item001", Menu) + "frames 30\nlabels " + Dialog + "\nlabels " + Menu + "/Window/CrystalUI\n");

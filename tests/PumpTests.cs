@@ -12,13 +12,6 @@ public class PumpTests : StartTestBase
 	const string Info = Information + "/";
 	const string Box = Anchor + "/DialogBox";
 
-	// Shop > resource > item.
-	static string Shop(string sButton, string sItem)
-	{
-		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 10\n" + Tap(Anchor + "/ShopMenu/Button/" + sButton, Anchor + "/ShopMenu")
-			+ "frames 10\n" + Tap(Anchor + "/FacilityMenu/Button/Grid/" + sItem, Anchor + "/FacilityMenu") + "frames 10\n";
-	}
-
 	// A pump bought, dragged from the screen's middle over the points, placed, selected where it stands and shortened.
 	static string Pump(string sItem, string sDrag, string sAt)
 	{

@@ -159,15 +159,21 @@ public abstract class StartTestBase : IDisposable
 	// A later start to the base: its notice opens later than on the first start.
 	protected const string NextStart = "frames 900\ntap " + Notice + "/Bar/CloseBtn InuOnButtonClick " + Notice + "\nframes 30\n";
 
+	// Shop > BUTTON (its page) > ITEM, each tap followed by iFrames frames.
+	protected static string Shop(string sButton, string sItem, int iFrames = 10)
+	{
+		string sFrames = "frames " + iFrames + "\n";
+		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\n" + sFrames + Tap(Anchor + "/ShopMenu/Button/" + sButton, Anchor + "/ShopMenu")
+			+ sFrames + Tap(Anchor + "/FacilityMenu/Button/Grid/" + sItem, Anchor + "/FacilityMenu") + sFrames;
+	}
+
 	// The tests touch the base's facilities at screen y 310, the lower edge of their placeholder's collider: the maid who
 	// walks the ground row stands in front of its middle (y 320), and a touch on her picks her up instead.
 	// A facility bought in the shop (SHOPBUTTON > ITEM), dragged to the free cells at block x 25..27 and placed, its
 	// building shortened with crystals, and selected again (its buttons shown).
 	protected static string Built(string sShopButton, string sItem)
 	{
-		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 10\n"
-			+ "tap " + Anchor + "/ShopMenu/Button/" + sShopButton + " InuOnButtonClick " + Anchor + "/ShopMenu\nframes 10\n"
-			+ "tap " + Anchor + "/FacilityMenu/Button/Grid/" + sItem + " InuOnButtonClick " + Anchor + "/FacilityMenu\nframes 10\n"
+		return Shop(sShopButton, sItem)
 			+ "touch 568 310\nframes 2\ntouch 900 310\nframes 2\ntouch 1261 310\nframes 2\nrelease\nframes 2\n"
 			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 10\n"
 			+ "touch 1261 310\nframes 2\nrelease\nframes 2\n"
@@ -180,9 +186,7 @@ public abstract class StartTestBase : IDisposable
 	// x 16 at 181, x 20 at 674) and OK pressed: placed where the spot allows it.
 	protected static string Block(int iX)
 	{
-		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\n"
-			+ Tap(Anchor + "/ShopMenu/Button/02_SousyokuButton", Anchor + "/ShopMenu") + "frames 30\n"
-			+ Tap(Anchor + "/FacilityMenu/Button/Grid/item000", Anchor + "/FacilityMenu") + "frames 30\n"
+		return Shop("02_SousyokuButton", "item000", 30)
 			+ "touch 568 310\nframes 2\ntouch " + iX + " 607\nframes 2\nrelease\nframes 2\n"
 			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 30\n";
 	}
@@ -196,9 +200,7 @@ public abstract class StartTestBase : IDisposable
 	// A buy in the treasure shop (crystals for gold or mana), confirmed.
 	protected static string Treasure(string sItem)
 	{
-		return "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 10\n"
-			+ "tap " + Anchor + "/ShopMenu/Button/00_ZaihouButton InuOnButtonClick " + Anchor + "/ShopMenu\nframes 10\n"
-			+ "tap " + Anchor + "/FacilityMenu/Button/Grid/" + sItem + " InuOnButtonClick " + Anchor + "/FacilityMenu\nframes 10\n"
+		return Shop("00_ZaihouButton", sItem)
 			+ Tap(Dialog + "/SelectBtn/OkBtn", Dialog) + "frames 30\n";
 	}
 
