@@ -194,12 +194,7 @@ namespace Play
 		static void Labels(string path, TextWriter output)
 		{
 			foreach (UILabel label in Find(path).GetComponentsInChildren<UILabel>())
-				if (label.enabled && !string.IsNullOrEmpty(label.text)) output.WriteLine(PathOf(label.transform) + ": " + label.text);
-		}
-
-		static string PathOf(Transform t)
-		{
-			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+				if (label.enabled && !string.IsNullOrEmpty(label.text)) output.WriteLine(EngineHost.PathOf(label.transform) + ": " + label.text);
 		}
 	}
 }

@@ -55,6 +55,8 @@ namespace UnityEngine
 		public static GameObject CreatePlaceholder(string name) { return new GameObject(name, true, false); }
 		/// <summary>The active object at the path, as GameObject.Find, but making no placeholder child on the way.</summary>
 		public static GameObject Find(string path) { return Runtime.Find(path, false); }
+		/// <summary>The object's path in the scene, its root's name first.</summary>
+		public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 		public static void SetTouches(params Vector2[] points) { Input.hostPoints = points ?? new Vector2[0]; }
 		public static void TypeText(string text)
@@ -165,7 +167,7 @@ namespace UnityEngine
 		// (prefab/character/pc_maid: maid; Prefab/facilities/bdg_GoldPomp_01: GoldPompClass), else the class asked for.
 		static Type ScriptOf(GameObject go, Type type)
 		{
-			Type script = EngineHost.PrefabScript != null ? EngineHost.PrefabScript(go.m_prefab ?? ScenePath(go.m_transform), type) : null;
+			Type script = EngineHost.PrefabScript != null ? EngineHost.PrefabScript(go.m_prefab ?? EngineHost.PathOf(go.m_transform), type) : null;
 			if (script == typeof(void)) return null;
 			if (script != null && script.IsSubclassOf(type) && !script.IsAbstract) return script;
 			string name = (go.m_prefab ?? go.name);
@@ -181,8 +183,6 @@ namespace UnityEngine
 			}
 			return best;
 		}
-
-		static string ScenePath(Transform t) { return t.m_parent == null ? t.m_gameObject.name : ScenePath(t.m_parent) + "/" + t.m_gameObject.name; }
 
 		// the fields Unity serializes: public or [SerializeField], not readonly or [NonSerialized], up to MonoBehaviour
 		static IEnumerable<FieldInfo> SerializedFields(Type type)
