@@ -66,7 +66,7 @@ public class BattleTests : StartTestBase
 	{
 		// Two knights more than are dropped, so that the battle menu opens again afterwards.
 		string sOut = Run(m_sPrefs, FirstStart("Hero"), Army(DropNum + 2, 0), "frames 300\n" + SingleMap
-			+ "tap " + SingleMapMenu + "/Infomation/OkBtn OnOkButtonClick " + SingleMapMenu + "/Infomation\n" + Battle()
+			+ SingleMapOk + Battle()
 			+ "frames 30\n" + SingleMap);
 		Assert.Contains("scene: MapEditor", sOut);
 		int iBack = sOut.IndexOf("scene: MapEditor");
@@ -90,7 +90,7 @@ public class BattleTests : StartTestBase
 	public void NpcMapsTowerShootsTheDroppedKnight()
 	{
 		Run(m_sPrefs, FirstStart("Hero"), Army(1, 0), "frames 300\n" + SingleMap
-			+ "tap " + SingleMapMenu + "/Infomation/OkBtn OnOkButtonClick " + SingleMapMenu + "/Infomation\nframes 300\n"
+			+ SingleMapOk + "frames 300\n"
 			+ "touch 568 320\nframes 3\nrelease\nframes 3\nframes 240\n");
 		CharaBaseClass pKnight = CharacterManager.Instance.GetChara(CharacterType.PC_KNIGHT, 0);
 		Assert.True(pKnight.GetHitPoint() < pKnight.GetMaxHitPoint(), pKnight.GetHitPoint() + " of " + pKnight.GetMaxHitPoint());

@@ -1,5 +1,4 @@
 using System;
-using LitJson;
 using Xunit;
 
 // Magic in a battle from the base: a player with a made magic takes it to the first NPC map, selects its icon in the
@@ -25,9 +24,7 @@ public class MagicTests : StartTestBase
 	// The number of fevers that the server keeps for the player.
 	int KeptFevers()
 	{
-		foreach (JsonData pMagic in KeptBase(GlobalVariable.Instance.GetServerPID())["pMagic"])
-			if ((int)pMagic["m_eMagicType"] == (int)MagicType.Fever) return (int)pMagic["m_iNum"];
-		return -1;
+		return Num(KeptBase(GlobalVariable.Instance.GetServerPID())["pMagic"], "m_eMagicType", (int)MagicType.Fever);
 	}
 
 	[Fact]
@@ -38,7 +35,7 @@ public class MagicTests : StartTestBase
 		// arrow tower at block x 8, and the battle goes on past the 10-second upload of FacilityAutoUpload.
 		string sOut = Run(NewPrefs(), FirstStart("Hero"), Army(1, 0), Magic(MagicType.Fever, 1), "frames 300\n",
 			(Action)delegate { iKeptBefore = KeptFevers(); },
-			SingleMap + "tap " + SingleMapMenu + "/Infomation/OkBtn OnOkButtonClick " + SingleMapMenu + "/Infomation\nframes 300\n"
+			SingleMap + SingleMapOk + "frames 300\n"
 			+ "touch 568 320\nframes 3\nrelease\nframes 3\n"
 			+ Tap(Icons + "001", Anchor + "/UnitMenu") + "frames 3\n"
 			+ "touch 1100 320\nframes 3\nrelease\nframes 90\nlabels " + Icons + "001\n",
@@ -60,7 +57,7 @@ public class MagicTests : StartTestBase
 		// later and the next cast waits for them.
 		string sCast = Tap(Icons + "001", Anchor + "/UnitMenu") + "frames 3\ntouch 1100 320\nframes 3\nrelease\nframes 50\n";
 		Run(NewPrefs(), FirstStart("Hero"), Army(1, 0), Magic(MagicType.Explosion, 4), "frames 300\n" + SingleMap
-			+ "tap " + SingleMapMenu + "/Infomation/OkBtn OnOkButtonClick " + SingleMapMenu + "/Infomation\nframes 300\n"
+			+ SingleMapOk + "frames 300\n"
 			+ "touch 568 320\nframes 3\nrelease\nframes 3\n" + sCast + "frames 30\n",
 			(Action)delegate { iFirst = MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetHitPoint(); },
 			sCast + sCast + sCast,

@@ -15,14 +15,6 @@ public class MenuTouchTests : StartTestBase
 			+ Tap(sMenu + "/Window/CloseBtn", sMenu) + "frames 300\n";
 	}
 
-	// The number of that type in the list of entries that the JSON holds, as the server keeps it.
-	static int Num(JsonData pList, string sTypeField, int iType)
-	{
-		foreach (JsonData pEntry in pList)
-			if ((int)pEntry[sTypeField] == iType) return (int)pEntry["m_iNum"];
-		return 0;
-	}
-
 	[Fact]
 	public void InnTrainsByTouchUntilTheManaRunsOut()
 	{

@@ -8,7 +8,7 @@ public class SpecialMapTests : StartTestBase
 	const string SpMap = SingleMapMenu + "/SpMapInfo";
 	// The event's first stage (the lowest of its list), its information, and its battle taken.
 	const string FirstStage = "tap " + SpMap + "/List/Grid/item007 InuOnButtonClick " + SpMap + "\nframes 10\n"
-		+ "tap " + SingleMapMenu + "/Infomation/OkBtn OnOkButtonClick " + SingleMapMenu + "/Infomation\nframes 30\n";
+		+ SingleMapOk + "frames 30\n";
 
 	[Fact]
 	public void SpecialStageCostsStaminaAndTooLittleIsBoughtWithCrystals()

@@ -65,6 +65,14 @@ public abstract class StartTestBase : IDisposable
 		return (LitJson.JsonData)pPlayer.GetType().GetField("Base").GetValue(pPlayer);
 	}
 
+	// The number of that type in the list of entries that the JSON holds, as the server keeps it (-1: no entry).
+	protected static int Num(LitJson.JsonData pList, string sTypeField, int iType)
+	{
+		foreach (LitJson.JsonData pEntry in pList)
+			if ((int)pEntry[sTypeField] == iType) return (int)pEntry["m_iNum"];
+		return -1;
+	}
+
 	// Each facility of that type in the kept base of the player with that pid: its data, written back after pEach.
 	protected void KeptFacilities(string sPid, FacilityType eType, Action<LitJson.JsonData> pEach)
 	{
@@ -220,6 +228,8 @@ public abstract class StartTestBase : IDisposable
 	protected const string SingleMap = SingleMenu
 		+ "tap " + SingleMapMenu + "/BG_Offset/Scroll/Grid/BG000/000 InuOnButtonClick " + SingleMapMenu + "\nframes 10\n"
 		+ "labels " + SingleMapMenu + "/Infomation\n";
+	// The map's information confirmed (its OK button): the battle there.
+	protected const string SingleMapOk = "tap " + SingleMapMenu + "/Infomation/OkBtn OnOkButtonClick " + SingleMapMenu + "/Infomation\n";
 
 	// A new player has no units and no gold (the game's first save); training at an Inn (MenuTouchTests) and filling
 	// gold pits would make each battle test long. So this stands for the knights the player would have trained and the
