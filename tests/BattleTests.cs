@@ -23,9 +23,7 @@ public class BattleTests : StartTestBase
 	// knights have taken the base (about 1450 frames), the result read and left with its back button.
 	static string Battle()
 	{
-		string sInput = "frames 300\n";
-		for (int i = 0; i < DropNum; i++) sInput += "touch 568 320\nframes 3\nrelease\nframes 3\n";
-		return sInput + "frames 1600\nlabels " + Result + "\n"
+		return "frames 300\n" + Drop(DropNum) + "frames 1600\nlabels " + Result + "\n"
 			+ "tap " + Result + "/Page2/BackBtn InuOnButtonClick " + Result + "\nframes 600\nscene\nlabels " + Information + "\n";
 	}
 
@@ -91,7 +89,7 @@ public class BattleTests : StartTestBase
 	{
 		Run(m_sPrefs, FirstStart("Hero"), Army(1, 0), "frames 300\n" + SingleMap
 			+ SingleMapOk + "frames 300\n"
-			+ "touch 568 320\nframes 3\nrelease\nframes 3\nframes 240\n");
+			+ Drop() + "frames 240\n");
 		CharaBaseClass pKnight = CharacterManager.Instance.GetChara(CharacterType.PC_KNIGHT, 0);
 		Assert.True(pKnight.GetHitPoint() < pKnight.GetMaxHitPoint(), pKnight.GetHitPoint() + " of " + pKnight.GetMaxHitPoint());
 	}

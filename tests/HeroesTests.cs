@@ -31,7 +31,7 @@ public class HeroesTests : StartTestBase
 		string sPrefs = NewPrefs();
 		string sOut = Run(sPrefs, FirstStart("Hero"), HeroBase + "frames 300\n", Experienced, "frames 300\n" + SingleMap
 			+ SingleMapOk
-			+ "frames 300\ntouch 568 320\nframes 3\nrelease\nframes 3600\nlabels " + Anchor + "/Result/Page2/HeroExpUI\n"
+			+ "frames 300\n" + Drop() + "frames 3597\nlabels " + Anchor + "/Result/Page2/HeroExpUI\n"
 			+ Tap(Anchor + "/Result/Page2/BackBtn", Anchor + "/Result") + "frames 600\n");
 		const string Exp = Anchor + "/Result/Page2/HeroExpUI/Offset/000/";
 		Assert.Contains(Exp + "Level: 2", sOut);

@@ -36,7 +36,7 @@ public class MagicTests : StartTestBase
 		string sOut = Run(NewPrefs(), FirstStart("Hero"), Army(1, 0), Magic(MagicType.Fever, 1), "frames 300\n",
 			(Action)delegate { iKeptBefore = KeptFevers(); },
 			SingleMap + SingleMapOk + "frames 300\n"
-			+ "touch 568 320\nframes 3\nrelease\nframes 3\n"
+			+ Drop()
 			+ Tap(Icons + "001", Anchor + "/UnitMenu") + "frames 3\n"
 			+ "touch 1100 320\nframes 3\nrelease\nframes 90\nlabels " + Icons + "001\n",
 			(Action)delegate { iTowerHp = MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetHitPoint(); },
@@ -58,7 +58,7 @@ public class MagicTests : StartTestBase
 		string sCast = Tap(Icons + "001", Anchor + "/UnitMenu") + "frames 3\ntouch 1100 320\nframes 3\nrelease\nframes 50\n";
 		Run(NewPrefs(), FirstStart("Hero"), Army(1, 0), Magic(MagicType.Explosion, 4), "frames 300\n" + SingleMap
 			+ SingleMapOk + "frames 300\n"
-			+ "touch 568 320\nframes 3\nrelease\nframes 3\n" + sCast + "frames 30\n",
+			+ Drop() + sCast + "frames 30\n",
 			(Action)delegate { iFirst = MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetHitPoint(); },
 			sCast + sCast + sCast,
 			(Action)delegate { iBeforeLast = MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetHitPoint(); },

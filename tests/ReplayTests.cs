@@ -24,8 +24,7 @@ public class ReplayTests : StartTestBase
 	{
 		string sInput = "frames 300\ntap " + TopMenu + "BattleBtn InuOnButtonClick\nframes 10\n"
 			+ "tap " + TopMenu + "MultiPlayBtn InuOnButtonClick\nframes 10\n"
-			+ Tap(Anchor + "/RentalMenu/Window/SkipBtn", Anchor + "/RentalMenu") + "frames 300\n";
-		for (int i = 0; i < 10; i++) sInput += "touch 568 320\nframes 3\nrelease\nframes 3\n";
+			+ Tap(Anchor + "/RentalMenu/Window/SkipBtn", Anchor + "/RentalMenu") + "frames 300\n" + Drop(10);
 		return sInput + "frames 1600\n" + Tap(Result + "/Page2/BackBtn", Result) + "frames 600\n";
 	}
 

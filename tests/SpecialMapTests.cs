@@ -16,7 +16,7 @@ public class SpecialMapTests : StartTestBase
 		string sPrefs = NewPrefs();
 		// The stage played with two knights dropped, then back at the base.
 		string sOut = Run(sPrefs, FirstStart("Hero"), Army(2, 0), "frames 300\n" + SingleMenu + "labels " + SpMap + "\n" + FirstStage
-			+ "frames 270\ntouch 568 320\nframes 3\nrelease\nframes 3\ntouch 568 320\nframes 3\nrelease\nframes 3600\n"
+			+ "frames 270\n" + Drop(2) + "frames 3597\n"
 			+ Tap(Anchor + "/Result/Page2/BackBtn", Anchor + "/Result") + "frames 600\nlabels " + Information + "/StaminaTime\n");
 		Assert.Contains(SpMap + "/List/Grid/item007/Name: npc001", sOut);
 		Assert.Contains(SpMap + "/EventInfo/Label: DLG_EVENT_PERIOD_MSG", sOut);

@@ -147,6 +147,14 @@ public abstract class StartTestBase : IDisposable
 		return sLines;
 	}
 
+	// In a battle: a knight dropped at the enemy's left edge by a touch held three frames, iTimes over.
+	protected static string Drop(int iTimes = 1)
+	{
+		string sLines = "";
+		for (int i = 0; i < iTimes; i++) sLines += "touch 568 320\nframes 3\nrelease\nframes 3\n";
+		return sLines;
+	}
+
 	// From the first start through the policy pages and the language dialog to a name entered and sent.
 	protected static string NameEntry(string sName)
 	{
