@@ -242,6 +242,9 @@ public class BattleInfomationMenuManager : MonoBehaviour
 		
 		//  制覇状況の計算系はここで初期化
 		m_iClearCount = 0;
+		m_bConquest50 = false;
+		m_bConquest100 = false;
+		m_bMainBase = false;
 		
 		// This runs after every label text above is set, so fonts apply to the final texts.
 		m_pGlobalMng.ChangeUILabelFont(this.gameObject);
