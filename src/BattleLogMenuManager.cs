@@ -170,6 +170,7 @@ public class BattleLogMenuManager : MonoBehaviour
         m_bClose    = false;
         m_bRecoveryFlag = false;
         m_bReplayFlag = false;
+        m_bInfoFlag = false;
         m_bSetReplayData = false;
         m_eMode     = ModeSelect.Defiense;
         m_eSelected = ModeSelect.None;
