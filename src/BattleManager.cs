@@ -985,9 +985,10 @@ public class BattleManager : MonoBehaviour
 			}
 		}
 
-		// Nothing is done with this flag here; the start-battle reply is read by
-		// _BattleStartConnectProc.
+		// The start-battle reply is polled here; _BattleStartConnectProc clears the flag once it
+		// has been read.
 		if (m_bBattleStartConnect == true) {
+			_BattleStartConnectProc();
 		}
 
 		// ゾーン更新.
@@ -2858,6 +2859,7 @@ public class BattleManager : MonoBehaviour
 		if(m_pConnectInfo.IsEnd() == false) {
 			return;
 		}
+		m_bBattleStartConnect = false;
 
 		ResultBase		pResult = new ResultBase();
 		try {
@@ -2876,8 +2878,6 @@ public class BattleManager : MonoBehaviour
 			m_eState = State.Error;
 			return;
 		}
-
-		m_bBattleStartConnect = false;
 
 		// シールドを撃ったらシールド時間を計算し直す処理を追加.
 		if(m_pGlobalValMng.IsShieldTime()) {
@@ -3596,10 +3596,12 @@ public class BattleManager : MonoBehaviour
 				}
 			}
 
-			if (iAdd > 0) {
+			if (iAdd > 0 && m_eState != State.TouchWait) {
 				// もどってきたのでバトル時間分量をすすめる.
 				for (i = 0; i < iAdd; i++) {
-					_UpdateBattle();
+					if (_UpdateBattle() || (m_eState != State.Playing && m_eState != State.AddChara)) {
+						break;
+					}
 				}
 			}
 
