@@ -712,7 +712,7 @@ public class BattleResultManager : MonoBehaviour
 				}
 				oBtn = pObj.GetComponent<CharaBtnIconBase>();
 				oBtn.Initialize(spCnt, pInfo.GetCharacterType(), iLevelNum, pInfo.IsRental());
-				pObj.transform.parent = m_pHeroItemBaseObject.transform;
+				pObj.transform.parent = m_pHeroItemBaseObject.transform.parent;
 				pObj.name = spCnt.ToString("d3");
 				pObj.transform.localPosition = new Vector3(-60.0f+spCnt*95.0f, -190.0f, 0.0f);
 				pObj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
@@ -1082,7 +1082,7 @@ public class BattleResultManager : MonoBehaviour
 		
 		//制圧度計算.
 		UISprite imgObj = m_pPage3.transform.FindChild("ConquestUI/icon").GetComponent<UISprite>();
-		UILabel numLabelObj = m_pPage2.transform.FindChild("ConquestUI/Num").GetComponent<UILabel>();
+		UILabel numLabelObj = m_pPage3.transform.FindChild("ConquestUI/Num").GetComponent<UILabel>();
 		float fVal = 0.0f;
 		MapManager mapMgr = MapManager.Instance;
 		int iMaxNum = mapMgr.GetFacilityNum(FacilityTypeForCheck.All, true);
