@@ -127,6 +127,7 @@ public class ButtonBaseClass : UiBaseClass
     public virtual void InuOnButtonPush()
     {
         InputManager.Instance.SetTouchGUI(true);
+        m_eTouchState = TouchState.Begin;
     }
 
     
