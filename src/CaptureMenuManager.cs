@@ -254,6 +254,7 @@ public class CaptureMeuManager : OptionMenuBase
 				
 				pInstObj.SetActive(true);
 				pInstObj.name = "item" + i.ToString("d3");
+				pInstObj.transform.parent = m_pListWindow.transform;
 				pInstObj.transform.localPosition = new Vector3( 0.0f, 0.0f, 0.0f );
 				pInstObj.transform.localScale	 = new Vector3( 1.0f, 1.0f, 1.0f );
 				
