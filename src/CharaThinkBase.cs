@@ -149,6 +149,7 @@ public class CharaThinkBase : MonoBehaviour
 
 		// パスのクリアーを行い、新しく作成する.
 		m_pActionList.Clear();
+		m_bWorkerMode = true;
 		// When there is no facility or no route to it, the character falls back to random walking,
 		// and worker mode is still turned on.
 		if( facilityBase != null && _CreateWaliLine( m_pCharaBaseClass.GetBlockPos(), facilityBase.GetBlockPos(), true, false, ref iCount, ref m_pActionList ) == true )
@@ -162,8 +163,6 @@ public class CharaThinkBase : MonoBehaviour
 			m_pActionList.Clear();
 			_CreateRandomWalk( m_pCharaBaseClass.GetBlockPos(), ref m_pActionList );
 		}
-
-		m_bWorkerMode = true;
 	}
 
 
@@ -233,7 +232,7 @@ public class CharaThinkBase : MonoBehaviour
 			if( m_bRePosition == true )
 			{
 				// 地形が変わっているので再計算を行う。
-				if( sPos.x != m_sWalkAroundPos.x &&
+				if( sPos.x != m_sWalkAroundPos.x ||
 					sPos.y != m_sWalkAroundPos.y )
 				{
 					// パスのクリアーを行い、新しく作成する.
@@ -1229,6 +1228,7 @@ public class CharaThinkBase : MonoBehaviour
 		int iPointX;
 
 		// 登録先リストを初期化する.
+		pActionList.Clear();
 		_ACTION_VALUE_ addPos;
 
 		addPos = new _ACTION_VALUE_();
