@@ -569,7 +569,7 @@ public class DdmrManager : MonoBehaviour {
 				}
 			}
 
-			if (bForce) {
+			if (bForce || pItem == null) {
 				break;
 			}
 			
