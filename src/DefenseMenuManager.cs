@@ -368,8 +368,6 @@ public class DefenseMenuManager : MonoBehaviour
         {
             return true;
         }
-        GlobalVariable.Instance.SetBattleEndTime(m_pGlobal.GetNowTime().ToBinary().ToString());
-
         // When battle is "0", the server says the battle is over, so the end time becomes "now"
         // and the next frame closes the window.
         if (result.battle == "0")
