@@ -516,7 +516,7 @@ public class EffMagicRollingClass : EffectBaseClass
         m_fRollSpeed = 0f;
 
         //  xを渡して納得したものに変える
-        m_vRollVector *= m_fRollDir;
+        m_vRollVector.x = m_fRollDir;
     }
 
     /// <summary>
