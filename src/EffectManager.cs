@@ -689,12 +689,14 @@ public class EffectManager : MonoBehaviour
 		for(i = 0; i < m_pEffList.Count;i++)
 		{
 			// Effects in both m_pEffList and m_pEraseList are destroyed twice.
-			Destroy(((EffectBaseClass)m_pEffList[i]).gameObject);
+			if(m_pEffList[i] != null)
+				Destroy(((EffectBaseClass)m_pEffList[i]).gameObject);
 		}
 		m_pEffList.Clear();
 		for(i = 0; i < m_pEraseList.Count;i++)
 		{
-			Destroy(((EffectBaseClass)m_pEraseList[i]).gameObject);
+			if(m_pEraseList[i] != null)
+				Destroy(((EffectBaseClass)m_pEraseList[i]).gameObject);
 		}
 		m_pEraseList.Clear();
 		for(i = 0; i < m_pEffPoolList.Count;i++)
