@@ -92,9 +92,9 @@ public class ExplosionClass : MagicBaseClass
 
                     EffectBaseClass pEffClass = EffectManager.Instance.CreateEffect(EffectType.MagicExplosion, vEffPos, false, false);
                     tExpInfo.SetEffect(pEffClass);
-                    // iBomNum is 0 only while no blast has finished, so the centre effect and
-                    // sound start with the first blast, which is the only one that starts then.
-                    if(iBomNum == 0)
+                    // The centre effect and sound start with the first blast (index 0), which
+                    // is the only one that starts them.
+                    if(i == 0)
                     {
                         SoundManager.Instance.PlaySE(SE_LIST.EFFECT_FIRE);
                         m_pCenterExplosion = EffectManager.Instance.CreateEffect(EffectType.MagicExplosionCenter, GetPosition(), false, true);
