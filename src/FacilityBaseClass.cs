@@ -1765,10 +1765,9 @@ public class FacilityBaseClass : CollisionBaseClass
 				{
 					continue;
 				}
-				// The check includes x equal to pos.x + size, one cell past the facility's right
-				// edge, so a facility ending just before x also counts as adjacent.
+				// The check covers pos.x up to pos.x + size - 1, the cells the facility occupies.
 				if (pFacility.GetBlockPos().x <= x
-					&& x <= pFacility.GetBlockPos().x + pFacility.GetBlockSize())
+					&& x < pFacility.GetBlockPos().x + pFacility.GetBlockSize())
 				{
 					bExist = true;
 					break;
