@@ -283,9 +283,9 @@ public class FacilityMenuManager : MonoBehaviour
 					continue;
 				}
 				
-				// The template is used only when iCount is 0. If item 0 is filtered out by the
-				// check above, every button is a fresh clone and the template stays inactive.
-				if( 0 == iCount )
+				// The template is used for the first button added to the list, even when item 0
+				// is filtered out by the check above. Later buttons are fresh clones.
+				if( 0 == m_pButtonList.Count )
 				{
 					pItemObj	= m_pButtonBaseObj;
 				}
