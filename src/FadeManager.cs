@@ -354,11 +354,16 @@ public class FadeManager : MonoBehaviour
 
 	public void StartFadeOut(Color setColor, float time)
 	{
-		// Only a negative time applies the colour instantly. The state is left unchanged in that
-		// case.
+		// Only a negative time applies the colour instantly, at the end alpha of 1. A running
+		// colour fade is stopped in that case.
 		if(time < 0.0f)
 		{
+			setColor.a = 1.0f;
 			SetScreenColor(setColor);
+			if(m_eState == FadeState.FadeIn || m_eState == FadeState.FadeOut)
+			{
+				m_eState = FadeState.None;
+			}
 		}
 		else
 		{
@@ -378,7 +383,12 @@ public class FadeManager : MonoBehaviour
 	{
 		if(time < 0.0f)
 		{
+			setColor.a = 0.0f;
 			SetScreenColor(setColor);
+			if(m_eState == FadeState.FadeIn || m_eState == FadeState.FadeOut)
+			{
+				m_eState = FadeState.None;
+			}
 		}
 		else
 		{
