@@ -136,9 +136,10 @@ public class FeverClass : MagicBaseClass
                     {
                         tFever.SetFever(true);
                         // A chain that never climbed past its base ends quietly, without the area
-                        // blast, and is not counted toward the end.
+                        // blast, but is still counted toward the end.
                         if (tFever.GetHitCount() <= 1)
                         {//一番下で縦に展開しない
+                            m_iFeverCount++;
                             continue;
                         }
                         tEffectType = EffectType.MagicFever02;
@@ -157,7 +158,7 @@ public class FeverClass : MagicBaseClass
         }
 
         // Ends when every chain has burst, or at once when there are none; a chain stopped by the
-        // rule above is never counted.
+        // rule above is counted as well.
         if (m_pFeverList.Count <= m_iFeverCount || m_pFeverList.Count <= 0)
         {
             m_bAllEnd = true;
