@@ -33,6 +33,7 @@ public class GoldPompClass : FacilityBaseClass {
 
         //  小数点以下を引く
         m_iGoldValue.SubValue( (int)m_fSubValue );
+        m_fSubValue -= (int)m_fSubValue;
 
         saveData.m_iGoldValue = m_iGoldValue;
 
