@@ -60,8 +60,7 @@ public class GroundBlockBase : FacilityBaseClass
 			FacilityType	eType	= MapManager.Instance.GetBlockPosToFacilityType(iX, iY);
 			if (MapManager.Instance.IsFacilityObstacleType(eType))
 			{
-				m_eMenuMode = OperationMenuMode.InfoOnly;
-				break;
+				return OperationMenuMode.InfoOnly;
 			}
 		}
 
