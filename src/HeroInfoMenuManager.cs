@@ -219,9 +219,9 @@ public class HeroInfoMenuManager : MonoBehaviour
             m_pTitle.text = m_pCharaInfo.GetName() + " (" +
                 m_pMessageManager.GetText(Msg.ADV_RANK) + (m_iHeroLevel + 1) + ")";
 
-            // The result of AddPossessHeroData is used as the owned hero's data; when it is null
+            // The result of GetPossessHeroData is used as the owned hero's data; when it is null
             // the EXP labels and bar are left untouched.
-            HeroInfo pHeroInfo = m_pGlobalVal.AddPossessHeroData(m_pGlobalVal.GetHeroData(m_eCharacterType));
+            HeroInfo pHeroInfo = m_pGlobalVal.GetPossessHeroData(m_eCharacterType);
 
             if (pHeroInfo != null)
             {
@@ -555,6 +555,7 @@ public class HeroInfoMenuManager : MonoBehaviour
                 {
                     //再召還
 
+                    m_pGlobalVal.AddPossessHeroData(m_pGlobalVal.GetHeroData(m_eCharacterType));
                     if (m_pGlobalVal.ChangeHeroData(m_eCharacterType) == false)
                     {
                         m_pGlobalVal.AddEmployUnit(m_eCharacterType, 1);
