@@ -129,7 +129,7 @@ public class InnClass : FacilityBaseClass
 
 	public override OperationMenuMode GetOperationMenuMode()
 	{
-		FacilityItem pFacilityItem = FacilityItemManager.Instance.GetItem(FacilityType.GoldPomp);
+		FacilityItem pFacilityItem = FacilityItemManager.Instance.GetItem(FacilityType.Inn);
 		FacilityLevelInfo pFacilityLevelInfo = FacilityItemManager.Instance.GetLevelInfo(pFacilityItem.GetItemID());
 		FacilityLevelItem pFacilityLevelItem = pFacilityLevelInfo.GetItem(m_iLevel);
 		if( GlobalVariable.Instance.IsBoostMenu()){
@@ -491,10 +491,10 @@ public class InnClass : FacilityBaseClass
 					pProductionUnitInfo.SetCompleteTime(completeTime);
 					lastUpdateTime			= pProductionUnitInfo.GetLastUpdateTime();
 					subTime					= GlobalVariable.Instance.GetNowTime().Subtract(lastUpdateTime);
-					// Elapsed progress is also divided and the last update moved forward by that
-					// amount, so the elapsed part is rescaled to the faster rate.
+					// Elapsed progress is also divided and the last update set that far back from
+					// now, so the elapsed part is rescaled to the faster rate.
 					exTime					= (long)subTime.TotalSeconds / m_iBoost;
-					lastUpdateTime			= lastUpdateTime.Add(new System.TimeSpan(0, 0, (int)exTime));
+					lastUpdateTime			= GlobalVariable.Instance.GetNowTime().Add(new System.TimeSpan(0, 0, (int)-exTime));
 					pProductionUnitInfo.SetLastUpdateTime(lastUpdateTime);
 				}
 			}
@@ -546,7 +546,7 @@ public class InnClass : FacilityBaseClass
 					lastUpdateTime			= pProductionUnitInfo.GetLastUpdateTime();
 					subTime					= GlobalVariable.Instance.GetNowTime().Subtract(lastUpdateTime);
 					exTime					= (long)subTime.TotalSeconds * m_iBoost;
-					// Unlike SetBoost, the last update is measured back from now, not from the old
+					// As in SetBoost, the last update is measured back from now, not from the old
 					// last update time.
 					lastUpdateTime			= GlobalVariable.Instance.GetNowTime().Add(new System.TimeSpan(0, 0, (int)-exTime));
 					pProductionUnitInfo.SetLastUpdateTime(lastUpdateTime);
