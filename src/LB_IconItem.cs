@@ -236,15 +236,14 @@ public class LB_IconItem : ButtonBaseClass
 		// 魔法タイプ情報の取得
 		MagicTypeInfo pMagicTypeInfo = MagicManager.Instance.GetMagicTypeInfo( m_eMagicType );
 
-		// Only levels below the magic rank max get a cost label; at the top rank the label, cost
-		// icons and colour are left unset, and m_pNumLabel stays null unless an earlier call
-		// assigned it, so SetNumber would then fail.
+		// Only levels below the magic rank max get a cost label; at the top rank the label is
+		// left empty and the cost icons are hidden.
+		m_pNumLabel			= transform.FindChild( "Label" ).GetComponent<UILabel>();
+		m_pNumLabel.text	= string.Empty;
+		transform.FindChild( "Icon" ).gameObject.SetActive( m_iLevel + 1 < pMagicTypeInfo.GetRankMax() );
 		if( m_iLevel + 1 < pMagicTypeInfo.GetRankMax() )
 		{
 			// ラベルの表示
-			m_pNumLabel			= transform.FindChild( "Label" ).GetComponent<UILabel>();
-			m_pNumLabel.text	= string.Empty;
-
 			MagicTypeLevelInfo pMagicTypeLevelInfo = null;
 
 			// 魔法の次レベル情報
