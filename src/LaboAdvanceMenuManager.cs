@@ -251,6 +251,7 @@ public class LaboAdvanceMenuManager : MonoBehaviour {
 				//リソースを減らす処理
 				GV.UseAssetCost(costKind,costNum,false);
 
+				m_bSelected = false;
 				m_bClose = true;
 			}
 			else {
