@@ -263,8 +263,8 @@ public class MagicLaboClass : FacilityBaseClass
                     m_ePrevEmplyMagicType = MagicType.None;
                 }
             }
-            // m_bMax is only set by UpdateMaxIcon; this loop creates the icon but never removes
-            // it.
+            // m_bMax is only set by UpdateMaxIcon; this loop creates the icon and removes it once
+            // the flag clears.
             if (m_bMax)
             {                // }bNAC R
                 if(m_pMaxIcon == null)
@@ -275,6 +275,11 @@ public class MagicLaboClass : FacilityBaseClass
                     m_pMaxIcon = obj.gameObject;
                     m_pMaxIcon.transform.localPosition = new Vector3(0, -2, 0);
                 }
+            }
+            else if (m_pMaxIcon != null)
+            {
+                GameObject.Destroy(m_pMaxIcon);
+                m_pMaxIcon = null;
             }
         }
     }
