@@ -645,7 +645,8 @@ public class MagicProductionMenuManager : MonoBehaviour
 					if (pGlobal.IsSufficientAssetCost(AssetCostKind.Crystal, m_iCrystalNum))
 					{
 						MagicLaboClass pLabo			= (MagicLaboClass)m_pFacilityBaseClass;
-						pGlobal.UseAssetCost(AssetCostKind.Crystal, m_iCrystalNum, false);
+						int iUseCrystal = m_iCrystalNum;
+						pGlobal.UseAssetCost(AssetCostKind.Crystal, iUseCrystal, false);
 
 						//	購入処理
 						m_pFacilityBaseClass.SetCompleteDate( GlobalVariable.Instance.GetNowTime() );
@@ -654,7 +655,7 @@ public class MagicProductionMenuManager : MonoBehaviour
 						pLabo.SetEmployMagic();
 							
 						// 同期処理
-						FacilityAutoUpload.Instance.AddSyncUseCrystal( m_iCrystalNum );
+						FacilityAutoUpload.Instance.AddSyncUseCrystal( iUseCrystal );
 						FacilityAutoUpload.Instance.AddSyncMagicSaveData();
 						FacilityAutoUpload.Instance.AddSyncData( SYNC_DATA_TYPE.UPDATE, m_pFacilityBaseClass.GetBlockPos(), m_pFacilityBaseClass );
 						// The crystal use, the magic save data and the facility update are queued
