@@ -207,9 +207,8 @@ public class ManaPompClass : FacilityBaseClass
 	// 施設のオペレーションメニューのモードを返す。
 	public override OperationMenuMode GetOperationMenuMode()
 	{
-		// Boost availability is read from the GoldPomp level table at this pump's level, not from
-		// the ManaPomp table.
-		FacilityItem fitem = FacilityItemManager.Instance.GetItem(FacilityType.GoldPomp);
+		// Boost availability is read from the ManaPomp level table at this pump's level.
+		FacilityItem fitem = FacilityItemManager.Instance.GetItem(FacilityType.ManaPomp);
 		string iFacLevelID = fitem.GetItemID();
 		FacilityLevelInfo fInfo = FacilityItemManager.Instance.GetLevelInfo(iFacLevelID);
 		FacilityLevelItem item = fInfo.GetItem(m_iLevel);
