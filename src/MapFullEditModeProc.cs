@@ -485,11 +485,10 @@ public class MapFullEditModeProc : MonoBehaviour {
 						this.m_pWidthLimitObj.SetActive (false);
 						
 
-						i = 0;
 						FacilityBlockPos bpPos;	//ブロックのポジション
 						FacilityType type;
 						//ブロックを保管
-						for( ; i < this.m_pMapMng.GetBlockDataCount(); ++i ) {
+						for( i = this.m_pMapMng.GetBlockDataCount() - 1 ; i >= 0; --i ) {
 							this.m_pNewObjectBaseClass	= this.m_pMapMng.GetBlockData( i );
 							bpPos = this.m_pNewObjectBaseClass.GetBlockPos ();
 
@@ -509,12 +508,12 @@ public class MapFullEditModeProc : MonoBehaviour {
 							}
 							
 							this.m_pNewObjectBaseClass.SetFacilityType( type );
-							this.m_pMapMng.DeleteFacility( this.m_pNewObject, false );
+							this.m_pMapMng.DeleteFacility( this.m_pNewObjectBaseClass.gameObject, false );
 							this.AddFacilityStorageList( this.m_pNewObjectBaseClass );
 						}
 						
 						//施設を保管
-						for( i = 0 ; i < this.m_pMapMng.GetFacilityDataCount(); ++i ) {
+						for( i = this.m_pMapMng.GetFacilityDataCount() - 1 ; i >= 0; --i ) {
 							this.m_pNewObjectBaseClass	= this.m_pMapMng.GetFacilityData( i );
 							type	= this.m_pNewObjectBaseClass.GetFacilityType();
 
@@ -531,14 +530,14 @@ public class MapFullEditModeProc : MonoBehaviour {
 							}
 							
 							this.m_pNewObjectBaseClass.SetFacilityType( type );
-							this.m_pMapMng.DeleteFacility( this.m_pNewObject, false );
+							this.m_pMapMng.DeleteFacility( this.m_pNewObjectBaseClass.gameObject, false );
 							this.AddFacilityStorageList( this.m_pNewObjectBaseClass );
 						}
 						
 						//トラップを保管
-						for( i = 0 ; i < this.m_pMapMng.GetTrapDataCount(); ++i ) {
+						for( i = this.m_pMapMng.GetTrapDataCount() - 1 ; i >= 0; --i ) {
 							this.m_pNewObjectBaseClass	= this.m_pMapMng.GetTrapData( i );
-							this.m_pMapMng.DeleteFacility( this.m_pNewObject, false );
+							this.m_pMapMng.DeleteFacility( this.m_pNewObjectBaseClass.gameObject, false );
 							this.AddFacilityStorageList( this.m_pNewObjectBaseClass );
 						}
 						
