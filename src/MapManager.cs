@@ -106,6 +106,7 @@ public partial class MapManager : MonoBehaviour {
 		GameObject[] objs = GameObject.FindGameObjectsWithTag("MapManager");
 		if(objs.Length > 1) {	
 			Destroy(gameObject);
+			return;
 		}else{
 			DontDestroyOnLoad(gameObject);
 		}
