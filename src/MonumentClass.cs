@@ -279,11 +279,11 @@ public class MonumentClass : FacilityBaseClass
 
 		string sName = GetFileName();
 
-        // Setting sharedMaterial changes the material for every renderer that shares it, not just
-        // this ball.
+        // Setting material changes only this ball's own material instance, not other renderers
+        // that share the original.
         Texture2D pTex = (Texture2D)Resources.Load("design/bg/facilities/" + sName);
 
-        pBall.GetComponent<MeshRenderer>( ).sharedMaterial.mainTexture = pTex;
+        pBall.GetComponent<MeshRenderer>( ).material.mainTexture = pTex;
     }
 
     /// <summary>
