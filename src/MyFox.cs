@@ -38,7 +38,17 @@ public class MyFox
 			LtvSendOnceFlag		= sendOnce;
 		}
 		public int Index		{ get{ return LtvIndex;		} }
-		public int Id			{ get{ return LtvAndroidId;		} }
+		public int Id
+		{
+			get
+			{
+#if UNITY_IOS
+				return LtvIosId;
+#else
+				return LtvAndroidId;
+#endif
+			}
+		}
 		public bool IsSendOnce	{ get{ return LtvSendOnceFlag;	} }
 	}
 	
