@@ -204,7 +204,7 @@ public class NameMenuManager : OptionMenuBase
 
     public void OnClickNameObj()
     {
-        InputManager.Instance.ShowKeyboard(string.Empty, TouchScreenKeyboardType.NumberPad);
+        InputManager.Instance.ShowKeyboard(string.Empty, TouchScreenKeyboardType.Default);
         m_eState = State.Keyboard;
     }
 
