@@ -199,6 +199,7 @@ public class NpcInfoWindow : MonoBehaviour
 		m_pResourceNumUI.InitNumber( iResourceNum, iResourceNum, true );	
 		m_pCrystalUI.InitNumber( iGarneStoneNum, iGarneStoneNum, true );	
 
+		m_pTimerLabel.text		= "";
 		m_pStageDescLabel.text		= GlobalVariable.Instance.ConvertBase64ToString( pMapData.mapdesc);
 
 		// 位置補正
