@@ -845,6 +845,7 @@ public class ProfileMenuManager : MonoBehaviour
         {
 			GlobalVariable.Instance.ShowErrorDialog( code,string.Empty );
 			m_eState = State.Error;
+			GlobalVariable.Instance.LoadingObjDispOff();
 			return false;
 		}
 
