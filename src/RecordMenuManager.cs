@@ -415,5 +415,6 @@ public class RecordMenuManager : MonoBehaviour
 		if(m_pGlobalMng.GetSystemData().accountID	!= string.Empty){
 			FacilityAutoUpload.Instance.SetSessionTimeout();
 		}
+		m_eState = State.None;
 	}
 }
