@@ -380,7 +380,7 @@ public class RecoveryMenuManager : MonoBehaviour {
 
             // Clicks only record the index; the item is placed here on the next frame, and the
             // cost checks are then refreshed.
-            if (m_iSelectIndex != -1) {
+            if (m_iSelectIndex != -1 && !m_bInfo) {
                 if (ProductItem()) {
                     CheckItemCost();
                 }
@@ -624,10 +624,11 @@ public class RecoveryMenuManager : MonoBehaviour {
                 // 英雄ならばすでに配置しているかフラグを解除
                 if(m_pProductItemManager[i].GetHeroType() != CharacterType.CHR_NONE ) {
                     for(int j = 0; j < m_iHeroListNum; j++ ) {
-                        // Clears the placed flag on the first placed hero of the same type. The
-                        // level is not compared.
+                        // Clears the placed flag on the first placed hero of the same type and
+                        // level.
                         if(m_pHeroItemManager[j].IsSet() 
-                            && m_pHeroItemManager[j].GetHeroType() == m_pProductItemManager[i].GetHeroType() ) {
+                            && m_pHeroItemManager[j].GetHeroType() == m_pProductItemManager[i].GetHeroType()
+                            && m_pHeroItemManager[j].GetHeroLevel() == m_pProductItemManager[i].GetLevel() ) {
                             m_pHeroItemManager[j].DistSetWindow(false);
                             break;
                         }
