@@ -310,12 +310,12 @@ public class RentalHeroSelectMenuManager : MonoBehaviour {
 			if( pDialog.IsOk() == true ){
 				GlobalVariable.Instance.CloseDialog();
 				// After an error the menu behaves like close: m_bClose and m_bSelected are set and
-				// the ID is 65535. The state goes to None, so IsEnd never becomes true from this
+				// the ID is 65535. The state goes to End, so IsEnd becomes true from this
 				// path.
 				m_bClose = true;
 				m_bSelected = true;
 				m_eSelectID = 65535;
-				m_eState = State.None;
+				m_eState = State.End;
 			}
 			break;
 		case State.Connecting:
