@@ -65,7 +65,7 @@ public class SkillDeadClass : SkillBaseClass {
 		if ( m_iHitFrame <= m_iFrame )
 		{	//ダメージ処理.
 			//レベル情報の取得.
-			SkillInfo pSkillInfo	= SkillManager.Instance.GetSkillInfo( SkillType.Grand );
+			SkillInfo pSkillInfo	= SkillManager.Instance.GetSkillInfo( SkillType.Dead );
 			SkillLevelItem	pSkillLevelItem	= pSkillInfo.GetSkillLevelItem( GetSkillLevel() );
 			//攻撃力.
 			SetAttackPoint( pSkillLevelItem.GetPower() );
