@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// One skill definition, built from a single comma-separated row of the data file.
@@ -40,7 +41,7 @@ public class SkillInfo {
 			// Level entries start at field 4 as power/time pairs, so level 2 reads fields 8 and 9.
 			int iCount		= 4 + ( i * 2 );
 			// Power may be written with a fraction and is rounded up, so 12.1 becomes 13.
-			int iPower		= Mathf.CeilToInt( float.Parse( data[iCount] ) );
+			int iPower		= Mathf.CeilToInt( float.Parse( data[iCount], CultureInfo.InvariantCulture ) );
 			int iTime		= int.Parse( data[iCount + 1] );
 			SkillLevelItem sLevelItem = new SkillLevelItem();
 			sLevelItem.Initialize( iPower, iTime );
