@@ -93,8 +93,8 @@ public class StorageMenuManager : MonoBehaviour
 			obj.transform.localScale	 = new Vector3( 1.0f, 1.0f, 1.0f );
 
 			StorageItemManager pItem	= (StorageItemManager)obj.GetComponent("StorageItemManager");
-			// The row is given its row number, not the save index i.
-			pItem.Initialize( m_iItemNum, item );
+			// The row is given the save index i, not its row number.
+			pItem.Initialize( i, item );
 			m_pItemListObj.Add( obj );
 			m_pItemList.Add( pItem );
 			m_iItemNum++;
