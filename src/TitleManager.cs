@@ -1634,11 +1634,11 @@ public class TitleManager : MonoBehaviour {
             	GlobalVariable.Instance.SetPlayerGUID( System.Guid.NewGuid().ToString() );
 				GlobalVariable.Instance.SetPlayerUID( string.Empty );
 				
-				// Registration is sent again at once, so the None state that follows sees an empty
-				// UID only until this reply arrives.
+				// Registration is sent again at once, and the Regist state keeps waiting for the
+				// new reply.
 				this._SeverRegist();
 				
-				return true;
+				return false;
 			}
 			
     		m_pFadeMng.StartBlackFadeIn( 1.0f );
