@@ -212,12 +212,16 @@ public class TutorialManager : MonoBehaviour
         if( eType == Tutorial.Sp1_begin ||
             eType == Tutorial.Sp1_end )
         {
-            // Special event mode is only ever set here and is cleared only by Initialize, so it
-            // persists across later InitMode calls.
+            // Special event mode is set here for special event tutorials and cleared for any
+            // other type.
             m_bSpEventMode = true;
 
             m_iEventVer = eventVer;
             m_iEventFlagID = eventFlagID;
+        }
+        else
+        {
+            m_bSpEventMode = false;
         }
 
 	}
