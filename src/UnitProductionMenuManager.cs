@@ -456,6 +456,7 @@ public class UnitProductionMenuManager : MonoBehaviour
 			pInnClass = (InnClass)pFacility;
 			pFacilityLevelItem = pFacilityLevelInfo.GetItem(pFacility.GetLevel());
 			m_iAttackerMaxNum += pFacilityLevelItem.GetPramB();
+			if( pFacility == m_pFacilityBaseClass ) { continue; }
 
 			iSendUnitCount = pInnClass.GetUnitData().GetProductionUnitNum();
 			for( j = 0; j < iSendUnitCount; j++ )
