@@ -30,17 +30,16 @@ public struct Zipper {
             WorkStream = new MemoryStream();
 
             //本当に圧縮後のサイズを知りたいときは、圧縮したいデータのサイズをセットしておく
-            var dataSize = sBuffer.Length;
+            var srcBytes = Encoding.UTF8.GetBytes(sBuffer);
+            var dataSize = srcBytes.Length;
 
             using (var bw = new BinaryWriter(WorkStream, Encoding.ASCII)) {
-                // This writes a 4-byte Int32 holding the character count, ahead of the compressed
+                // This writes a 4-byte Int32 holding the encoded byte count, ahead of the compressed
                 // data. UnzipString reads it back to size its output buffer.
                 bw.Write(dataSize);
                 m_ZipS = new BZip2OutputStream(WorkStream);
-                // Each character is encoded as one ASCII byte, so the byte count matches
-                // sBuffer.Length. Characters outside ASCII become '?' and do not survive the round
-                // trip.
-                m_ZipS.Write(Encoding.ASCII.GetBytes(sBuffer), 0, sBuffer.Length);
+                // The text is encoded as UTF-8, so the byte count matches the header.
+                m_ZipS.Write(srcBytes, 0, srcBytes.Length);
                 // Closing the BZip2 stream flushes the final block into WorkStream. ToArray must
                 // come after this, or the output would be cut short.
                 m_ZipS.Close();
@@ -141,12 +140,12 @@ public struct Zipper {
 
                 var destBuffer = new byte[outStringlength];
                 // This is a single Read call into a buffer of exactly the header length. The
-                // result is then ASCII-decoded one byte per character.
+                // result is then decoded as UTF-8.
                 m_ZipS.Read(destBuffer, 0, destBuffer.Length);
                 m_ZipS.Close();
                 WorkStream.Close();
 
-                string_data = Encoding.ASCII.GetString(destBuffer);
+                string_data = Encoding.UTF8.GetString(destBuffer);
 
                 bw.Close();
             }
