@@ -173,9 +173,9 @@ public class leviathan : CharaBaseClass
 		if(vBlockPos.x != GetBlockPos().x){
 			return false;
 		}
-		// Every path returns false, so EngulfmentAttack never reaches the AddDamage calls below
-		// its CheckHitPos test.
-		return false;
+		// Only a position on the same block passes, so EngulfmentAttack reaches the AddDamage calls below
+		// its CheckHitPos test for those targets.
+		return true;
 	}
 
 	public void EngulfmentAttack()
