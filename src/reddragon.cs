@@ -158,11 +158,12 @@ public class reddragon : CharaBaseClass
 			return;
 		}
         
-        //対象がすでに死んでる
-        if(m_pAttackObjectBaseClass.IsDead())
+        //対象がすでに死んでる、または範囲外
+        if(m_pAttackObjectBaseClass.IsDead() ||
+           (!CheckHitPos(m_pAttackObjectBaseClass.GetBlockPos()) && !_checkCharaHitCollision(this, m_pAttackObjectBaseClass)))
         {
-            // There is no collision check after this, so any live target is hit once this point is
-            // reached.
+            // A live target is hit only while it still touches the dragon or its block is within
+            // the flame's reach.
             m_pCharaThinkBase.InitThinkStatus();
             SetThinkState();
             return;
