@@ -159,6 +159,10 @@ public class slime : CharaBaseClass
 				SoundManager.Instance.PlaySE(SE_LIST.EFFECT_SLIME_WALK, true );
 			}
 		}
+		else if( m_bWalkSE && GetThinkState() != CharaThinkState.Walk ){
+			m_bWalkSE = false;
+			SoundManager.Instance.StopSE(SE_LIST.EFFECT_SLIME_WALK);
+		}
 	}
 	
 	//===========================================================
