@@ -131,7 +131,7 @@ public class CharaInfo
         // int.Parse and float.Parse throw on an empty or non-numeric cell, unlike the label
         // parsers, which fall back to defaults.
         m_iRecastSize  = int.Parse( itemData[(int)CharaBaseParam.RecastSize] );
-        m_fRecastTime  = float.Parse( itemData[(int)CharaBaseParam.RecastTime] );
+        m_fRecastTime  = float.Parse( itemData[(int)CharaBaseParam.RecastTime], System.Globalization.CultureInfo.InvariantCulture );
 		
 		m_sAttackType   = _SetMessage( itemData[(int)CharaBaseParam.AttackType] );
 		m_sAttackTarget	= _SetMessage( itemData[(int)CharaBaseParam.AttackTarget] );

@@ -47,7 +47,7 @@ public class CharaLevelInfo
 			int iHp = Int32.Parse( data[iNo+7] );
 
 			int iExp = Int32.Parse( data[iNo+8] );
-			float fTotal = float.Parse( data[iNo+9] );
+			float fTotal = float.Parse( data[iNo+9], System.Globalization.CultureInfo.InvariantCulture );
 			int iLevelTop = Int32.Parse( data[iNo+10] );
 
 			d = new CharaLevelItem();

@@ -81,7 +81,7 @@ public class MagicTypeInfo
             }
             if (11 <= m_iItemNum)
             {
-                fPramD = float.Parse(itemData[iPram + 10]);
+                fPramD = float.Parse(itemData[iPram + 10], System.Globalization.CultureInfo.InvariantCulture);
             }
             // ここで格納していきます
             MagicTypeLevelInfo info = new MagicTypeLevelInfo();
