@@ -8,7 +8,9 @@ public class TutorialTests : StartTestBase
 	[Fact]
 	public void FinishedMagicLaboRunsTheRecoveryTutorialToItsEnd()
 	{
-		string sOut = Run(NewPrefs(), FirstStart("Hero"), MagicLabo + "frames 60\nlabels " + Anchor + "/TutorialSet\n"
+		// The special event's opening message seen first (the single play menu then closed): Recovery still ends kept done.
+		string sOut = Run(NewPrefs(), FirstStart("Hero"), Army(1, 0), "frames 300\n" + SingleMenu
+			+ Tap(SingleMapMenu + "/Window/CloseBtn", SingleMapMenu) + "frames 60\n" + MagicLabo + "frames 60\nlabels " + Anchor + "/TutorialSet\n"
 			+ "touch 100 600\nframes 2\nrelease\nframes 300\nlabels " + Anchor + "/TutorialSet\n"
 			+ "tap " + TopMenu + "ShopBtn InuOnButtonClick\nframes 30\nlabels " + Anchor + "/ShopMenu/Window\n");
 		string[] pSteps = sOut.Split(Anchor + "/TutorialSet/");
