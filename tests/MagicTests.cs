@@ -40,13 +40,15 @@ public class MagicTests : StartTestBase
 			+ Tap(Icons + "001", Anchor + "/UnitMenu") + "frames 3\n"
 			+ "touch 1100 320\nframes 3\nrelease\nframes 90\nlabels " + Icons + "001\n",
 			(Action)delegate { iTowerHp = MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetHitPoint(); },
-			"frames 300\n");
+			"frames 300\nlabels " + Anchor + "/Result\n");
 		// The fever's first strike (30 at its first level) on the tower, before the knight gets there.
 		Assert.Equal(430 - 30, iTowerHp);
 		// Its icon shows none left, and the server, which kept the one fever before the battle, keeps none.
 		Assert.Contains(Icons + "001/Label: 0", sOut);
 		Assert.Equal(1, iKeptBefore);
 		Assert.Equal(0, KeptFevers());
+		// The fever over and the knight fallen to the tower, nothing is left to fight with: the battle ends, lost.
+		Assert.Contains(Anchor + "/Result/Lose/label_0%: 0%", sOut);
 	}
 
 	[Fact]
@@ -62,11 +64,15 @@ public class MagicTests : StartTestBase
 			(Action)delegate { iFirst = MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetHitPoint(); },
 			sCast + sCast + sCast,
 			(Action)delegate { iBeforeLast = MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).GetHitPoint(); },
-			"frames 30\n");
+			"frames 90\n");
 		// The first explosion's blasts on the tower's two cells (60 each at rank 1), before the knight gets there.
 		Assert.Equal(430 - 2 * 60, iFirst);
 		// The tower, weak after two more (and the knight), falls to the last one's blasts.
 		Assert.InRange(iBeforeLast, 1, 2 * 60);
 		Assert.True(MapManager.Instance.GetFacilityData(FacilityType.ArrowTower).IsDead());
+		// The blasts over, no explosion's centre flash is left on the screen (the first made from its prefab, the
+		// later ones from the effect pool's copy).
+		Assert.Null(UnityEngine.EngineHost.Find("ef_magic_explosion_03(Clone)"));
+		Assert.Null(UnityEngine.EngineHost.Find("ef_magic_explosion_03(Clone)(Clone)(Clone)"));
 	}
 }
