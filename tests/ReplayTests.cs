@@ -39,6 +39,10 @@ public class ReplayTests : StartTestBase
 		const string Defense = Anchor + "/Defense(Clone)", Ranking = Anchor + "/RankingAnnounce(Clone)";
 		string sOut = Run(m_sOtherPrefs, NextStart + "labels " + Defense + "\n"
 			+ Tap(Defense + "/Result/Btn", Defense) + "frames 30\n" + Tap(Ranking + "/Result/Btn", Ranking) + "frames 30\n"
+			+ "tap " + TopMenu + "ReplayBtn InuOnButtonClick\nframes 90\n" + Tap(Item + "/PlayerInfomation", Item) + "frames 60\n"
+			+ Tap(Anchor + "/ProfileMenu/Window/CloseBtn", Anchor + "/ProfileMenu") + "frames 30\n"
+			+ "tap " + TopMenu + "ReplayBtn InuOnButtonClick\nframes 90\n" + Tap(LogMenu + "/Window/CloseBtn", LogMenu)
+			+ "frames 60\nlabels " + Anchor + "/ProfileMenu\n"
 			+ "tap " + TopMenu + "ReplayBtn InuOnButtonClick\nframes 90\n" + Tap(Item + "/Recovery", Item) + "frames 60\n"
 			+ Tap(Recovery + "/Window/Hero", Recovery) + "frames 5\n" + Tap(Recovery + "/Hero/List/Grid/item000", Recovery)
 			+ "frames 5\n" + Tap(Recovery + "/SetList/OkBtn", Recovery) + "frames 1700\nscene\nlabels " + Result + "\n"
@@ -46,10 +50,14 @@ public class ReplayTests : StartTestBase
 		// The defense result: the attacker, and the hero points before and after.
 		Assert.Contains(Defense + "/Result/Window/List/Grid/item000/Name/Label: Hero", sOut);
 		Assert.Contains(Defense + "/Result/Rank/AddNum: ( -30 )", sOut);
+		// The battle log, closed after a row's profile was seen there, leaves no empty profile open.
+		Assert.DoesNotContain(Anchor + "/ProfileMenu/", sOut);
 		// The recovery battle's result: the attacker took all of it again, nothing won back.
 		Assert.True(sOut.Contains("scene: Battle"), sOut);
 		Assert.Contains(Result + "/Page3/Offense/01_Mana/getValue: 125", sOut);
 		Assert.Contains(Result + "/Page3/Offense/01_Mana/ResultNum: ±0", sOut);
+		// The summary page shows how much of the base was taken.
+		Assert.Contains(Result + "/Page3/ConquestUI/Num: 100", sOut);
 		// Back at the base, as the server keeps it: what the attack left (500 mana, 69 resource, 100 points before).
 		string sBase = sOut.Substring(sOut.IndexOf("scene: MapEditor"));
 		Assert.Contains(Info + "ManaNumUI/Num: 375", sBase);
