@@ -61,7 +61,7 @@ namespace GameServer
 		static readonly TimeSpan PeriodLength = TimeSpan.FromDays(7);
 		static readonly TimeSpan BattleTime = TimeSpan.FromMinutes(3);
 		static readonly int[] PeriodReward = { 100, 50, 30 };	// crystals for period ranks 1 to 3
-		static readonly TimeSpan StaminaTime = TimeSpan.FromHours(4);	// a stamina point back, as the base counts it (MapEditorProc.3)
+		static readonly TimeSpan StaminaTime = TimeSpan.FromHours(4);	// a stamina point back, as the base counts it (MapEditorProc.Update)
 		const int StaminaMax = 3;		// StaminaClass's full stamina
 		const int SpecialNpcIndex = 100;	// the special stages' entries in the NPC table (150 long), past the normal maps'
 		const int RematchCrystal = 20;	// the rematch's price: the result page offers it from 20 crystals on
