@@ -2,7 +2,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Issue 2 item 8: what NetworkManager.Connect puts in a request's data field (AES, and for a text over 512 characters
+// What NetworkManager.Connect puts in a request's data field (AES, and for a text over 512 characters
 // BZip2 first) its own decoder gives back.
 [Collection("Engine")]
 public class CipherTests

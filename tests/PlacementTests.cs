@@ -1,9 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-// New logic of issue 4, items 2, 4 and 5.
+// Where MapManager lets a block or a facility stand on the base.
 [Collection("Engine")]
-public class CallFormTests
+public class PlacementTests
 {
 	// MapManager's placement checks on a ground row of blocks at columns 10..15 (cells are 5 wide,
 	// rows 11.6 high, column 0 starts at x = -100).
