@@ -1303,7 +1303,8 @@ public class InuRandom
 		// This is an xorshift step. Only w carries forward as the result, while x, y and z shift
 		// down one slot each call.
 		t = t ^ (int)( t << 11 );
-		// The result can be any int, including negatives, because >> keeps the sign bit.
+		// The result is never negative: with >> keeping the sign bit, w ^ ( w >> 19 ) and
+		// t ^ ( t >> 8 ) both have the sign bit clear.
 		return w = w ^ ( w >> 19 ) ^ ( t ^ ( t >> 8 ) );
 	}
 
@@ -1324,9 +1325,8 @@ public class InuRandom
 			minValue = maxValue;
 			maxValue = temp;
 		}
-		// GetRandom() >> 1 is an arithmetic shift, so a negative draw stays negative and the
-		// result can fall below minValue. maxValue itself is never returned: (3, 7) gives minValue
-		// plus 0 to 3, so 3 to 6 when the draw is non-negative.
+		// GetRandom() is never negative, so the result never falls below minValue. maxValue
+		// itself is never returned: (3, 7) gives minValue plus 0 to 3, so 3 to 6.
 		return ( ( GetRandom() >> 1 ) % ( maxValue - minValue ) ) + minValue;
 	}
 }
