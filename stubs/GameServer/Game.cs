@@ -1,6 +1,6 @@
 // Stand-in for the game's server: its state (players, bases, friends, presents, battle logs, rankings),
-// kept in memory for the server's run, and the answer to every API name the game sends
-// (/work/shared/architecture.md section 4). Field names and types follow the Result classes that read them.
+// kept for the server's run (and in the QRPG_SERVER_STATE file when that is set), and the answer to every API name
+// the game sends. Field names and types follow the Result classes that read them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -723,7 +723,7 @@ namespace GameServer
 			s.iFriendMax = 20;
 			s.sPushList = Enumerable.Repeat(1, 20).ToArray();
 			s.sSpEventFlag = new int[250];
-			s.sStamina = new StaminaClass(3, string.Empty);
+			s.sStamina = new StaminaClass(StaminaMax, string.Empty);
 			return LitJson.JsonMapper.ToObject(JsonMapper.ToJson(s));
 		}
 

@@ -1,7 +1,7 @@
 // Stand-in for the game's server: a small HTTP server on 127.0.0.1 that decodes the game's request form
 // (uid, sid, cipher, comp, data) with the game's own NetworkManager/Zipper code and answers with the
 // envelope {"result","code","cipher":0,"comp":0,"data":Base64(inner JSON)} that the Result classes read.
-// The answers are computed from the state in Game.cs, kept in memory for the server's run.
+// The answers are computed from the state in Game.cs, kept for the server's run.
 using System;
 using System.IO;
 using System.Net;
