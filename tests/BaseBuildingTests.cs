@@ -16,7 +16,7 @@ public class BaseBuildingTests : StartTestBase
 		string sBuild = "labels " + Information + "/ManaNumUI\n"
 			+ Shop("01_ShigenButton", "item002", 30)
 			+ "touch 568 310\nframes 2\ntouch 781 310\nframes 2\nrelease\nframes 2\n"
-			+ "tap " + Anchor + "/Editor/OparationContainer/Oparation/OnBtn InuOnButtonClick\nframes 300\n"
+			+ "tap " + Oparation + "OnBtn InuOnButtonClick\nframes 300\n"
 			+ "labels " + Information + "/ManaNumUI\n";
 		string sOut = Run(sPrefs, FirstStart("Hero"), sBuild);
 		// The price off the mana shown, and the pump (a new base has none) on the map.

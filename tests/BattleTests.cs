@@ -34,10 +34,10 @@ public class BattleTests : StartTestBase
 		string sOut = Run(m_sPrefs, FirstStart("Hero"), Army(DropNum, 500), "frames 300\n"
 			+ "tap " + TopMenu + "BattleBtn InuOnButtonClick\nframes 10\n"
 			+ "tap " + TopMenu + "MultiPlayBtn InuOnButtonClick\nframes 10\n"
-			+ "tap UI/Camera/Anchor/RentalMenu/Window/SkipBtn InuOnButtonClick UI/Camera/Anchor/RentalMenu\n" + Battle()
+			+ "tap " + Anchor + "/RentalMenu/Window/SkipBtn InuOnButtonClick " + Anchor + "/RentalMenu\n" + Battle()
 			+ "tap " + TopMenu + "ReplayBtn InuOnButtonClick\nframes 90\n"
-			+ "tap UI/Camera/Anchor/BattleLogSelectMenu/Button/Offense/Button InuOnButtonClick UI/Camera/Anchor/BattleLogSelectMenu\nframes 30\n"
-			+ "labels UI/Camera/Anchor/BattleLogSelectMenu/List\n");
+			+ "tap " + Anchor + "/BattleLogSelectMenu/Button/Offense/Button InuOnButtonClick " + Anchor + "/BattleLogSelectMenu\nframes 30\n"
+			+ "labels " + Anchor + "/BattleLogSelectMenu/List\n");
 		// The other player's base taken whole: hero points for a perfect win, and a share of its mana and resource.
 		Assert.Contains(Spoils + "00_HeroLevel/getValue: 30", sOut);
 		Assert.Contains(Spoils + "04_Mana/getValue: 125", sOut);
@@ -49,7 +49,7 @@ public class BattleTests : StartTestBase
 		Assert.Contains(Info + "ResourceNumUI/Num: 103", sOut);
 		Assert.Contains(Info + "HeroLevelUI/Num: 130", sOut);
 		// The server's battle log, in the attacker's list of attacks.
-		const string Log = "UI/Camera/Anchor/BattleLogSelectMenu/List/Grid/item000/";
+		const string Log = Anchor + "/BattleLogSelectMenu/List/Grid/item000/";
 		Assert.Contains(Log + "NamePlate/Name: Guard", sOut);
 		Assert.Contains(Log + "Result/ConquestValue: 100%", sOut);
 		Assert.Contains(Log + "PlayerInfoWindow/Mana/Label: 125", sOut);
