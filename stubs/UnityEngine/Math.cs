@@ -41,7 +41,7 @@ namespace UnityEngine
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 		internal static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 		// default(Quaternion) is all zeros, as in Unity; treat it as identity when used in math
-		Quaternion N { get { return (x == 0f && y == 0f && z == 0f && w == 0f) ? identity : this; } }
+		Quaternion OrIdentity { get { return (x == 0f && y == 0f && z == 0f && w == 0f) ? identity : this; } }
 
 		public static Quaternion Euler(float x, float y, float z)
 		{
@@ -61,7 +61,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				Quaternion q = N;
+				Quaternion q = OrIdentity;
 				// rows of the rotation matrix needed for the Z-X-Y decomposition
 				double m12 = 2.0 * (q.y * q.z - q.w * q.x);
 				double m02 = 2.0 * (q.x * q.z + q.w * q.y);
@@ -90,7 +90,7 @@ namespace UnityEngine
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
-			a = a.N; b = b.N;
+			a = a.OrIdentity; b = b.OrIdentity;
 			return new Quaternion(
 				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
 				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -99,7 +99,7 @@ namespace UnityEngine
 		}
 		public static Vector3 operator *(Quaternion q, Vector3 v)
 		{
-			q = q.N;
+			q = q.OrIdentity;
 			float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
 			float xx = q.x * x2, yy = q.y * y2, zz = q.z * z2, xy = q.x * y2, xz = q.x * z2, yz = q.y * z2;
 			float wx = q.w * x2, wy = q.w * y2, wz = q.w * z2;
@@ -108,7 +108,7 @@ namespace UnityEngine
 				(xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
 		}
-		internal Quaternion Inverse { get { Quaternion q = N; return new Quaternion(-q.x, -q.y, -q.z, q.w); } }
+		internal Quaternion Inverse { get { Quaternion q = OrIdentity; return new Quaternion(-q.x, -q.y, -q.z, q.w); } }
 	}
 
 	public static class Mathf
