@@ -62,11 +62,8 @@ namespace Play
 			EngineHost.PlaceholderCollider = Prefabs.ColliderOf;
 			// the browser is the host's: each address the game opens is shown
 			EngineHost.URLOpened = delegate(string url) { output.WriteLine("url: " + url); };
-			foreach (KeyValuePair<string, KeyValuePair<string, Type>> scene in s_drivers)
-			{
-				string name = scene.Key;
+			foreach (string name in s_drivers.Keys)
 				EngineHost.RegisterScene(name, delegate { BuildScene(name); });
-			}
 			EngineHost.LoadScene("Load");
 			string line;
 			while ((line = input.ReadLine()) != null && !EngineHost.QuitRequested)
