@@ -1282,21 +1282,21 @@ public partial class MapManager : MonoBehaviour {
 						Vector3		offsetVec;
 						int			posindex;
 						if(chk == 0) {
-							offsetVec = new Vector3(5*setNum, 0, 1);
+							offsetVec = new Vector3(m_fBlockWidth*setNum, 0, 1);
 							posindex = end;
 							// A single stand cell uses the narrower _02 piece and is shifted by a
 							// further half block.
 							if(setNum == 1) {
-								offsetVec = new Vector3((5*setNum)+2.5f, 0, 1);
+								offsetVec = new Vector3((m_fBlockWidth*setNum)+m_fBlockHalfWidth, 0, 1);
 							}
 							for(int i2 = tableStart + 2 ; i2 < tableStart + 2 + setNum ; i2++) {
 								m_iStandBlockTable[iPosY, i2] = (int)FacilityType.StandBlock;
 							}
 						} else {
-							offsetVec = new Vector3(5*-setNum, 0, 1);
+							offsetVec = new Vector3(m_fBlockWidth*-setNum, 0, 1);
 							posindex = (tableStart - 1);
 							if(setNum == 1) {
-								offsetVec = new Vector3((5*-setNum)-2.5f, 0, 1);
+								offsetVec = new Vector3((m_fBlockWidth*-setNum)-m_fBlockHalfWidth, 0, 1);
 							}
 							// Stand cells are marked in the table so IsBlockPosToStandBlock and
 							// the fall search treat them as footing.
@@ -5060,7 +5060,7 @@ public partial class MapManager : MonoBehaviour {
 					}
 
 					// テーブルを一つ下にずらす
-					for(no = consY ; no < 10 - 1; no++) {
+					for(no = consY ; no < m_iMapBlockHeightNum - 1; no++) {
 						if(no < 0 || m_iMapBlockHeightNum <= no) {
 							continue;
 						}
@@ -5084,8 +5084,8 @@ public partial class MapManager : MonoBehaviour {
 						}
 					}
 					for(no2 = 0 ; no2 < m_iMapBlockWidthNum ; no2++) {
-						m_iBlockTable[10 - 1, no2] = (int)FacilityType.None;
-						m_iFacilityTable[10 - 1, no2] = (int)FacilityType.None;
+						m_iBlockTable[m_iMapBlockHeightNum - 1, no2] = (int)FacilityType.None;
+						m_iFacilityTable[m_iMapBlockHeightNum - 1, no2] = (int)FacilityType.None;
 					}
 					
 					// 施設データ位置をさげる
