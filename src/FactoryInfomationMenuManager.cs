@@ -463,7 +463,7 @@ public class FactoryInfomationMenuManager : MonoBehaviour {
 				this.m_pActiveUpgradeBtn.transform.FindChild("Item" + itemIndex.ToString("d2") + "/Num").GetComponent<UILabel>().text = GlobalVariable.Instance.NumberSpacing(num,true);
 				this.m_pActiveUpgradeBtn.transform.FindChild("Item" + itemIndex.ToString("d2") + "/Num").GetComponent<UILabel>().color = color;
 				//コストアイテム表示
-				for(int j = 0 ; j < 5 ; j++){
+				for(int j = 0 ; j < (int)AssetCostKind.Max ; j++){
 					AssetCostKind jKind = (AssetCostKind)j;
 					if(jKind == AssetCostKind.None){
 						continue;

@@ -399,7 +399,7 @@ public class HeroBaseInfoMenuManager : MonoBehaviour
 
                     // Hides all four resource icons in the slot and shows only the one that
                     // matches. This relies on AssetCostKind values 0 to 4, one of which is None.
-                    for (int j = 0; j < 5; j++)
+                    for (int j = 0; j < (int)AssetCostKind.Max; j++)
                     {
                         AssetCostKind eAsset3 = (AssetCostKind)j;
                         

@@ -651,7 +651,7 @@ public class InnClass : FacilityBaseClass
 		}
 
 		// 雇用可能かチェック
-		for(i = 0 ; i < 42 ; i++)
+		for(i = 0 ; i < (int)CharacterType.Max ; i++)
 		{
 			charType	= (CharacterType)i;
 

@@ -610,13 +610,13 @@ public class PlayerSaveData
 		this.iFreeCrystal = 350;	//!<	無料勇者石
 		this.iCrystal = 0;			//!<	有料勇者石
 
-		this.pUnitLevel = new UnitLevelInfo[42];
+		this.pUnitLevel = new UnitLevelInfo[(int)CharacterType.Max];
 		this.pUnit = new List<UnitInfo>();
 		this.pEmployUnit = new List<EmploymentUnitInfo>();
 		this.pHero = new List<HeroInfo>();
 		this.pPossessHero = new List<HeroInfo>();
 
-		this.pMagicLevel = new MagicLevelInfo[7];
+		this.pMagicLevel = new MagicLevelInfo[(int)MagicType.Max];
 		this.pMagic = new List<MagicInfo>();
 		
 		this.pFactoryData = null;
@@ -712,7 +712,7 @@ public class PlayerSaveData
 		this.pPossessHero = new List<HeroInfo>();
 
 		//!< 魔術レベルリスト
-		this.pMagicLevel = new MagicLevelInfo[7];
+		this.pMagicLevel = new MagicLevelInfo[(int)MagicType.Max];
 		this.pMagic = new List<MagicInfo>();
 		
 		//!< 施設情報

@@ -135,7 +135,7 @@ public class LB_IconItem : ButtonBaseClass
 		// Walks every cost kind from 0 to 4 and shows only the child icon named after the kind the
 		// next level costs; the children under "Icon" must be named exactly like the enum values,
 		// or FindChild returns null.
-		for( int i = 0; i < 5; i++ )
+		for( int i = 0; i < (int)AssetCostKind.Max; i++ )
 		{
 			eAssetCostKind = (AssetCostKind)i;
 
@@ -254,7 +254,7 @@ public class LB_IconItem : ButtonBaseClass
 
 			AssetCostKind eAssetCostKind = AssetCostKind.None;
 
-			for( int i = 0; i < 5; i++ )
+			for( int i = 0; i < (int)AssetCostKind.Max; i++ )
 			{
 				eAssetCostKind = (AssetCostKind)i;
 

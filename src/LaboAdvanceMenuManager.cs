@@ -472,7 +472,7 @@ public class LaboAdvanceMenuManager : MonoBehaviour {
 		costnum.text = NextLevInfo.GetLaboCostNum().ToString();
 		// This loop casts 0 to 4 to AssetCostKind. There must be a child under "Button/Icon" named
 		// after each enum value except None; only the one matching the cost kind is shown.
-		for(int i = 0;i < 5;i++) {
+		for(int i = 0;i < (int)AssetCostKind.Max;i++) {
 			AssetCostKind eCostType = (AssetCostKind)i;
 			//コスト表示判定
 			if(eCostType == AssetCostKind.None) {
@@ -608,7 +608,7 @@ public class LaboAdvanceMenuManager : MonoBehaviour {
 		//工房リソースコスト設定
 		UILabel costnum = transform.FindChild("Button/Number").GetComponent<UILabel>();
 		costnum.text = NextLevInfo.GetCostNum().ToString();
-		for(int i = 0;i < 5;i++) {
+		for(int i = 0;i < (int)AssetCostKind.Max;i++) {
 			AssetCostKind eCostType = (AssetCostKind)i;
 			//コスト表示判定
 			if(eCostType == AssetCostKind.None) {

@@ -528,7 +528,7 @@ public class MagicLaboClass : FacilityBaseClass
 
         // Magic types 0 to 6 are walked by casting the loop index, so this depends on the order of
         // the MagicType enum.
-        for (int i = 0; i < 7; ++i)
+        for (int i = 0; i < (int)MagicType.Max; ++i)
         {
             eMagicType = (MagicType)i;
             if (pFacilityItemManager.IsUnlock(iMaxLevel, eMagicType) == true)

@@ -421,7 +421,7 @@ public class RankingMenuManager : MonoBehaviour
 		else {  eKind = AssetCostKind.Crystal; }
 
 		//アイコン表示出し分け処理
-		for(int iKind = 0; iKind < 5; ++iKind)
+		for(int iKind = 0; iKind < (int)AssetCostKind.Max; ++iKind)
 		{
 			AssetCostKind eCheck = (AssetCostKind)iKind;
 

@@ -56,7 +56,7 @@ public class SkillInfo {
 	{	//Type.
 		// Only the first 12 enum values are compared by name; an unknown name gives
 		// SkillType.None.
-		for ( int i = 0; i < 12; i++ )
+		for ( int i = 0; i < (int)SkillType.Max; i++ )
 		{
 			SkillType eType = (SkillType)i;
 			if ( eType.ToString() == data )

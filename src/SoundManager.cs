@@ -333,11 +333,10 @@ public class SoundManager : MonoBehaviour {
     /// Loads every effect eagerly at startup, trading memory for no load delay on first play.
     /// </summary>
     private void _LoadSE() {
-        // 89 must equal the number of SE_LIST values mapped below; index i is cast straight to
-        // SE_LIST.
-        this.SE = new AudioClip[89];
+        // Index i is cast straight to SE_LIST.
+        this.SE = new AudioClip[(int)SE_LIST.MAX];
 
-        for (int i = 0; i < 89; ++i) {
+        for (int i = 0; i < (int)SE_LIST.MAX; ++i) {
             this.SE[i] = _LoadSE((SE_LIST)i);
         }
     }

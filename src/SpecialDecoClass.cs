@@ -146,7 +146,7 @@ public class SpecialDecoClass : FacilityBaseClass
     {
         FacilityItem pItem = FacilityItemManager.Instance.GetItem(m_eFacilityType);
 
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < (int)SpecialDecoType.Max; ++i)
         {
             SpecialDecoType eType = (SpecialDecoType)i;
 
