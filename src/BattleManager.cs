@@ -106,8 +106,8 @@ public class BattleManager : MonoBehaviour
 	/// Timers count frames at 30 per second (see OnApplicationPause), so 60 * 30 = 1800 frames is
 	/// one minute before the battle starts.
 	/// </summary>
-	private int							m_iDefaultBattleStartTimer = 60 * 30;
-	private int							m_iBattleStartTimer = 60 * 30;
+	private int							m_iDefaultBattleStartTimer = 60 * (int)FPS_VALUE.Value;
+	private int							m_iBattleStartTimer = 60 * (int)FPS_VALUE.Value;
 	/// <summary>
 	/// 60 * 60 = 3600 frames is two minutes at 30 frames per second; _StartBattleMessage overwrites
 	/// this with the configured battle time.
@@ -3389,8 +3389,8 @@ public class BattleManager : MonoBehaviour
 			//リプレイだったらダミーデータを作成
 			if(m_pCharaMng.GetEnemyUnitLevel() == null) {
 				// 42 entries, one per character type from 0 to 41, each at level 0.
-				UnitLevelInfo[] dummyUnitLevel = new UnitLevelInfo[42];
-				for(int d=0; d<42; d++) {
+				UnitLevelInfo[] dummyUnitLevel = new UnitLevelInfo[(int)CharacterType.Max];
+				for(int d=0; d<(int)CharacterType.Max; d++) {
 					dummyUnitLevel[d] = new UnitLevelInfo();
 					dummyUnitLevel[d].Initialize((CharacterType)d, 0);
 				}
@@ -3573,7 +3573,7 @@ public class BattleManager : MonoBehaviour
 			int				iAdd	= 0;
 			DebugLog.Log("WaitTime -> " + pDifference.TotalSeconds);	// ※確認用.
 			// 30 frames per second away: 10 seconds away runs 300 frames.
-			iAdd	= (int)((double)pDifference.TotalSeconds * 30.0);
+			iAdd	= (int)(pDifference.TotalSeconds * (int)FPS_VALUE.Value);
 			if(m_eState == State.TouchWait) {
 				// 戦闘開始.
 				m_iBattleStartTimer -= iAdd;

@@ -414,7 +414,7 @@ public class FacilityAutoUpload : MonoBehaviour
 		m_bProc = true;
 		// The time is converted assuming 30 frames per second; for example, the default of 10
 		// gives 300 frames.
-		m_iUploadFrame = iTime * 30;
+		m_iUploadFrame = iTime * (int)FPS_VALUE.Value;
 	}
 
     /// <summary>

@@ -54,7 +54,7 @@ public class FeverClass : MagicBaseClass
         m_iFeverMax = m_pMagicTypeLevelInfo.GetPramB();
         m_iCheckWidthMax = m_pMagicTypeLevelInfo.GetPramC();
         // Converts PramD seconds to frames at 30 per second; 1.5 gives 45.
-        m_iStunFrame = (int)(m_pMagicTypeLevelInfo.GetPramD() * 30);   //30フレームで１秒
+        m_iStunFrame = (int)(m_pMagicTypeLevelInfo.GetPramD() * (int)FPS_VALUE.Value);   //30フレームで１秒
 
         m_pFeverList = new List<FeverInfo>();
 

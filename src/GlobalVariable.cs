@@ -312,7 +312,7 @@ public class GlobalVariable : MonoBehaviour {
 		// クライアントのフレームレートを下げる。
 		// 解像度もアスペクト比を守るようにしているので、そんなに綺麗になるわけでもないし。
 
-		Application.targetFrameRate = 30;
+		Application.targetFrameRate = (int)FPS_VALUE.Value;
 
 		m_pPlayerSystemData = new PlayerSystemData();
 		//3Dで使用するため、オブジェクトのみ作成
