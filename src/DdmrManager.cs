@@ -27,8 +27,8 @@ public class DdmrManager : MonoBehaviour {
 	private bool m_bInitialize;
 	
 	/// <summary>
-	/// Counted in Update calls, so it is frame-based. At 60 fps, 1800 frames is the 30 seconds
-	/// noted in Update.
+	/// Counted in Update calls, so it is frame-based. At the game's 30 fps (FPS_VALUE), 1800 frames
+	/// is one minute; the note in Update speaks of 30 seconds.
 	/// </summary>
 	private int m_iTweetTimer = 1800;
 	
