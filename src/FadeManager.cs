@@ -324,6 +324,18 @@ public class FadeManager : MonoBehaviour
 
 	////////////////////////////////////////////////////////////////////////////////
 
+	// The colour applied at once: a running colour fade stops, so it does not cover the colour again.
+	private void SetScreenColorAtOnce(Color color)
+	{
+		SetScreenColor(color);
+		if(m_eState == FadeState.FadeIn || m_eState == FadeState.FadeOut)
+		{
+			m_eState = FadeState.None;
+		}
+	}
+
+	////////////////////////////////////////////////////////////////////////////////
+
 	public void StartBlackFadeOut(float time)
 	{
 		StartFadeOut(new Color(0.0f,0.0f,0.0f,0.0f),time);
@@ -359,11 +371,7 @@ public class FadeManager : MonoBehaviour
 		if(time < 0.0f)
 		{
 			setColor.a = 1.0f;
-			SetScreenColor(setColor);
-			if(m_eState == FadeState.FadeIn || m_eState == FadeState.FadeOut)
-			{
-				m_eState = FadeState.None;
-			}
+			SetScreenColorAtOnce(setColor);
 		}
 		else
 		{
@@ -384,11 +392,7 @@ public class FadeManager : MonoBehaviour
 		if(time < 0.0f)
 		{
 			setColor.a = 0.0f;
-			SetScreenColor(setColor);
-			if(m_eState == FadeState.FadeIn || m_eState == FadeState.FadeOut)
-			{
-				m_eState = FadeState.None;
-			}
+			SetScreenColorAtOnce(setColor);
 		}
 		else
 		{
