@@ -37,13 +37,14 @@ public class ReplayTests : StartTestBase
 		Run(m_sOtherPrefs, FirstStart("Guard"));
 		Run(m_sPrefs, FirstStart("Hero"), HeroBase, Army(10, 500), Attack());
 		const string Defense = Anchor + "/Defense(Clone)", Ranking = Anchor + "/RankingAnnounce(Clone)";
+		const string OpenLog = "tap " + TopMenu + "ReplayBtn InuOnButtonClick\nframes 90\n";
 		string sOut = Run(m_sOtherPrefs, NextStart + "labels " + Defense + "\n"
 			+ Tap(Defense + "/Result/Btn", Defense) + "frames 30\n" + Tap(Ranking + "/Result/Btn", Ranking) + "frames 30\n"
-			+ "tap " + TopMenu + "ReplayBtn InuOnButtonClick\nframes 90\n" + Tap(Item + "/PlayerInfomation", Item) + "frames 60\n"
+			+ OpenLog + Tap(Item + "/PlayerInfomation", Item) + "frames 60\n"
 			+ Tap(Anchor + "/ProfileMenu/Window/CloseBtn", Anchor + "/ProfileMenu") + "frames 30\n"
-			+ "tap " + TopMenu + "ReplayBtn InuOnButtonClick\nframes 90\n" + Tap(LogMenu + "/Window/CloseBtn", LogMenu)
+			+ OpenLog + Tap(LogMenu + "/Window/CloseBtn", LogMenu)
 			+ "frames 60\nlabels " + Anchor + "/ProfileMenu\n"
-			+ "tap " + TopMenu + "ReplayBtn InuOnButtonClick\nframes 90\n" + Tap(Item + "/Recovery", Item) + "frames 60\n"
+			+ OpenLog + Tap(Item + "/Recovery", Item) + "frames 60\n"
 			+ Tap(Recovery + "/Window/Hero", Recovery) + "frames 5\n" + Tap(Recovery + "/Hero/List/Grid/item000", Recovery)
 			+ "frames 5\n" + Tap(Recovery + "/SetList/OkBtn", Recovery) + "frames 1700\nscene\nlabels " + Result + "\n"
 			+ Tap(Result + "/Page3/BackBtn", Result) + "frames 600\nscene\nlabels " + Information + "\n");
