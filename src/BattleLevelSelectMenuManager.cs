@@ -126,14 +126,12 @@ public class BattleLevelSelectMenuManager : MonoBehaviour {
                 }
                 break;
             case State.Wait:
+                // The back key acts as the back button, whether or not a button was pressed before.
+                if (GlobalVariable.Instance.IsPressBackKey()) {
+                    InuOnButtonClick(m_pButtonList[(int)ButtonItem.BackButton]);
+                    return;
+                }
                 if ( m_bSelected ) {
-                    // The back key is only checked after some button has set m_bSelected. Before
-                    // that the key does nothing here.
-                    if (GlobalVariable.Instance.IsPressBackKey()) {
-                        InuOnButtonClick(m_pButtonList[(int)ButtonItem.BackButton]);
-                        return;
-                    }
-
                     if ( m_bClose ) {
                         // Close sets no level, so the selection goes back to "none" before ending.
                         m_eSelectID = 65535;

@@ -593,6 +593,10 @@ public class MapFullEditModeProc : MonoBehaviour {
 					this.m_iStorageIndex = this.m_pStorageMenuMng.GetSelectFacilityIndex ();
 					this.m_eStorageFctType = this.m_pStorageMenuMng.GetSelectFacilityType ();
 					this.m_pSelectStorageFacility = this.m_pStorageMenuMng.GetSelectFacility ();
+					this.m_tStorageFctTime = this.m_pSelectStorageFacility.GetEndEffectTime ();
+					if( this.m_pSelectStorageFacility.IsMonumentObject () ) {
+						this.m_eStorageMonument = ((MonumentClass)this.m_pSelectStorageFacility).GetMonumentType ();
+					}
 					int iLevel = this.m_pStorageMenuMng.GetSelectFacilityLevel ();
 
 					//移動距離オブジェクトを表示する

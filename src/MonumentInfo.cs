@@ -66,8 +66,7 @@ public class MonumentInfo
 		{
 		case "スマホ":	return MonumentModelType.Mobile;
 		case "VITA":	return MonumentModelType.Vita;
-		// The "両方" value maps to Max, which GetMonumentModelType(MonumentModelType) never matches
-		// to Mobile or Vita.
+		// The "両方" value maps to Max, which MonumentManager.GetMonumentType takes for either model.
 		case "両方":	return MonumentModelType.Max;
 		}
 

@@ -117,13 +117,13 @@ public class MonumentManager : MonoBehaviour
 		{
 			cInfo = m_pMonumentList[i];
 			if( cInfo == null )			{ continue; }
-			if( cInfo.GetModelType() != eType ){ continue; }
+			if( cInfo.GetModelType() != eType && cInfo.GetModelType() != MonumentModelType.Max ){ continue; }
 			cList.Add( cInfo.GetMonumentType() );
 		}
 
 		iCount = cList.Count;
-		// This assumes GetRandom's max is exclusive. If no monument matches the model, cList is
-		// empty and indexing throws.
+		// GetRandom's max is exclusive. With no monument for the model, there is none to give.
+		if( iCount == 0 ){ return MonumentType.None; }
 		iNum = GlobalVariable.Instance.GetRandom( 0, iCount );
 
 		return cList[iNum];

@@ -188,10 +188,10 @@ public class TyphoonClass : MagicBaseClass
 		{
 			MapManager.Instance.GetWorldPos2BlockPoint( this.GetPosition() , false , new Vector3( 0.0f , 0.0f , 0.0f ) , out pPosition );
 			// The search starts one row below the spell and walks down until it meets a non-empty
-			// block. With no solid block below, the loop does not stop on its own.
+			// block. With no solid block below, it stops at the lowest row.
 			pPosition.y--;
 
-			while( m_pMapManager.GetBlockPosToBlockType( pPosition.x , pPosition.y ) == FacilityType.None )
+			while( 0 < pPosition.y && m_pMapManager.GetBlockPosToBlockType( pPosition.x , pPosition.y ) == FacilityType.None )
 			{
 				pPosition.y--;
 			}
@@ -298,9 +298,8 @@ public class TyphoonClass : MagicBaseClass
 		int iNum = m_pMapManager.GetWorldBlockWidthNum();
 
 		pBlockTable = m_pMapManager.GetBlockTable();
-		// The arguments are given as (y, x). If no solid block is found, this swapped value is
-		// what is returned.
-		fallBlock = new FacilityBlockPos( blockPos.y, blockPos.x );
+		// If no solid block is found, the character lands back on its own block.
+		fallBlock = new FacilityBlockPos( blockPos.x, blockPos.y );
 
 		//中心より左か右か
 		if( ( iNum / 2 ) <= blockPos.x )
@@ -321,17 +320,17 @@ public class TyphoonClass : MagicBaseClass
 		for( int i = m_iHeight; 0 <= i; i-- )
 		{
 			//高さを超えたら
-			if( m_pMapManager.GetWorldBlockHeightNum() <= ( blockPos.y + i ) )
+			if( m_pMapManager.GetWorldBlockHeightNum() <= i )
 			{
 				continue;
 			}
 
-			// The table is indexed with row i, not blockPos.y + i, while the result is stored with
-			// the y offset added.
+			// i is the row itself: the landing block is the highest solid block of the column at or
+			// below the lift height.
 			if( pBlockTable[ i , blockPos.x + idNum ] != (int)FacilityType.None )
 			{
 				fallBlock.x = blockPos.x + idNum;
-				fallBlock.y = blockPos.y + i;
+				fallBlock.y = i;
 				break;
 			}
 		}

@@ -86,6 +86,8 @@ public class DataFilesTests
 		mon.Initialize();
 		Assert.Equal(30, mon.GetMonumentInfo(MonumentType.BattleTime).GetPower());
 		Assert.Equal(MonumentType.HeroDown, mon.GetMonumentInfo(MonumentType.HeroDown).GetMonumentType());
+		// A battle's monument drop for an enemy on Vita: the table holds none for that model, so there is none to give.
+		Assert.Equal(MonumentType.None, mon.GetMonumentType(MonumentModelType.Vita));
 
 		SpecialDecoManager sp = One<SpecialDecoManager>();
 		sp.Initialize();

@@ -75,4 +75,33 @@ public class MagicTests : StartTestBase
 		Assert.Null(UnityEngine.EngineHost.Find("ef_magic_explosion_03(Clone)"));
 		Assert.Null(UnityEngine.EngineHost.Find("ef_magic_explosion_03(Clone)(Clone)(Clone)"));
 	}
+
+	[Fact]
+	public void TyphoonOnARaisedBlockFlingsTowardsTheCentreAndOverAPitStopsAtTheLowestRow()
+	{
+		FacilityBlockPos pLand = new FacilityBlockPos(), pNoLand = new FacilityBlockPos(), pPit = new FacilityBlockPos();
+		// On the first NPC map (only its lowest row is solid) a block stands at x 3 on row 1, where a unit would stand;
+		// a typhoon is cast above it as the battle casts magic (MagicManager.CreateMagic), and one above the pit that
+		// x 5 is made into. A unit there is flung towards the centre (x 4): onto the lowest row's block, the highest
+		// solid one of that column at or below the lift height; with that column a pit too, back onto its own block.
+		Run(NewPrefs(), FirstStart("Hero"), SingleMap + SingleMapOk + "frames 300\n", (Action)delegate
+		{
+			MapManager pMap = MapManager.Instance;
+			int[,] pTable = pMap.GetBlockTable();
+			pTable[1, 3] = (int)FacilityType.Block;
+			TyphoonClass pTyphoon = (TyphoonClass)MagicManager.Instance.CreateMagic(MagicType.Typhoon, pMap.GetBlockPoint2WorldPos(3, 2));
+			pTyphoon.InitAttack(null);
+			pTyphoon.CheckBlock(new FacilityBlockPos(3, 1), out pLand);
+			pTable[0, 4] = (int)FacilityType.None;
+			pTyphoon.CheckBlock(new FacilityBlockPos(3, 1), out pNoLand);
+			pTable[0, 5] = (int)FacilityType.None;
+			TyphoonClass pOverPit = (TyphoonClass)MagicManager.Instance.CreateMagic(MagicType.Typhoon, pMap.GetBlockPoint2WorldPos(5, 3));
+			pOverPit.InitAttack(null);
+			pOverPit.UpdateEffect();
+			pPit = pOverPit.GetBlockPos();
+		});
+		Assert.Equal(new FacilityBlockPos(4, 0), pLand);
+		Assert.Equal(new FacilityBlockPos(3, 1), pNoLand);
+		Assert.Equal(new FacilityBlockPos(5, 0), pPit);
+	}
 }
