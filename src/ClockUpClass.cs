@@ -124,9 +124,9 @@ public class ClockUpClass : MagicBaseClass
         FacilityBlockPos blockPos;
         MapManager.Instance.GetWorldPos2BlockPoint(GetPosition(), false, new Vector3(0, 0, 0), out blockPos);
         // Moves down from the block under the cast point until a non-empty block is found, so the
-        // effect sits on the floor; this assumes one exists below.
+        // effect sits on the floor; with none below, it stops at the lowest row.
         blockPos.y -= 1;
-        while (MapManager.Instance.GetBlockPosToBlockType(blockPos.x, blockPos.y) == FacilityType.None)
+        while (0 < blockPos.y && MapManager.Instance.GetBlockPosToBlockType(blockPos.x, blockPos.y) == FacilityType.None)
         {
             blockPos.y -= 1;
         }

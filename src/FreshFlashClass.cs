@@ -99,9 +99,10 @@ public class FreshFlashClass : MagicBaseClass
         Vector3 vEffectPos;
         FacilityBlockPos blockPos;
         MapManager.Instance.GetWorldPos2BlockPoint(GetPosition(), false, new Vector3(0, 0, 0), out blockPos);
-        // Drops to the first solid block below the cast point so the aura sits on the floor row.
+        // Drops to the first solid block below the cast point so the aura sits on the floor row, or to
+        // the lowest row when there is none.
         blockPos.y -= 1;
-        while (MapManager.Instance.GetBlockPosToBlockType(blockPos.x, blockPos.y) == FacilityType.None)
+        while (0 < blockPos.y && MapManager.Instance.GetBlockPosToBlockType(blockPos.x, blockPos.y) == FacilityType.None)
         {
             blockPos.y -= 1;
         }

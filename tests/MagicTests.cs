@@ -77,13 +77,15 @@ public class MagicTests : StartTestBase
 	}
 
 	[Fact]
-	public void TyphoonOnARaisedBlockFlingsTowardsTheCentreAndOverAPitStopsAtTheLowestRow()
+	public void TyphoonOnARaisedBlockFlingsTowardsTheCentreAndMagicOverAPitStopsAtTheLowestRow()
 	{
 		FacilityBlockPos pLand = new FacilityBlockPos(), pNoLand = new FacilityBlockPos(), pPit = new FacilityBlockPos();
+		FacilityBlockPos[] pOthers = null;
 		// On the first NPC map (only its lowest row is solid) a block stands at x 3 on row 1, where a unit would stand;
 		// a typhoon is cast above it as the battle casts magic (MagicManager.CreateMagic), and one above the pit that
 		// x 5 is made into. A unit there is flung towards the centre (x 4): onto the lowest row's block, the highest
-		// solid one of that column at or below the lift height; with that column a pit too, back onto its own block.
+		// solid one of that column at or below the lift height; with that column a pit too, back onto its own block. The
+		// typhoon, the clock up and the fresh flash cast over the pit take the lowest row for their footing.
 		Run(NewPrefs(), FirstStart("Hero"), SingleMap + SingleMapOk + "frames 300\n", (Action)delegate
 		{
 			MapManager pMap = MapManager.Instance;
@@ -99,9 +101,18 @@ public class MagicTests : StartTestBase
 			pOverPit.InitAttack(null);
 			pOverPit.UpdateEffect();
 			pPit = pOverPit.GetBlockPos();
+			// The clock up's and the fresh flash's effects over the same pit.
+			ClockUpClass pClockUp = (ClockUpClass)MagicManager.Instance.CreateMagic(MagicType.ClockUp, pMap.GetBlockPoint2WorldPos(5, 3));
+			pClockUp.InitAttack(null);
+			pClockUp.SetEffect();
+			FreshFlashClass pFresh = (FreshFlashClass)MagicManager.Instance.CreateMagic(MagicType.FreshFlash, pMap.GetBlockPoint2WorldPos(5, 3));
+			pFresh.InitAttack(null);
+			pFresh.SetEffect();
+			pOthers = new[] { pClockUp.GetBlockPos(), pFresh.GetBlockPos() };
 		});
 		Assert.Equal(new FacilityBlockPos(4, 0), pLand);
 		Assert.Equal(new FacilityBlockPos(3, 1), pNoLand);
 		Assert.Equal(new FacilityBlockPos(5, 0), pPit);
+		Assert.Equal(new[] { pPit, pPit }, pOthers);
 	}
 }
