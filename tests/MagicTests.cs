@@ -90,23 +90,26 @@ public class MagicTests : StartTestBase
 		{
 			MapManager pMap = MapManager.Instance;
 			int[,] pTable = pMap.GetBlockTable();
+			// A magic cast above the block at (iX, iY - 1), as the battle casts it.
+			Func<MagicType, int, int, MagicBaseClass> Cast = delegate(MagicType eType, int iX, int iY)
+			{
+				MagicBaseClass pMagic = MagicManager.Instance.CreateMagic(eType, pMap.GetBlockPoint2WorldPos(iX, iY));
+				pMagic.InitAttack(null);
+				return pMagic;
+			};
 			pTable[1, 3] = (int)FacilityType.Block;
-			TyphoonClass pTyphoon = (TyphoonClass)MagicManager.Instance.CreateMagic(MagicType.Typhoon, pMap.GetBlockPoint2WorldPos(3, 2));
-			pTyphoon.InitAttack(null);
+			TyphoonClass pTyphoon = (TyphoonClass)Cast(MagicType.Typhoon, 3, 2);
 			pTyphoon.CheckBlock(new FacilityBlockPos(3, 1), out pLand);
 			pTable[0, 4] = (int)FacilityType.None;
 			pTyphoon.CheckBlock(new FacilityBlockPos(3, 1), out pNoLand);
 			pTable[0, 5] = (int)FacilityType.None;
-			TyphoonClass pOverPit = (TyphoonClass)MagicManager.Instance.CreateMagic(MagicType.Typhoon, pMap.GetBlockPoint2WorldPos(5, 3));
-			pOverPit.InitAttack(null);
+			TyphoonClass pOverPit = (TyphoonClass)Cast(MagicType.Typhoon, 5, 3);
 			pOverPit.UpdateEffect();
 			pPit = pOverPit.GetBlockPos();
 			// The clock up's and the fresh flash's effects over the same pit.
-			ClockUpClass pClockUp = (ClockUpClass)MagicManager.Instance.CreateMagic(MagicType.ClockUp, pMap.GetBlockPoint2WorldPos(5, 3));
-			pClockUp.InitAttack(null);
+			ClockUpClass pClockUp = (ClockUpClass)Cast(MagicType.ClockUp, 5, 3);
 			pClockUp.SetEffect();
-			FreshFlashClass pFresh = (FreshFlashClass)MagicManager.Instance.CreateMagic(MagicType.FreshFlash, pMap.GetBlockPoint2WorldPos(5, 3));
-			pFresh.InitAttack(null);
+			FreshFlashClass pFresh = (FreshFlashClass)Cast(MagicType.FreshFlash, 5, 3);
 			pFresh.SetEffect();
 			pOthers = new[] { pClockUp.GetBlockPos(), pFresh.GetBlockPos() };
 		});
